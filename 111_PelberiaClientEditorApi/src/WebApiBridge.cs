@@ -108,12 +108,12 @@ namespace Pelberia.Client.Editor.Api
                 IEnumerable<tblPossessionSegment> lSegments = null;
                 Exception exception = null;
 
-                var doneEvent = new ManualResetEvent(false);
+                using var doneEvent = new ManualResetEvent(false);
                 var webapi = new EditorApiClient(_dataApiUri, _editorApiUri);
                 // Both handlers are attached before the request starts, so a fast reply still sets
                 // the event and is not lost.
-                webapi.GetPlaylistFromURL2Complete += (possessions, segments) => { lPossessions = possessions; lSegments = segments; doneEvent.Set(); };
-                webapi.GetPlaylistFromURL2Error += err => { exception = CreateAPIException(err); doneEvent.Set(); };
+                webapi.GetPlaylistFromURL2Complete += (possessions, segments) => { lPossessions = possessions; lSegments = segments; try { doneEvent.Set(); } catch (ObjectDisposedException) { } };
+                webapi.GetPlaylistFromURL2Error += err => { exception = CreateAPIException(err); try { doneEvent.Set(); } catch (ObjectDisposedException) { } };
 
                 token.ThrowIfCancellationRequested();
 
