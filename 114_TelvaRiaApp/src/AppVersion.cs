@@ -86,8 +86,13 @@ namespace TelvaRia.App
             Match match = _buildNumberRegex.Match(VersionString);
             if (!match.Success)
             {
-                // On no match every parsed property keeps its default: null strings, Build 0,
-                // BuildTime DateTime.MinValue.
+                // On no match only a leading base version is read; every other parsed property
+                // keeps its default: null strings, Build 0, BuildTime DateTime.MinValue.
+                Match baseMatch = Regex.Match(VersionString, @"^\d+\.\d+\.\d+");
+                if (baseMatch.Success)
+                {
+                    BaseVersion = baseMatch.Value;
+                }
                 return;
             }
 
