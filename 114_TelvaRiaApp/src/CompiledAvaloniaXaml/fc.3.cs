@@ -121,7 +121,7 @@ namespace CompiledAvaloniaXaml
             stylesObj.Add((IStyle)rightWrapPanelStyle);
 
             Style rightPaddingStyle = new Style { Selector = Selectors.PropertyEquals(Selectors.OfType((Selector)null, typeof(TabControl)), TabControl.TabStripPlacementProperty, Dock.Right) };
-            rightPaddingStyle.Setters.Add((ISetter)new Setter { Property = TemplatedControl.PaddingProperty, Value = new Thickness(0.0, 0.0, 0.0, 4.0) });
+            rightPaddingStyle.Setters.Add((ISetter)new Setter { Property = TemplatedControl.PaddingProperty, Value = new Thickness(0.0, 0.0, 4.0, 0.0) });
             stylesObj.Add((IStyle)rightPaddingStyle);
 
             // Descendant() matches any TabItem nested at any depth under a TabControl with the
