@@ -21,11 +21,11 @@ namespace TelvaRia.App.Converters
 
         public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
         {
-            // A missing value matches the default tuple, which gives no tab index.
-            var typeWithTabIndex = _viewTypesWithIndexes.FirstOrDefault(item => item.ViewType.Equals(value));
-            // Comparing with the default tuple also rejects a real entry at index 0 whose value is
-            // the enum default.
-            return Equals(typeWithTabIndex, default((int TabIndex, TEnum ViewType))) ? default(int?) : typeWithTabIndex.TabIndex;
+            // A missing value gives no tab index.
+            var tabIndex = _viewTypesWithIndexes.Where(item => item.ViewType.Equals(value)).Select(item => (int?)item.TabIndex).FirstOrDefault();
+            // Only a missing value gives null, so a real entry at index 0 whose value is
+            // the enum default is still found.
+            return tabIndex;
         }
 
         public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
