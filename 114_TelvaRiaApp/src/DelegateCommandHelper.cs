@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Controls;
 using TelvaRia.Core.Extensions;
@@ -16,17 +17,28 @@ namespace TelvaRia.App
                 "RequeryOnCommandParameterChanged",
                 false);
 
+        private static readonly ConditionalWeakTable<Button, IDisposable> Subscriptions =
+            new ConditionalWeakTable<Button, IDisposable>();
+
         static DelegateCommandHelper()
         {
-            // A subscription is added on every change of the attached value, including back to
-            // false, and never removed.
+            // A subscription is kept per button while the attached value is true, and removed
+            // when it changes back to false.
             RequeryOnCommandParameterChangedProperty
                 .Changed.AddClassHandler<Button>(new System.Action<Button, AvaloniaPropertyChangedEventArgs>(
                     (sender, e) =>
                     {
-                        sender
-                            .GetPropertyChangedObservable(Button.CommandParameterProperty)
-                            .Subscribe(OnCommandParameterChanged);
+                        if (Subscriptions.TryGetValue(sender, out var existing))
+                        {
+                            existing.Dispose();
+                            Subscriptions.Remove(sender);
+                        }
+                        if (e.NewValue is true)
+                        {
+                            Subscriptions.Add(sender, sender
+                                .GetPropertyChangedObservable(Button.CommandParameterProperty)
+                                .Subscribe(OnCommandParameterChanged));
+                        }
                     })
             );
         }
