@@ -22,7 +22,7 @@ public interface ISystemHardwareDiagnosticReporter : ISynergyDiagnosticReporter
 public class SynergySystemHardwareDiagnosticReporter(ISynergyApplication application, IScheduler? subscribeOn, IScheduler? observeOn) : SynergyDiagnosticReporter(subscribeOn, observeOn), ISystemHardwareDiagnosticReporter
 {
     /// <summary>
-    /// Read when the Diagnostics pipeline is built. The slow throttle below is 5 × the enum's
+    /// Read when the Diagnostics pipeline is built. The slow refresh period below is 5 × the enum's
     /// integer value, in minutes.
     /// </summary>
     public RefreshIntervalType RefreshInterval { get; set; } = RefreshIntervalType.FiveMinutes;
@@ -30,12 +30,12 @@ public class SynergySystemHardwareDiagnosticReporter(ISynergyApplication applica
     public override int SortOrder => 1;
 
     /// <summary>
-    /// The first source emits an empty detail whenever the CheckHardwareConnections option changes,
+    /// The first source emits an empty list whenever the CheckHardwareConnections option changes,
     /// so the display resets at once. The second source re-evaluates devices shortly after any
     /// change.
     /// </summary>
     public override IObservable<IString?> Diagnostics => Observable.Merge(application.System.Options.WhenAnyValue(x => x.CheckHardwareConnections)
-                                                                                   .Select(x => NotificationDetail.Empty),
+                                                                                   .Select(x => (IList: new Notification.List(), hasError: false)),
                                                                            application.Storage.Computers
                                                                                        .Connect()
                                                                                        .AsObservableCache()
@@ -87,7 +87,7 @@ public class SynergySystemHardwareDiagnosticReporter(ISynergyApplication applica
                                                                                                .Filter(x => x.CheckHardwareConnections)
                                                                                                .AutoRefresh(x => x.HardwareStatus)
                                                                                                .ToCollection()
-                                                                                               .Throttle(TimeSpan.FromMinutes(5 * (int)RefreshInterval), SubscribeOn)
+                                                                                               .Select(devices => Observable.Timer(TimeSpan.FromMinutes(5 * (int)RefreshInterval), TimeSpan.FromMinutes(5 * (int)RefreshInterval), SubscribeOn).Select(_ => devices)).Switch()
                                                                                                .ObserveOn(ObserveOn)
                                                                                                .Select(devices => devices.Where(x => x is not Scorebug && x is not PlayByPlay)
                                                                                                                          .PingDevices(5000)
@@ -98,7 +98,7 @@ public class SynergySystemHardwareDiagnosticReporter(ISynergyApplication applica
                                                                                                .Scan((IList: new Notification.List(), hasError: false), (accumulator, errorItem) =>
                                                                                                {
                                                                                                    // Same rules as the fast branch. This branch
-                                                                                                   // re-pings on the slower RefreshInterval throttle,
+                                                                                                   // re-pings on the slower RefreshInterval timer,
                                                                                                    // so devices get re-checked even when nothing has
                                                                                                    // changed.
                                                                                                    if (errorItem.Category > NotificationCategory.Information)
