@@ -91,7 +91,7 @@ namespace TelvaRia.App.Services.Printing
                 Text = textValue,
                 Margin = new Thickness(20, 10),
                 VerticalAlignment = VerticalAlignment.Center,
-                Width = width,
+                Width = width - 40,
                 ClipToBounds = true,
             };
 
