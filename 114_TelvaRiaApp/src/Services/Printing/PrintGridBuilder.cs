@@ -195,9 +195,12 @@ public class PrintGridBuilder<T> : IPrintGridBuilder
         _columnEntries.RemoveAll(p => collection.Any(item => p.IsVisibleGetter != null && !p.IsVisibleGetter(item)));
 
         var verticalPagesCount = 0;
-        // Counted before frozen columns are injected; e.g. 30 columns at 14 per page gives 3
-        // horizontal pages.
-        var horizontalPagesCount = (int)Math.Ceiling((decimal)_columnEntries.Count / _columnsPerPage);
+        // Counted before frozen columns are injected, allowing for their copies on later pages;
+        // e.g. 28 columns at 14 per page with one frozen column gives 3 horizontal pages.
+        var frozenColumnsCount = _columnEntries.Count(c => c.IsFrozen);
+        var horizontalPagesCount = _columnEntries.Count <= _columnsPerPage || frozenColumnsCount >= _columnsPerPage
+            ? (int)Math.Ceiling((decimal)_columnEntries.Count / _columnsPerPage)
+            : 1 + (int)Math.Ceiling((decimal)(_columnEntries.Count - _columnsPerPage) / (_columnsPerPage - frozenColumnsCount));
 
         var pagePrintContexts = new List<PagePrintContext>();
         // Must run before the lookups are filled, because it shifts column indexes that the cell
