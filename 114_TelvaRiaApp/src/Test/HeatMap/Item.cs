@@ -59,7 +59,15 @@ namespace TelvaRia.App.Test.HeatMap
         /// </summary>
         public Item Clone()
         {
-            return (Item)MemberwiseClone();
+            return new Item
+            {
+                _point = _point,
+                _Color = _Color,
+                _Size = _Size,
+                _CellType = _CellType,
+                _CellGroup = _CellGroup,
+                _IsSelected = _IsSelected
+            };
         }
     }
 }
