@@ -209,6 +209,22 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void AGuidanceTextWithALessThanSignIsSpokenWhole()
+        {
+            SignIn();
+            byte[] Speech(string text)
+            {
+                var speech = Pelberia.Common.Localization.TextToSpeechWrapper.TextToSpeech(text, "en-US", "en-US-SltNeural");
+                Assert.True(PlayerLoop.Run(() => speech.IsCompleted, 60f));
+                Assert.Null(speech.Result.Item2);
+                return speech.Result.Item1;
+            }
+
+            // The words after the sign are spoken too, so the speech is longer than that of the words before it.
+            Assert.True(Speech("Keep the pressure < 5 bar").Length > Speech("Keep the pressure").Length);
+        }
+
+        [Fact]
         public void ALanguageAddedInTheEditorGetsItsBundleFolderAndIsUndone()
         {
             OpenTrainingProcedureInTheEditor();
