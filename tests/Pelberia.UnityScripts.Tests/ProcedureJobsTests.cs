@@ -63,6 +63,18 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void AnAnimationStepOnAModelWithoutItsClipEndsInsteadOfHanging()
+        {
+            var player = LoadedPlayer();
+            // The model's animation has no default clip, and the timed step names none.
+            var model = new GameObject("Pump");
+            var animation = model.AddComponent<UnityEngine.Animation>();
+            var ended = false;
+            AnimationController.Setup(model, new AnimationConfigurationAction { Duration = 1f }, player, CancellationToken.None, animation, false, () => ended = true);
+            Assert.True(PlayerLoop.Run(() => ended, 3f));
+        }
+
+        [Fact]
         public void AStepsNameChangedInTheJsonEditorIsUndoneAndRedone()
         {
             var (editor, viewer) = EditedProcedure();
