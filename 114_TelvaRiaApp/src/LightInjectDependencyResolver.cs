@@ -47,7 +47,7 @@ public class LightInjectDependencyResolver : IDependencyResolver, IReadonlyDepen
         // Null contract maps to the empty name, which LightInject uses for the default
         // registration. A type and contract registered here resolve to the name of their latest
         // registration, as with Splat.
-        return _container.GetInstance(serviceType, _latestNames.TryGetValue((serviceType, contract ?? ""), out var name) ? name : contract ?? "");
+        return _container.TryGetInstance(serviceType, _latestNames.TryGetValue((serviceType, contract ?? ""), out var name) ? name : contract ?? "");
     }
 
     public TService? GetService<TService, TParameter>(TParameter parameter)
