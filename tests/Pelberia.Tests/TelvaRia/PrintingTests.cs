@@ -143,6 +143,24 @@ public class PrintingTests
         Assert.True(await service.SaveToPdf("Shot chart", args, "chart.pdf"));
         Assert.Contains(Texts(tables.Single().GetPagesContexts().Pages.Single().PageControl), t => t == "Spot Up");
     }
+
+    // A table wider than a page repeats its frozen column on each later page, and the columns
+    // those copies push along still print: 28 columns at 14 a page with one frozen take 3 pages.
+    [AvaloniaFact]
+    public void A_wide_table_prints_every_column_beside_its_frozen_copies()
+    {
+        var builder = new PrintGridBuilder<string>(1000, 14).AddFrozenColumn("#", row => row);
+        for (var i = 1; i < 28; i++)
+        {
+            var header = "C" + i;
+            builder.AddColumn(header, row => header);
+        }
+
+        var pages = builder.BuildMany(new[] { "1" }).Pages;
+
+        Assert.Equal(3, pages.Count);
+        Assert.Contains("C27", pages.SelectMany(p => Texts(p.PageControl)));
+    }
 }
 
 // The multi-game "Save Shot Chart to Pdf" modal over its real view model.
