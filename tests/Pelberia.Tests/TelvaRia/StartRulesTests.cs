@@ -72,4 +72,11 @@ public class StartRulesTests
         Assert.Equal(new Version(64, 2, 0, 342), version.AsVersion());
         Assert.Equal("Production", version.ReleaseType);
     }
+
+    // A local build is stamped with a plain version (and its commit), not the build server's form.
+    [Fact]
+    public void VersionComesFromAPlainVersionStamp()
+    {
+        Assert.Equal(new Version(1, 2, 3, 0), AppVersion.Parse("1.2.3+4f2a9c1").AsVersion());
+    }
 }
