@@ -79,4 +79,15 @@ public class StartRulesTests
     {
         Assert.Equal(new Version(1, 2, 3, 0), AppVersion.Parse("1.2.3+4f2a9c1").AsVersion());
     }
+
+    public interface INotRegistered;
+
+    // The program's locator answers an optional lookup of a service nobody registered with
+    // nothing, as Splat's locators do, instead of failing.
+    [Fact]
+    public void LookupOfAnUnregisteredServiceFindsNothing()
+    {
+        var resolver = new LightInjectDependencyResolver(new Splat.ModernDependencyResolver(), new AppContainer());
+        Assert.Null(resolver.GetService(typeof(INotRegistered)));
+    }
 }
