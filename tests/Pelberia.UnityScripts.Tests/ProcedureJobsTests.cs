@@ -236,6 +236,23 @@ namespace Pelberia.UnityScripts.Tests
             Assert.False(player.State.IsCompleted.Value);
         }
 
+        [Fact]
+        public void AnOlderProcedureWithAStepWithoutOperationsIsUpgradedToTheNewestFormat()
+        {
+            // A template of the event groups' format, as a new procedure cloned from it reads it: its note step has no operations.
+            var procedure = ProcedureFileUtils.DeserializeProcedure(System.Text.Encoding.UTF8.GetBytes(@"{
+  ""Title"": ""Pump check"", ""ID"": ""pump-check"", ""InternalFormatCount"": 5, ""EventGroups"": [],
+  ""StepGroups"": [ { ""ID"": ""Check"", ""Steps"": [
+    { ""ID"": ""Note"", ""Operations"": null },
+    { ""ID"": ""Wait for the pump"", ""Operations"": [ { ""Type"": ""Wait"", ""WaitFor"": ""Duration"", ""Duration"": 30 } ] }
+  ] } ]
+}"));
+
+            ProcedureVersioningUtils.UpgradeToAtLeast(procedure, ProcedureVersioningUtils.CurrentMaxVersion);
+            Assert.Equal(ProcedureVersioningUtils.GetCurrentInternalTarget(), procedure.InternalFormatCount);
+            Assert.IsType<WaitOperation>(procedure.StepGroups[0].Steps[1].Operations[0]);
+        }
+
         /// <summary>The procedure file read and set up in a player, as a space with the procedure leaves it.</summary>
         private ProcedurePlayer LoadedPlayer()
         {
