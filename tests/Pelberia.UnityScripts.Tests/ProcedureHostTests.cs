@@ -92,16 +92,7 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void ANewProcedureMadeInTheBuilderIsWrittenToItsFolderAndOpenedInTheEditorInANewSession()
         {
-            // An earlier run's procedure of that name would give this one a numbered folder.
-            var folder = System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Valve check");
-            if (System.IO.Directory.Exists(folder))
-            {
-                System.IO.Directory.Delete(folder, true);
-            }
-            SignIn();
-            OpenBuilderPage("New");
-            ScenePlayer.Execute("type " + Builder + "New/Name Valve check");
-            ScenePlayer.Execute("type " + Builder + "New/SpaceName Valve room");
+            var folder = TypeANewProceduresNamesInTheBuilder("Valve check", "Valve room");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "New/Create: button \"Create\"\n") && Press(Builder + "New/Create"), 20f));
 
             // The procedure is written into its folder under the builder's, uploaded, and opened in the new session's space, which is saved.
@@ -114,6 +105,21 @@ namespace Pelberia.UnityScripts.Tests
             // The editor opens it: its main window and the dock's title.
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/ProcedureEditor/Windows/Main(Clone)") != null &&
                 ScenePlayer.ListActiveUi().Contains("UI2D/ProcedureEditor/Dock/Title/Name/Text: text \"Valve check\""), 30f));
+        }
+
+        [Fact]
+        public void ATemplateTickedInTheBuildersAdvancedSectionThenFoldedAwayIsNotUsedForTheNewProcedure()
+        {
+            TypeANewProceduresNamesInTheBuilder("Gauge check", "Gauge room");
+            // A local template is picked, then the advanced section is folded away: Create makes a new procedure of its own.
+            Assert.True(Press(Builder + "New/AdvancedButton"));
+            Assert.True(PlayerLoop.Run(() => Press(Builder + "New/Advanced/UseTemplate") && Press(Builder + "New/Advanced/Local/Pick"), 20f));
+            ScenePlayer.Execute("type " + Builder + "New/Advanced/Local/File Old/Old.sxrp");
+            Assert.True(Press(Builder + "New/AdvancedButton"));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "New/Create: button \"Create\"\n") && Press(Builder + "New/Create"), 20f));
+
+            Assert.True(PlayerLoop.Run(() => Object.FindObjectsOfType<ProcedureViewer>().Any(v => v.GetProcedure()?.Title == "Gauge check") &&
+                ContentSpaceManager.Instance.ActiveContentSpace?.SpaceFile?.GetDisplayTitle() == "Gauge room", 30f));
         }
 
         [Fact]
@@ -339,6 +345,21 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         /// <summary>Opens a page of the user menu's procedure builder (New or Open).</summary>
+        private static string TypeANewProceduresNamesInTheBuilder(string name, string space)
+        {
+            // An earlier run's procedure of that name would give this one a numbered folder.
+            var folder = System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, name);
+            if (System.IO.Directory.Exists(folder))
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+            SignIn();
+            OpenBuilderPage("New");
+            ScenePlayer.Execute("type " + Builder + "New/Name " + name);
+            ScenePlayer.Execute("type " + Builder + "New/SpaceName " + space);
+            return folder;
+        }
+
         private static void OpenBuilderPage(string page)
         {
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/UserName"), 20f));
