@@ -67,6 +67,28 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void AnImportIssuePopupShownAgainForASecondErrorOpensItsAdvancedAreaOnOneClick()
+        {
+            ConfirmationIssuePopup.ConfirmationIssuePopupSettings Error(string message) => new ConfirmationIssuePopup.ConfirmationIssuePopupSettings
+            {
+                Header = "Import failed", Message = message, MessageType = PopupManager.MessageType.Error,
+                Buttons = new List<PopupButton> { new PopupButton("Close") }, ConfirmText = "I accept the risk",
+                ForceButton = new PopupButton("Force Import", () => { }, StylableButton.ColorTheme.You),
+            };
+            var popup = MonoSingleton<PopupManager>.Instance.CallCustomPopup(IssuePopupPrefab().transform, new List<Action>(), Error("Texture too large"));
+            Frames();
+
+            // The same popup is set up again for the next error; one press of Advanced opens its second area.
+            popup.CallCustomPopup(new List<Action>(), Error("Mesh too large"));
+            Frames();
+            Press(popup.transform.Find("Extend/Advanced").GetComponent<Button>());
+
+            Assert.Equal("Mesh too large", Text(popup, "Message"));
+            Assert.True(popup.transform.Find("Extend/Second").gameObject.activeSelf);
+            popup.ClosePopup();
+        }
+
+        [Fact]
         public void APopupsButtonsTakeTheirThemesColoursFromTheStyleSheetAndATheThemeChangeRestylesThem()
         {
             var stylesheet = StylesheetManager.GetStylesheet();
