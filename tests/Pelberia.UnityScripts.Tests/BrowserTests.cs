@@ -155,6 +155,67 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void InTrainingModeTheLiveSessionsListLeavesOutASessionWithoutLobbyProperties()
+        {
+            var roots = new List<GameObject>();
+            var userState = new SynergyUserState();
+            userState.Publish(true);
+            var staticReference = typeof(Pelberia.Common.Setup.CommonSetupScript).GetProperty("StaticReference");
+            var previous = staticReference.GetValue(null);
+            try
+            {
+                // The session list takes the live sessions from the setup's match maker.
+                var setupObject = new GameObject("Setup");
+                roots.Add(setupObject);
+                setupObject.SetActive(false);
+                var setup = setupObject.AddComponent<Pelberia.Common.Setup.PcSetupScript>();
+                var matchMaker = new RoomListMatchMaker();
+                typeof(Pelberia.Common.Setup.CommonSetupScript).GetProperty("MatchMaker").SetValue(setup, matchMaker);
+                staticReference.SetValue(null, setup);
+                var sessionPrefab = new GameObject("SessionEntry", typeof(RectTransform));
+                roots.Add(sessionPrefab);
+                userState.InTrainingMode.Set(true);
+                var provider = new SessionProvider((RectTransform)sessionPrefab.transform, new List<NewSpaceProvider>(), new List<ExistingSpaceProvider>(), null, null, null);
+
+                matchMaker.List(
+                    new RoomEntry { Name = "Ann's session", LobbyProperties = new Dictionary<string, string>() },
+                    new RoomEntry { Name = "Pump drill", LobbyProperties = new Dictionary<string, string> { { "TrainingSpace", "1" } } });
+
+                Assert.Equal(1, provider.LiveSessionCount);
+                provider.Dispose();
+            }
+            finally
+            {
+                staticReference.SetValue(null, previous);
+                userState.UnPublish();
+                foreach (var root in roots)
+                {
+                    UnityEngine.Object.DestroyImmediate(root);
+                }
+            }
+        }
+
+        /// <summary>A match maker whose list of live sessions the test gives.</summary>
+        private class RoomListMatchMaker : BelvoTo.Multiplayer.IMatchMaker
+        {
+            public event Action<SynergyUserState.NetworkState, SynergyUserState.NetworkState> ConnectionStateChanged { add { } remove { } }
+            public event Action EventJoinRoomSucceeded { add { } remove { } }
+            public event Action EventLeftRoom { add { } remove { } }
+            public event Action<RoomEntry[]> EventRoomListUpdated;
+            private RoomEntry[] _rooms = new RoomEntry[0];
+            public SynergyUserState.NetworkState State => SynergyUserState.NetworkState.LoggedInAndSynched;
+            public bool DidUpdateSessions => true;
+            public string UserDisplayName => "Trainer";
+            public IEnumerable<RoomEntry> GetLatestRoomList() => _rooms;
+
+            public void List(params RoomEntry[] rooms)
+            {
+                _rooms = rooms;
+                EventRoomListUpdated?.Invoke(rooms);
+            }
+        }
+
+        [Fact]
         public async Task TheSingleSignOnPageGivesTheCodeTheProviderSendsBackAndRefusesAUserOfTheIdentityServer()
         {
             XrBackend.Start();
