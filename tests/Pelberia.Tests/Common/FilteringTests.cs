@@ -11,6 +11,13 @@ public class FilteringTests
         public bool IsFiltered(int item) => item < Min;
     }
 
+    private sealed record Shot(string Player);
+
+    private sealed class ByPlayer : ValueFilterFacetGroup<Shot, string>
+    {
+        public ByPlayer() : base(s => s.Player) { }
+    }
+
     [Fact]
     public void FilteredItems_follow_the_source_and_a_changed_filter_applies_on_ApplyFilter()
     {
@@ -27,6 +34,18 @@ public class FilteringTests
         Assert.Equal(new[] { 3, 4, 5 }, collection);
         collection.ApplyFilter();
         Assert.Equal(new[] { 5 }, collection);
+    }
+
+    [Fact]
+    public void A_value_facet_group_makes_a_facet_for_items_without_a_value_and_counts_them()
+    {
+        var shots = new[] { new Shot("Ann"), new Shot(null), new Shot("Ann") };
+        var group = new ByPlayer();
+
+        group.CreateFacets(shots, false);
+        group.UpdateState(shots);
+
+        Assert.Equal(new[] { 2, 1 }, group.VisibleFacets.Select(f => f.Count));
     }
 
     [Fact]
