@@ -58,14 +58,14 @@ public class DataSynchronizer: IDisposable
             return;
         }
 
-        _currentSyncContext = new SynchronizationContext(_comment, _userContext);
-        var contextId = _currentSyncContext.Id;
+        var context = _currentSyncContext = new SynchronizationContext(_comment, _userContext);
+        var contextId = context.Id;
 
         try
         {
-            var awaiter = _currentSyncContext.GetAwaiter();
+            var awaiter = context.GetAwaiter();
             Logger.Verbose($"#{contextId}: queued");
-            _synchronizationChainSubject.OnNext(_currentSyncContext);
+            _synchronizationChainSubject.OnNext(context);
             
             // The catches below log cancellation and failures of the chain.
             var sw = await awaiter;
@@ -84,7 +84,8 @@ public class DataSynchronizer: IDisposable
         }
         finally
         {
-            _currentSyncContext?.Dispose();
+            // Only the run's own context is released, and only if Dispose has not released it.
+            if (Interlocked.CompareExchange(ref _currentSyncContext, null, context) == context) context.Dispose();
             Logger.Verbose($"#{contextId}: ended");
             // Timing counts from the end of this run, so the next run starts one _schedule after
             // this one finishes.
@@ -96,8 +97,7 @@ public class DataSynchronizer: IDisposable
     {
         _userContext.Loaded -= OnUserContextOnLoaded;
 
-        _currentSyncContext?.Dispose();
-        _currentSyncContext = null;
+        Interlocked.Exchange(ref _currentSyncContext, null)?.Dispose();
 
         // The atomic swap lets only one caller stop and dispose the timer. After that, the
         // callbacks' ?. calls see null and do nothing.
