@@ -139,8 +139,9 @@ public class SellViewModel : DialogViewModelBaseOf<SellViewModel, SellModel>
     {
 		try
 		{
-			// If no helper connects within 30 seconds, the helper is killed on the UI thread. That
-			// ends the wait by breaking the pipe.
+			// If no helper connects within 30 seconds, the helper is killed on the UI thread and
+			// the wait for the connection is cancelled.
+			_cleanUpListener?.Dispose();
 			_cleanUpListener = Observable.Timer(TimeSpan.FromSeconds(30))
 										.ObserveOn(RxApp.MainThreadScheduler)
 										.Subscribe(_ => CloseTransferHelper());
@@ -149,8 +150,10 @@ public class SellViewModel : DialogViewModelBaseOf<SellViewModel, SellModel>
 			// helper connects to.
 			using var pipe = new NamedPipeServerStream($"{Environment.MachineName}-Watermark", PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
 
-			await pipe.WaitForConnectionAsync();
-			// Dropped without disposing, so the timer can still fire and kill the helper later.
+			using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+			await pipe.WaitForConnectionAsync(timeout.Token);
+			// Disposed so the timer cannot fire and kill the helper later.
+			_cleanUpListener?.Dispose();
 			_cleanUpListener = null;
 
 			var path = Path.Combine(Configuration.WatermarkDirectory, Application.Storage.Games.Current().Filename, "Watermark.png");
@@ -164,6 +167,9 @@ public class SellViewModel : DialogViewModelBaseOf<SellViewModel, SellModel>
 		catch (IOException ex)
         {
 			ex.LogError();
+        }
+		catch (OperationCanceledException)
+        {
         }
 		finally
         {
