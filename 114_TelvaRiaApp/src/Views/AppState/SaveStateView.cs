@@ -53,6 +53,7 @@ namespace TelvaRia.App.Views.AppState
             return viewModel
                 .WhenAnyValue(vm => vm.IsBusy)
                 .Where(v => !v)
+                .Take(1)
                 .Subscribe(_ =>
                 {
                     var txtName = this.FindControl<TextBox>("TxtName");
