@@ -28,8 +28,8 @@ public partial class ConfigWindow : BasketballWindow
         Width = MinWidth;
         Height = MinHeight;
 
-        // Without a DataContext, none of the setup below runs and the handler stays attached.
-        if (DataContext == null)
+        // With a DataContext already set, none of the setup below runs and the handler stays attached.
+        if (DataContext != null)
             return;
 
         Image.Source = Application.WatermarkHelper.GetWatermark(containerWindowPath.Text);
