@@ -58,8 +58,10 @@ namespace TelvaRia.App.Views.Leaderboards
             // The earlier subscription is disposed first so a replaced view model stops moving the
             // pickers.
             _leagueSubscription?.Dispose();
-            // Assumes ViewModel is not null; a null or mismatched DataContext makes this line
-            // throw.
+            _leagueSubscription = null;
+            if (ViewModel == null)
+                return;
+            // ViewModel is not null from here on; a null or mismatched DataContext returns above.
             _leagueSubscription = ViewModel.Leagues.WhenAnyValue(l => l.Selected)
                 .Subscribe(league =>
                     {
