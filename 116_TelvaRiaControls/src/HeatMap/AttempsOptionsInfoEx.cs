@@ -130,7 +130,11 @@ namespace TelvaRia.Controls.HeatMap
             }
             else
             {
+                _MinValueIndex = System.Math.Min(_MinValueIndex, MaxIndex);
+                _MaxValueIndex = System.Math.Min(_MaxValueIndex, MaxIndex);
                 UpdateMinMaxValueFromIndexChanges();
+                RaisePropertyChanged(nameof(MinValueIndex));
+                RaisePropertyChanged(nameof(MaxValueIndex));
             }
         }
 
