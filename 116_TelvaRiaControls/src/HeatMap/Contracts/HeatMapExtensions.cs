@@ -67,8 +67,8 @@ public class HeatMapExtensions : AvaloniaObject
     }
 
     /// <summary>
-    /// One LoadedHandler is kept per control, so later Height and Width changes add their actions
-    /// to the same handler instead of creating new ones.
+    /// One LoadedHandler is kept per control until it has run, so later Height and Width changes
+    /// add their actions to the same pending handler instead of creating new ones.
     /// </summary>
     private static void AddActionTo(Control? fe, Action<Control, IHeatMapHost> action)
     {
@@ -162,6 +162,7 @@ public class HeatMapExtensions : AvaloniaObject
         private void _element_Loaded(object sender)
         {
             var fe = _element;
+            SetLoadedHandler(fe, null);
             // The nearest IHeatMapHost ancestor is used. Without one, no queued action runs.
             var h = _element.GetVisualAncestors().OfType<IHeatMapHost>().FirstOrDefault();
             if (h != null)
