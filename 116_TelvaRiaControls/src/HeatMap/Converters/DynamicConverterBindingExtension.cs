@@ -30,7 +30,9 @@ namespace TelvaRia.Controls.HeatMap.Converters
                     if (values[1] is IValueConverter converter && !(values[0] is BindingNotification) && values[0] != AvaloniaProperty.UnsetValue)
                     {
                         // ElementAtOrDefault returns null when no parameter slot is present.
-                        return converter.Convert(values[0], targetType, values.ElementAtOrDefault(2), culture);
+                        // An unset parameter slot is passed to the converter as null.
+                        object? converterParameter = values.ElementAtOrDefault(2);
+                        return converter.Convert(values[0], targetType, converterParameter == AvaloniaProperty.UnsetValue ? null : converterParameter, culture);
                     }
                 }
                 // Returning UnsetValue makes the MultiBinding use FallbackValue.
@@ -40,9 +42,11 @@ namespace TelvaRia.Controls.HeatMap.Converters
 
         /// <summary>
         /// Slot order must match the indexes read in Convert. The converter slot starts with an
-        /// UnsetValue source, so until a Converter is set, Convert sees no IValueConverter.
+        /// UnsetValue source, so until a Converter is set, Convert sees no IValueConverter. The
+        /// parameter slot starts with a null source, so until a ConverterParameter is set, the
+        /// converter gets null.
         /// </summary>
-        private List<IBinding> _bindings = new List<IBinding> { new Binding(), new Binding { Source = AvaloniaProperty.UnsetValue }, new Binding() };
+        private List<IBinding> _bindings = new List<IBinding> { new Binding(), new Binding { Source = AvaloniaProperty.UnsetValue }, new Binding { Source = null } };
 
         private string _path;
 
