@@ -79,8 +79,8 @@ namespace TelvaRia.Controls.HeatMap.Converters
             else
             {
                 // With no parameter, a brush is produced only when the target type is exactly
-                // Brush.
-                if (targetType == typeof(Brush))
+                // Brush or IBrush.
+                if (targetType == typeof(Brush) || targetType == typeof(IBrush))
                 {
                     if (shot == null)
                     {
