@@ -122,7 +122,8 @@ public class ProxyConverter : AvaloniaObject, IValueConverter
         if (proxy == null)
             proxy = control.Resources.Values.OfType<ProxyConverter>().FirstOrDefault();
 
-        proxy.Converter = e.NewValue as IValueConverter;
+        if (proxy != null)
+            proxy.Converter = e.NewValue as IValueConverter;
     }
 
     public static ProxyConverter GetTarget(AvaloniaObject obj)
