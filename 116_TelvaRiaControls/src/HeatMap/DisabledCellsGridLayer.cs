@@ -33,9 +33,8 @@ public class DisabledCellsGridLayer: SpecificCellsDrawLayer
             var leftWidth = (double)((PossitionGrid.InnerRect.X - PossitionGrid.OuterRect.X));
             var rightWidth = (double)((PossitionGrid.OuterRect.Right - PossitionGrid.InnerRect.Right));
             var topHeight= (double)((PossitionGrid.OuterRect.Bottom - PossitionGrid.InnerRect.Bottom));
-            // The OuterRect.Y terms cancel, so this equals InnerRect.Y - OuterRect.Y, which is the
-            // margin above row 0 in Y order.
-            var bottomHeight = (double)((PossitionGrid.OuterRect.Y + PossitionGrid.InnerRect.Y - PossitionGrid.OuterRect.Y));
+            // InnerRect.Y - OuterRect.Y is the margin above row 0 in Y order.
+            var bottomHeight = (double)((PossitionGrid.InnerRect.Y - PossitionGrid.OuterRect.Y));
 
             if (leftWidth > 0)
             {
