@@ -98,9 +98,9 @@ namespace TelvaRia.Controls.HeatMap
 
 		private void InitializeTimeSlider()
 		{
-			var shots = HeatMapShots as IEnumerable<HeatMapShot>;
-			// Throws if the shots are not an IEnumerable of HeatMapShot, since the cast then
-			// yields null.
+			var shots = HeatMapShots as IEnumerable<HeatMapShot> ?? Enumerable.Empty<HeatMapShot>();
+			// Shots that are null or not an IEnumerable of HeatMapShot are treated as no shots,
+			// since the cast then yields null.
 			if (shots.Any())
 			{
 				HeatMapShot quarterShot = null;
