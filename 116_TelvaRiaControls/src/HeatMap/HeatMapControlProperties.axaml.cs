@@ -30,6 +30,9 @@ namespace TelvaRia.Controls.HeatMap
         private Panel courtTypesPanel;
         private Panel info;
         private ItemsControl zonesProperties;
+        private IHeatMapLayerUI subscribedObjectsLayer;
+        private IDisposable viewTypeBinding;
+        private IDisposable zoneTemplateTypeBinding;
 
         public static readonly StyledProperty<IHeatMapHost> HeatMapHostProperty =
             AvaloniaProperty.Register<HeatMapControlProperties, IHeatMapHost>(nameof(HeatMapHost));
@@ -112,9 +115,16 @@ namespace TelvaRia.Controls.HeatMap
             // through either Key or Value.
             layersItemsControl.ItemsSource = HeatMapHost.AllLayers.Select(l => new KeyValuePair<IHeatMapLayer, IHeatMapLayer>(l, l)).ToArray();
             var heatMapLayerUI = HeatMapHost.AllLayers.FirstOrDefault(l => l.Name == ObjectsLayerName) as IHeatMapLayerUI;
+            if (subscribedObjectsLayer != null) {
+                subscribedObjectsLayer.LayerMouseMove -= objectsLayer_LayerMouseMove;
+                subscribedObjectsLayer.LayerMouseClick -= objectsLayer_LayerMouseClick;
+                subscribedObjectsLayer = null;
+            }
             // With no objects layer, the check box is cleared to the indeterminate state and
             // disabled, and the mouse detail contents are not fed.
             if (heatMapLayerUI == null) {
+                chkNormalizeObjectsLayerPositions.DataContext = null;
+                objectsPerCellInfo.DataContext = null;
                 chkNormalizeObjectsLayerPositions.IsChecked = null;
                 chkNormalizeObjectsLayerPositions.IsEnabled = false;
             } else {
@@ -126,6 +136,7 @@ namespace TelvaRia.Controls.HeatMap
                 // that event's MouseInfo.
                 heatMapLayerUI.LayerMouseMove += objectsLayer_LayerMouseMove;
                 heatMapLayerUI.LayerMouseClick += objectsLayer_LayerMouseClick;
+                subscribedObjectsLayer = heatMapLayerUI;
             }
 
             info.DataContext = HeatMapHost;
@@ -147,15 +158,18 @@ namespace TelvaRia.Controls.HeatMap
 
             // View mode and zone template are two-way bound only for multi-game hosts; for other
             // hosts the combo boxes stay unbound.
+            viewTypeBinding?.Dispose();
+            zoneTemplateTypeBinding?.Dispose();
+            viewTypeBinding = zoneTemplateTypeBinding = null;
             if (HeatMapHost is MultiGameHeatMapControlBase) {
-                cboViewType.Bind(ComboBox.SelectedItemProperty, new Binding {
+                viewTypeBinding = cboViewType.Bind(ComboBox.SelectedItemProperty, new Binding {
                     Source = HeatMapHost,
                     Path = "HeatMapShowType",
                     Mode = BindingMode.TwoWay
                 });
                 
                 
-                cboZoneTemplateType.Bind(ComboBox.SelectedItemProperty, new Binding {
+                zoneTemplateTypeBinding = cboZoneTemplateType.Bind(ComboBox.SelectedItemProperty, new Binding {
                     Source = HeatMapHost,
                     Path = "ZoneTemplateType",
                     Mode = BindingMode.TwoWay
