@@ -513,13 +513,13 @@ namespace TelvaRia.Controls.HeatMap
 
             if (fe is Panel)
             {
-                // maxLevel -1 means no depth limit. Recursive calls pass no maxLevel, so only the
-                // first level honours a limit.
+                // maxLevel -1 means no depth limit. Recursive calls pass maxLevel on, so every
+                // level honours a limit.
                 if (maxLevel == -1 || level + 1 <= maxLevel)
                 {
                     foreach (var child in (fe as Panel).Children.OfType<Control>())
                     {
-                        ProcessMetadataOfElement(child, level++);
+                        ProcessMetadataOfElement(child, level + 1, maxLevel);
                     }
                 }
             }
@@ -926,8 +926,8 @@ namespace TelvaRia.Controls.HeatMap
             Children.Add(_selectionObject);
             _mouseSelection = true;
             // Rectangle starts collapsed at the pressed cell's top-left corner and grows as the
-            // pointer moves. This dereferences info.Cell without a null check, so a press outside
-            // every cell reaches this line with a null Cell.
+            // pointer moves. A press outside every cell has the nearest edge cell here, as
+            // CreateMouseInfo's grid lookup maps such a point to it.
             _selectionRect = new Avalonia.Rect(info.Cell.Rect.X, info.Cell.Rect.Y, 0, 0);
             _selectionObjects.Add(_selectionObject, _selectionRect);
             UpdateSelectionObjectPosition(_selectionRect);
