@@ -15,8 +15,17 @@ public class HeatMapShotLayerItem : HeatMapLayerItem
         AvaloniaProperty.Register<HeatMapShotLayerItem, HeatMapShotTimeSelectionState>(
             nameof(TimeSelectionState));
        
+    static HeatMapShotLayerItem()
+    {
+        IsUnderlinedProperty.Changed.AddClassHandler<HeatMapShotLayerItem>(
+            (x, _) => x.UpdateUnderlinedPseudoClass(x.IsUnderlined));
+        TimeSelectionStateProperty.Changed.AddClassHandler<HeatMapShotLayerItem>(
+            (x, _) => x.UpdateTimeSelectionPseudoClasses());
+    }
+
     /// <summary>
-    /// The pseudo-classes are set from the property values present when the constructor runs.
+    /// The pseudo-classes are set from the property values present when the constructor runs,
+    /// and follow each later change of them.
     /// </summary>
     public HeatMapShotLayerItem()
     {
