@@ -27,8 +27,8 @@ namespace TelvaRia.Controls.HeatMap.Metadata
 
             // A sub-group whose name starts with the cell's current group is preferred over a
             // higher-counted foreign one. This relies on the group being assigned before the
-            // sub-group; a null CellGroup makes StartsWith throw.
-            var cgr = ordered.FirstOrDefault(g => g.Key.StartsWith(cell.Cell.CellGroup)).Key;
+            // sub-group; with a null CellGroup no sub-group is preferred.
+            var cgr = ordered.FirstOrDefault(g => cell.Cell.CellGroup != null && g.Key.StartsWith(cell.Cell.CellGroup)).Key;
             // If no sub-group matches, the highest-counted one is used, with ties going to the key
             // that sorts first.
             cell.Cell.CellSubGroup = cgr ?? ordered.First().Key;
