@@ -95,7 +95,7 @@ namespace TelvaRia.Controls.HeatMap
                     // panel is centred horizontally under the child's width, and its top margin
                     // sits at the child's bottom edge.
                     var relative = vbc.Bounds.BottomRight.Transform(vbc.TransformToVisual(rootViewBox).Value);
-                    var m = (b.Width - relative.X)/2;
+                    var m = b.Width - relative.X;
                     return new Thickness(m, relative.Y, m, 0);
                 });
 
@@ -215,10 +215,10 @@ namespace TelvaRia.Controls.HeatMap
                 HeatMapZoneItemsState = settings.ZoneItemsState;
             }
 
-            // With no saved key, the second attempts option is the default. First throws if a
-            // saved key is no longer among the options.
+            // With no saved key, the second attempts option is the default. A saved key that is
+            // no longer among the options also falls back to it.
             SelectedAttemptsOption =
-                settings.AttemptsOptionKey != null
+                settings.AttemptsOptionKey != null && AttemptsOptions.ContainsKey(settings.AttemptsOptionKey)
                     ? AttemptsOptions.First(kvp => kvp.Key == settings.AttemptsOptionKey)
                     : AttemptsOptions.Skip(1).First();
 
