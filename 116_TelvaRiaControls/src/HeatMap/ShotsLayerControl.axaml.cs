@@ -135,10 +135,9 @@ namespace TelvaRia.Controls.HeatMap
                 // the immediate branch below.
                 _tooltipsubject.Throttle(TimeSpan.FromMilliseconds(300), RxApp.MainThreadScheduler).Where(a => a != null).Subscribe(a => UpdateToolTipReal(a));
                 // Closes right away, without the 300 ms wait, when the pointer leaves an item
-                // (null) or moves from one shown item to another. This works because content is
-                // captured from the first call, and that call always starts the pipeline from an
-                // empty _lastTooltip.
-                _tooltipsubject.Where(a => a == null || (_lastTooltip != null && _lastTooltip != content)).Subscribe(a => UpdateToolTipReal(a));
+                // (null) or moves from one shown item to another. Each value is compared against
+                // the tooltip that is currently shown.
+                _tooltipsubject.Where(a => a == null || (_lastTooltip != null && _lastTooltip != a)).Subscribe(a => UpdateToolTipReal(a));
             }
             _tooltipsubject.OnNext(content);
         }
