@@ -43,8 +43,8 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
             ConverterParameter = Host.ShapeType
         };
 
-        // Only containers that already exist at this point are bound; each gets the hexagon offset
-        // margin for the host's shape and the visibility mirror.
+        // Containers that already exist are bound here, later ones as they are prepared; each gets
+        // the hexagon offset margin for the host's shape and the visibility mirror.
         foreach (ZoomHeatMapLayerItem container in GetRealizedContainers().OfType<ZoomHeatMapLayerItem>())
         {
             var bindingSubscription = container.Bind(MarginProperty, binding);
@@ -52,6 +52,26 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
 
             var visibleBinding = BindVisibility(container);
             _bindingSubscriptions.Add(visibleBinding);
+        }
+    }
+
+    protected override void PrepareContainerForItemOverride(AvaloniaObject element, object item)
+    {
+        base.PrepareContainerForItemOverride(element, item);
+
+        // Containers made after ItemsChanged get the same margin and visibility bindings.
+        if (element is ZoomHeatMapLayerItem container)
+        {
+            _bindingSubscriptions ??= new CompositeDisposable();
+
+            var binding = new Binding
+            {
+                Converter = _markerOffsetConverter,
+                ConverterParameter = Host.ShapeType
+            };
+
+            _bindingSubscriptions.Add(container.Bind(MarginProperty, binding));
+            _bindingSubscriptions.Add(BindVisibility(container));
         }
     }
 
