@@ -36,8 +36,8 @@ namespace TelvaRia.Controls.HeatMap
 
         /// <summary>
         /// Class handlers rebuild the court when the layer type changes and rewire subscriptions
-        /// when Host is set. Those subscriptions are never disposed, so setting Host again adds a
-        /// second set.
+        /// when Host is set. Setting Host again disposes the subscriptions of the previous host
+        /// before the new set is wired.
         /// </summary>
         static ZoomPreviewControl()
         {
@@ -245,13 +245,24 @@ namespace TelvaRia.Controls.HeatMap
                 courtGrid.Children.Add(background);
         }
         IBrush _courtForegroundBrush;
+        CompositeDisposable _hostSubscriptions;
 
         void OnHostChanged()
         {
+            _hostSubscriptions?.Dispose();
+            _hostSubscriptions = new CompositeDisposable();
+
+            if (Host == null)
+            {
+                return;
+            }
+
             CompositeDisposable mouseEvents = null;
             IHeatMapLayerUI prev = null;
 
-            (Host as Control).GetObservable(MultiGameHeatMapControlBase.HeatMapShowTypeProperty).Subscribe((HeatMapShowType t) =>
+            _hostSubscriptions.Add(Disposable.Create(() => mouseEvents?.Dispose()));
+
+            _hostSubscriptions.Add((Host as Control).GetObservable(MultiGameHeatMapControlBase.HeatMapShowTypeProperty).Subscribe((HeatMapShowType t) =>
             {
                 // The layer is looked up by the show-type name plus "Layer". A show type with no
                 // matching layer (Heat, Voronoi) leaves tl null, and no clicks are followed then.
@@ -345,11 +356,11 @@ namespace TelvaRia.Controls.HeatMap
                 });
 
                 mouseEvents.Add(d);
-            });
+            }));
 
             // The zoom box is redrawn whenever the host's zoom rectangle changes. Only VisibleRect
             // and TotalRect are used for drawing.
-            Host.ZoomPanState.WhenAnyValue(h=>h.ZoomRect).Subscribe(v =>
+            _hostSubscriptions.Add(Host.ZoomPanState.WhenAnyValue(h=>h.ZoomRect).Subscribe(v =>
             {
                 var state = Host.ZoomPanState;
 
@@ -363,7 +374,7 @@ namespace TelvaRia.Controls.HeatMap
                 };
 
                 HandleZoomPreview(data);
-            });
+            }));
         }
 
     }
