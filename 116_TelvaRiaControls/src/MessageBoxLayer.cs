@@ -53,6 +53,7 @@ namespace TelvaRia.Controls
             try
             {
                 await EnqueueCallAndWaitForPreviousIfAny(viewModel);
+                currentMessageBoxView = _messageBoxView;
                 currentMessageBoxView.DataContext = viewModel;
                 currentMessageBoxView.IsVisible = true;
 
