@@ -94,9 +94,9 @@ namespace TelvaRia.Controls
 
             // text is either an "mm:ss" value (extracted & parsed)
             var match = _validationRegex.Match(text);
-            // Text that is neither a whole number nor m:ss or mm:ss yields 0, so it passes only
-            // when Minimum is 0 or less.
-            return match.Success ? int.Parse(match.Groups["Minutes"].Value) : 0;
+            // Text that is neither a whole number nor m:ss or mm:ss yields no value, so it
+            // reverts.
+            return match.Success ? int.Parse(match.Groups["Minutes"].Value) : null;
         }
 
         private void RevertValue()
