@@ -27,7 +27,8 @@ public static class MessageBoxServiceExtensions
     {
         // Each exception gets its own log entry with the same message, but the user sees one
         // dialog in all; an empty sequence still shows it.
-        exceptions.Do(ex => Log.Error(ex, messageTemplate));
+        foreach (var ex in exceptions)
+            Log.Error(ex, messageTemplate);
         await messageBoxService.ShowMessage("Error", messageTemplate, MessageButtons.OK);
     }
 
