@@ -1,4 +1,5 @@
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model.Extensions;
@@ -52,7 +53,7 @@ public static class ProgressExtensions
 
         // Re-checks whenever progress changes or the current view changes. StartWith makes both
         // streams fire at once, so the state is applied as soon as the subscription starts.
-        return Observable.Merge(
+        var subscription = Observable.Merge(
                 globalProgressStateHolder.ProgressUpdated.StartWith(Unit.Default),
                 appStateProvider.CurrentView.AsObservable(globalProgressStateHolder!, true)
                     .Select(_ => Unit.Default)
@@ -87,5 +88,12 @@ public static class ProgressExtensions
                     makeBusySubscription = null;
                 }
             });
+
+        return Disposable.Create(() =>
+        {
+            subscription.Dispose();
+            makeBusySubscription?.Dispose();
+            makeBusySubscription = null;
+        });
     }
 }
