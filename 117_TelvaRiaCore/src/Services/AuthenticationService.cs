@@ -56,10 +56,10 @@ public class AuthenticationService : IAuthenticationService
     public IObservable<User> LoggedIn => _currentUserChangedSubject.Where(x => x is not null)!;
 
     /// <summary>
-    /// Skip(1) drops the first null, which is the initial replayed value from subscription or a
-    /// null already held, so only a later transition to null reports a logout.
+    /// Skip(1) drops the initial replayed value from subscription, whether a user or a null
+    /// already held, so only a later transition to null reports a logout.
     /// </summary>
-    public IObservable<Unit> LoggedOut => _currentUserChangedSubject.Where(x => x is null).Skip(1).Select(x => Unit.Default);
+    public IObservable<Unit> LoggedOut => _currentUserChangedSubject.Skip(1).Where(x => x is null).Select(x => Unit.Default);
 
     /// <summary>
     /// Must be called before Login or Logout, which use the data provider without checking for
