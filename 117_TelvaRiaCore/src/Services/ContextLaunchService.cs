@@ -134,12 +134,12 @@ public class ContextLaunchService: IContextLaunchService {
 	/// </summary>
 	private async Task SetFilteringContext(LaunchContext launchContext, System.Threading.CancellationToken cancellationToken) {
 		using var progress = _globalProgressStateProvider.IsRestoringReports.SetProgress("Loading...");
-		// A null team state is passed on to the other builders, which dereference it when their
-		// own parameter is present.
+		// A null team state leaves the games, players and periods parts unset, since their
+		// builders need the team.
 		var teamSelectionState = await GetTeamSelectionState(launchContext, cancellationToken);
-		var gamesSelectionState = await GetGamesSelectionState(teamSelectionState, launchContext, cancellationToken);
-		var playersSelectionState = await GetPlayersSelectionState(teamSelectionState, launchContext, cancellationToken);
-		var periodTimeSelectionState = GetPeriodsTimeSelectionState(teamSelectionState, launchContext);
+		var gamesSelectionState = teamSelectionState == null ? null : await GetGamesSelectionState(teamSelectionState, launchContext, cancellationToken);
+		var playersSelectionState = teamSelectionState == null ? null : await GetPlayersSelectionState(teamSelectionState, launchContext, cancellationToken);
+		var periodTimeSelectionState = teamSelectionState == null ? null : GetPeriodsTimeSelectionState(teamSelectionState, launchContext);
 		var shotResultsSelectionState = GetShotResultsSelectionState(launchContext);
 		var selectionState = new DataFiltersSelectionState {
 			Team = teamSelectionState,
