@@ -59,8 +59,8 @@ namespace TelvaRia.Core.Services.Reporting
 
         public BasketballGameStats GetGameShotTypesStat(Game game, Team targetTeam, Team opponentTeam, IReadOnlyCollection<CustomReport> targetTeamStats, IReadOnlyCollection<CustomReport> opponentTeamStats)
         {
-            var targetTeamStatsDict = targetTeamStats.ToDictionary(s => s.id.Shot, s => s);
-            var opponentTeamStatsDict = opponentTeamStats.ToDictionary(s => s.id.Shot, s => s);
+            var targetTeamStatsDict = targetTeamStats.Where(s => s.id.Shot != null).ToDictionary(s => s.id.Shot, s => s);
+            var opponentTeamStatsDict = opponentTeamStats.Where(s => s.id.Shot != null).ToDictionary(s => s.id.Shot, s => s);
             var tTotalPossessions = targetTeamStats.Sum(s => s.possessions);
             var oTotalPossessions = opponentTeamStats.Sum(s => s.possessions);
             
@@ -86,8 +86,8 @@ namespace TelvaRia.Core.Services.Reporting
 
         public BasketballGameStats GetGameShotDistancesStat(Game game, Team targetTeam, Team opponentTeam, IReadOnlyCollection<CustomReport> targetTeamStats, IReadOnlyCollection<CustomReport> opponentTeamStats)
         {
-            var targetTeamStatsDict = targetTeamStats.ToDictionary(s => s.id.JumperDistance, s => s);
-            var opponentTeamStatsDict = opponentTeamStats.ToDictionary(s => s.id.JumperDistance, s => s);
+            var targetTeamStatsDict = targetTeamStats.Where(s => s.id.JumperDistance != null).ToDictionary(s => s.id.JumperDistance, s => s);
+            var opponentTeamStatsDict = opponentTeamStats.Where(s => s.id.JumperDistance != null).ToDictionary(s => s.id.JumperDistance, s => s);
             var tTotalPossessions = targetTeamStats.Sum(s => s.possessions);
             var oTotalPossessions = opponentTeamStats.Sum(s => s.possessions);
             
