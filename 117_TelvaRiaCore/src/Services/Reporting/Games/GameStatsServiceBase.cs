@@ -115,11 +115,9 @@ namespace TelvaRia.Core.Services.Reporting.Games
                 if (opponentTeam is null)
                     continue;
 
-                // With a division set, a game is kept when either team belongs to it; it is
-                // dropped only when neither team does.
+                // With a division set, a game is kept only when the opponent belongs to it.
                 if (division != default &&
-                    opponentTeam.Division.Id != division &&
-                    targetTeam.Division.Id != division)
+                    opponentTeam.Division.Id != division)
                     continue;
 
                 // Report rows are matched on the raw Iid values, so the same game yields separate
