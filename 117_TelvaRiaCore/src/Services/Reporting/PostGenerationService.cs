@@ -154,10 +154,11 @@ public class PostGenerationService : IPostGenerationService
         foreach (var reportEntry in standardStageEntries)
         {
             AddFreeThrowDataToExistingEntries(pointReports, reportEntry);
-            // Must run after the merge, because only points left unmatched by this placeholder's
-            // entries are appended here.
-            AddLeftoverFreeThrowDataAsNewEntries(pointReports, reportEntry);
         }
+        // Must run after every merge, because only points left unmatched by all placeholders'
+        // entries are appended, and only once.
+        if (standardStageEntries.Any())
+            AddLeftoverFreeThrowDataAsNewEntries(pointReports, standardStageEntries[0]);
     }
 
     private static void AddFreeThrowDataToExistingEntries(List<CustomReport> pointReports, KeyValuePair<TagPlaceholder, List<CustomReport>> reportEntry)
@@ -190,9 +191,7 @@ public class PostGenerationService : IPostGenerationService
     {
         if (pointReports.Any())
         {
-            // Whatever remains is appended to the first default-stage placeholder iterated, which
-            // also empties nothing: the same leftover list is added to every later placeholder
-            // too.
+            // Whatever remains is appended to the first default-stage placeholder.
             pointReports.DoNow(p => p.GenerationStageTypes = ReportGenerationStageType.C_Stable);
             reportEntry.Value.AddRange(pointReports);
         }
