@@ -78,10 +78,13 @@ public class GameTagReportLineViewModel : TagReportLineViewModel, IGameReportRow
         Game game = gameTagPlaceholder.Game;
         // Win is judged from the selected team's side, and a tie counts as a loss. If the selected
         // team is away with home 66 and away 70, the result reads "W 70-66".
-        bool isWin = game.HomeTeam.Id.Iid == selectedTeamIid
+        bool selectedIsHome = game.HomeTeam.Id.Iid == selectedTeamIid;
+        bool isWin = selectedIsHome
                          ? game.HomeScore > game.AwayScore
                          : game.HomeScore < game.AwayScore;
 
-        return $"{(isWin ? "W" : "L")} {game.AwayScore}-{game.HomeScore}";
+        return selectedIsHome
+                   ? $"{(isWin ? "W" : "L")} {game.HomeScore}-{game.AwayScore}"
+                   : $"{(isWin ? "W" : "L")} {game.AwayScore}-{game.HomeScore}";
     }
 }
