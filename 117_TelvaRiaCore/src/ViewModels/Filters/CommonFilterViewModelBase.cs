@@ -116,7 +116,8 @@ public abstract partial class CommonFilterViewModelBase<TFilterModel> : Routable
             .Subscribe(_ =>
             {
                 this.RaisePropertyChanged(nameof(ShortSummary));
-            });
+            })
+            .DisposeWithModel(this);
     }
 
     public virtual bool IncludeInList => true;

@@ -51,8 +51,8 @@ public class PossessionFilterViewModel : FilterViewModelBase<PossessionFilter>
     protected override void OnModelChanged()
     {
         base.OnModelChanged();
-        // Model-to-view subscriptions are added on every model change. Each change adds another
-        // pair, and all of them are released only when this object is disposed.
+        // Model-to-view subscriptions are added on every model change; the previous model's pair
+        // is released when the model changes.
         ConfigureViewModelToModelBinding();
     }
 
@@ -74,11 +74,11 @@ public class PossessionFilterViewModel : FilterViewModelBase<PossessionFilter>
         Model
             .WhenAnyValue(m => m.Possession)
             .Subscribe(v => Possession = Model.Possession)
-            .DisposeWith(this);
+            .DisposeWithModel(this);
 
         Model
             .WhenAnyValue(m => m.NonPossession)
             .Subscribe(v => NonPossession = Model.NonPossession)
-            .DisposeWith(this);
+            .DisposeWithModel(this);
     }
 }

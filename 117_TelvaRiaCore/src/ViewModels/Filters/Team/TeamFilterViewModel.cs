@@ -578,11 +578,13 @@ public class TeamFilterViewModel :
 	{
 		Model
 			.WholeModelUpdated
-			.SafeSubscribeAsync(_ => RestoreFromModel());
+			.SafeSubscribeAsync(_ => RestoreFromModel())
+			.DisposeWithModel(this);
 
 		Model
 			.ModelReset
-			.SafeSubscribeAsync(_ => OnModelReset());
+			.SafeSubscribeAsync(_ => OnModelReset())
+			.DisposeWithModel(this);
 	}
 
 	#endregion
