@@ -82,14 +82,16 @@ public abstract partial class TeamSourcedFilterViewModelBase<TFilter> : CommonFi
         // fails or is canceled.
         Model.TeamContext = new TeamSelectionAdapter(teamFilter);
 
+        var cancelSource = new CancellationTokenSource();
         try
         {
-            // A new source is stored per load; the finally block disposes it and nulls the field.
-            _cancelSource = new CancellationTokenSource();
+            // A new source is stored per load; the finally block disposes it and nulls the field
+            // if it still holds this load's source.
+            _cancelSource = cancelSource;
             // API errors are shown as user messages here; only cancellation exceptions reach the
             // catches below.
             await MessageBoxService.ExecuteAndHandleApiErrors(
-                () => FilterFacetsService.PopulateFilter(Model, new TeamSelectionAdapter(teamFilter), _cancelSource.Token),
+                () => FilterFacetsService.PopulateFilter(Model, new TeamSelectionAdapter(teamFilter), cancelSource.Token),
                 requestFailedMessage: "An error occurred, could not populate filter.",
                 timeoutMessage: "An error occurred, could not populate filter. Connection has timed out.",
                 badDataMessage: "An error occurred, could not populate filter. Invalid data.");
@@ -98,16 +100,16 @@ public abstract partial class TeamSourcedFilterViewModelBase<TFilter> : CommonFi
         {
             // Load data was canceled because user opened another filter
         }
-        catch (WebException) when (_cancelSource.IsCancellationRequested)
+        catch (WebException) when (cancelSource.IsCancellationRequested)
         {
             // Load data was canceled because user opened another filter
         }
         finally
         {
-            // The null-conditional call covers the field having already been cleared when loads
-            // overlap.
-            _cancelSource?.Dispose();
-            _cancelSource = null;
+            // Each load disposes only its own source, so overlapping loads leave each other intact.
+            cancelSource.Dispose();
+            if (_cancelSource == cancelSource)
+                _cancelSource = null;
         }
     }
 

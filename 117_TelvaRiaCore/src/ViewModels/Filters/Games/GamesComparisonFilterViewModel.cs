@@ -225,25 +225,27 @@ public class GamesComparisonFilterViewModel : ModalViewModelBase<GamesComparison
 		CurrentSelection = ComparisonSelection.All;
 		GamesSelectedInFilterCount = 0; // reset
 
+		var cancelSource = new CancellationTokenSource();
 		try
 		{
-			_cancelSource = new CancellationTokenSource();
-			await _messageBoxService.ExecuteAndHandleApiErrors(() => FetchGames(_cancelSource.Token), GamesLoadGenericErrorMsg, GamesLoadTimeoutErrorMsg, GamesLoadGenericErrorMsg);
+			_cancelSource = cancelSource;
+			await _messageBoxService.ExecuteAndHandleApiErrors(() => FetchGames(cancelSource.Token), GamesLoadGenericErrorMsg, GamesLoadTimeoutErrorMsg, GamesLoadGenericErrorMsg);
 		}
 		catch (TaskCanceledException)
 		{
 			return;
 		}
-		catch (WebException) when (_cancelSource.IsCancellationRequested)
+		catch (WebException) when (cancelSource.IsCancellationRequested)
 		{
 			return;
 		}
 		finally
 		{
-			// The source is disposed and cleared here so that a later close does not cancel a
-			// disposed source.
-			_cancelSource.Dispose();
-			_cancelSource = null;
+			// The source is disposed, and cleared if a later load has not replaced it, so that a
+			// later close does not cancel a disposed source.
+			cancelSource.Dispose();
+			if (_cancelSource == cancelSource)
+				_cancelSource = null;
 		}
 		
 		SyncGroupsToFacetsSelection();
