@@ -19,6 +19,7 @@ namespace TelvaRia.Core.ViewModels.HeatMap
         {
             public Task Task { get; set; }
             public CancellationTokenSource CancellationTokenSource { get; set; }
+            public Action<Func<bool>> Action { get; set; }
         }
 
         /// <summary>
@@ -108,7 +109,8 @@ namespace TelvaRia.Core.ViewModels.HeatMap
 
                 var taskState = new TaskState()
                 {
-                    CancellationTokenSource = _cancelationTokenSource
+                    CancellationTokenSource = _cancelationTokenSource,
+                    Action = _action
                 };
 
                 // The token passed here only prevents the start of a task that was already
@@ -136,11 +138,12 @@ namespace TelvaRia.Core.ViewModels.HeatMap
         private void TaskExecute(object param)
         {
             var state = param as TaskState;
-            if (_action != null)
+            var action = state.Action;
+            if (action != null)
             {
                 // The action reads the cancellation state from its own token source, so a newer
                 // request cannot mark an older task as cancelled.
-                _action(() => state.CancellationTokenSource.IsCancellationRequested);
+                action(() => state.CancellationTokenSource.IsCancellationRequested);
             }
 
             // A cancelled run skips its UI action, so results that are out of date never reach the
