@@ -59,7 +59,7 @@ namespace TelvaRia.Core.ViewModels.HeatMap
 
             if(isUnderlined)
             {
-                if (!refresh && _underlinedShots[shot] > 0)
+                if (!refresh)
                     _underlinedShots[shot]++;
 
                 return true;
