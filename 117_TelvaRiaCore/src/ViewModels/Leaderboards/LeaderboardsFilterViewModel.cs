@@ -78,7 +78,7 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
 
         SaveToPdfCommand = ReactiveUI.ReactiveCommand.Create(
             () => _saveToPdfRequested?.OnNext(Unit.Default),
-            CanExecuteUpdate());
+            CanExecuteUpdate(lockUnchangedQuery: false));
 
         UpdateCommand = ReactiveUI.ReactiveCommand.Create(
             Update,
@@ -122,19 +122,19 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
         var conferenceId = !isNba ? team.Conference?.Id.Id ?? string.Empty : string.Empty;
 
         // Leagues must load and be selected before seasons, divisions, competitions and
-        // conferences can load, because those are driven by Leagues.Selected. Seasons.Selected set
-        // here may be overwritten when seasons finish loading, unless SetSeason finds a selection
-        // already present.
+        // conferences can load, because those are driven by Leagues.Selected. Seasons.Selected is
+        // set once seasons for the selected league have finished loading.
         await Leagues.Load();
         Leagues.Selected = Leagues.FirstOrDefault(p => p.Id == teamFilter.LeagueId);
-        Seasons.Selected = Seasons.FirstOrDefault(p => p.Id == teamFilter.SeasonId);
         
         // Waits for the league-dependent lists so PromptSelections can find the report's ids in
         // them. Teams is awaited afterwards because its load is throttled off these selections.
         await Task.WhenAll(
+            Seasons.WaitOnLoadAsync(ensureSelected: true),
             Conferences.WaitOnLoadAsync(ensureSelected: true),
             Divisions.WaitOnLoadAsync(ensureSelected: true),
             Competitions.WaitOnLoadAsync(ensureSelected: true));
+        Seasons.Selected = Seasons.FirstOrDefault(p => p.Id == teamFilter.SeasonId) ?? Seasons.Selected;
  
         PromptSelections(state.ReportRow, teamFilter, divisionId, conferenceId, state.ViewOption);
         // Selection is only enforced when there are teams; an empty list would otherwise never
@@ -425,7 +425,7 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
         _leaderboardsStateProvider.RefreshData.Send();
     }
 
-    private IObservable<bool> CanExecuteUpdate()
+    private IObservable<bool> CanExecuteUpdate(bool lockUnchangedQuery = true)
     {
         // Folds the seven selections into one hash so later steps can test "did anything change"
         // with an int comparison. Display, MinPossessions and MinPossessionsCount are not part of
@@ -455,15 +455,14 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
             .Select(p =>
             {
                 // Once a refresh has run and the selection hash is unchanged from the previous
-                // emission, the commands stay disabled, so re-running the same query is not
-                // offered.
+                // emission, Update stays disabled, so re-running the same query is not offered.
                 if (p.Item2.refresh && p.Item1?.selection == p.Item2.selection)
                 {
                     return false;
                 }
                 
                 // A selection hash of 0 or an unchanged hash defers to the refresh flag. Any real
-                // change to the selections enables the commands regardless of refresh state; the
+                // change to the selections enables Update regardless of refresh state; the
                 // first pair has no previous one, which counts as a change.
                 return p.Item1?.selection == 0 || p.Item1?.selection == p.Item2.selection
                     ? p.Item2.refresh
@@ -488,10 +487,11 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
             .Select(flags =>
             {
                 // True only when no refresh is running and no cascading list is loading. The
-                // result enables the commands if either this holds or enoughData is true.
+                // result enables Update only if both this holds and enoughData is true; Save to
+                // PDF runs no query, so either one enables it.
                 var loading = flags.Take(2).All(flag => flag);
 
-                return flags.Last() || loading ? true : false;
+                return lockUnchangedQuery ? flags.Last() && loading : flags.Last() || loading;
             });
         
     }
