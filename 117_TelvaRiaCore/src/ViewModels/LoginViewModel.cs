@@ -40,7 +40,7 @@ public class LoginViewModel : RoutableViewModelBase, IFullScreenRoutableViewMode
 		if (auth.CanLoginWithSavedCredentials)
 		{
 			RememberMe = auth.CanLoginWithSavedCredentials;
-			cmd.Execute();
+			cmd.Execute().Subscribe();
 		}
 	}
 
