@@ -222,18 +222,22 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
 
             if (loadShotTypeStats || loadGameStats)
             {
+                CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
                 try
                 {
                     // The source is kept in a field so that OnReportRowsCleared can cancel the
-                    // request; the finally block disposes it and clears the field even when the
-                    // request fails or is cancelled.
-                    _missingStatsCancelTokenSource = new CancellationTokenSource();
-                    await GamesDataProvider.GetMissingStats(_missingStatsCancelTokenSource.Token);
+                    // request; the finally block disposes it and clears the field, if it still
+                    // holds this source, even when the request fails or is cancelled.
+                    _missingStatsCancelTokenSource = cancelTokenSource;
+                    await GamesDataProvider.GetMissingStats(cancelTokenSource.Token);
                 }
                 finally
                 { 
-                    _missingStatsCancelTokenSource.Dispose();
-                    _missingStatsCancelTokenSource = null;
+                    if (_missingStatsCancelTokenSource == cancelTokenSource)
+                    {
+                        _missingStatsCancelTokenSource = null;
+                    }
+                    cancelTokenSource.Dispose();
                 }
             }
         }
