@@ -216,8 +216,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
         public virtual bool ValidateFiltersSetup(ICompositeFilter compositeFilter) => true;
         
         /// <summary>
-        /// Clearing first raises a Reset, which cancels detail loads for the old rows before the
-        /// new ones are added.
+        /// Clearing first cancels detail loads for the old rows before the new ones are added.
         /// </summary>
         public void ReplaceAllRows(TaggingReport reportData)
         {
@@ -304,10 +303,9 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
                 .Subscribe(_ => this.RaisePropertyChanged(nameof(HasRows)))
                 .DisposeWith(this);
 
-            // A Reset on the bound collection is how a Clear of the source arrives, which is used
-            // to cancel detail loads belonging to the old rows.
-            observableViewModelCollection.ObserveCollectionChanged()
-                .Where(e => e.EventArgs.Action == NotifyCollectionChangedAction.Reset)
+            // A Clear of the source is used to cancel detail loads belonging to the old rows.
+            ReportRowsSource.Connect()
+                .Where(changes => changes.Any(c => c.Reason == ListChangeReason.Clear))
                 .SafeSubscribe(_ => OnReportRowsCleared())
                 .DisposeWith(this);
 
