@@ -263,6 +263,7 @@ namespace TelvaRia.Core.ViewModels.Tags.CustomerTags
 
             this.WhenValueChanged(x => x.FilterText)
                 .Throttle(TimeSpan.FromMilliseconds(250))
+                .ObserveOn(RxApp.MainThreadScheduler)
                 .SafeSubscribe(FilterTags);
 
             this.WhenAnyValue(vm => vm.TagTypePercentage)
