@@ -216,6 +216,7 @@ namespace TelvaRia.Core.ViewModels.Tags
 
         private void RestoreTagFilters(TagPlaceholder tag)
         {
+            Expressions.DoNow(e => e.Dispose());
             Expressions.Clear();
             if (tag == null)
             {
@@ -251,6 +252,7 @@ namespace TelvaRia.Core.ViewModels.Tags
 
         private void OnGoBack()
         {
+            Expressions.DoNow(e => e.Dispose());
             Expressions.Clear();
             Expressions.Add(GetInitialExpression());
         }
