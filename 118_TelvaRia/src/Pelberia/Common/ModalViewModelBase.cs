@@ -28,7 +28,7 @@ public abstract class ModalViewModelBase<TResult> : RoutableViewModelBase, IModa
     {
         Header = header;
 
-        YesCommand = ReactiveCommand.Create(OnYes, CanExecuteYes());
+        YesCommand = ReactiveCommand.CreateFromTask(OnYes, CanExecuteYes());
         NoCommand = ReactiveCommand.Create(OnNo, CanExecuteNo());
         CancelCommand = ReactiveCommand.Create(OnCancel, CanExecuteCancel());
         CloseCommand = ReactiveCommand.Create(OnClose, CanExecuteClose());
