@@ -107,19 +107,19 @@ namespace Pelberia.Controls.HeatMap.Contracts
         }
 
         /// <summary>
-        /// Accepts "x,y" or "x,y,w,h" with commas or semicolons; parsing uses the current culture,
+        /// Accepts "x,y" or "x,y,w,h" with commas or semicolons; parsing uses the invariant culture,
         /// and more than two but fewer than four parts throws.
         /// </summary>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             var parts = (value as string).Split(new[] { ',', ';'});
             var logicalRect = new LogicalRect();
-            logicalRect.X = Double.Parse(parts[0]);
-            logicalRect.Y = Double.Parse(parts[1]);
+            logicalRect.X = Double.Parse(parts[0], CultureInfo.InvariantCulture);
+            logicalRect.Y = Double.Parse(parts[1], CultureInfo.InvariantCulture);
             if (parts.Length > 2)
             {
-                logicalRect.Width = Double.Parse(parts[2]);
-                logicalRect.Height = Double.Parse(parts[3]);
+                logicalRect.Width = Double.Parse(parts[2], CultureInfo.InvariantCulture);
+                logicalRect.Height = Double.Parse(parts[3], CultureInfo.InvariantCulture);
             }
             return logicalRect;
         }
