@@ -123,7 +123,8 @@ namespace Pelberia.Controls.HeatMap.Specialized.MultiGame.Model
 
         /// <summary>
         /// A running count over FGAttempts in list order, up to and including this shot, so the
-        /// order of Shots defines "at shot". Attempts flagged bShootingFoul are skipped.
+        /// order of Shots defines "at shot". Entries flagged bShootingFoul, or with no field-goal
+        /// attempt, are skipped.
         /// </summary>
         private string GetFGAtShot(HeatMapShot shot)
         {
@@ -135,7 +136,7 @@ namespace Pelberia.Controls.HeatMap.Specialized.MultiGame.Model
             int j = 0;
             foreach (var item in fgAttempts)
             {
-                if (item.iPlayerId == shot.iPlayerId && item.bShootingFoul == false)
+                if (item.iPlayerId == shot.iPlayerId && item.bShootingFoul == false && item.iFGAttempt > 0)
                 {
                     if (item.bShotMade)
                     {
