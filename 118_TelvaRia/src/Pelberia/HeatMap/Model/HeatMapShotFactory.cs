@@ -283,8 +283,8 @@ namespace Pelberia.HeatMap.Model
         }
         public static HeatMapShotPlayer CreateAssistPlayer(Shot shot, uint playerID, global::HeatMap.Model.Entities.Player player, IList<HeatMapShotPlayer> players)
         {
-            // Unlike the player version, a cached player found by ID is returned even when the
-            // entity is null. Null comes back only if neither source has the player.
+            // As in the shot-based player version, a cached player found by ID is returned even
+            // when the entity is null. Null comes back only if neither source has the player.
             if (playerID == 0 && player == null) return null;
 
             var result = players.FirstOrDefault(p => p.iPlayerId == playerID);
@@ -310,12 +310,12 @@ namespace Pelberia.HeatMap.Model
         public static HeatMapShotPlayer CreatePlayer(Shot shot, uint playerID, global::HeatMap.Model.Entities.Player player, IList<HeatMapShotPlayer> players)
         {
             // Returns null when there is neither an ID nor an entity. It also returns null
-            // whenever the entity is null, even if a player with that ID is already cached.
+            // when the entity is null and no player with that ID is already cached.
             if (playerID == 0 && player == null) return null;
             // The cache is searched by the given ID, but a new entry takes its ID from the entity.
             // If the two differ, later lookups by the given ID will not find it.
             var result = players.FirstOrDefault(p => p.iPlayerId == playerID);
-            if (player == null) return null;
+            if (result == null && player == null) return null;
             if (result == null)
             {
                 result = new HeatMapShotPlayer
