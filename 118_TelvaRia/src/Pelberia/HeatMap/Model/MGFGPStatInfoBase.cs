@@ -93,7 +93,7 @@ namespace Pelberia.HeatMap.Model
                 // Misses are derived, not counted, so they always equal FGA minus FGM.
                 FGmiss = FGA - FGM;
 
-                int FTM = Shots.Where(s => s.iFTMade != 0).Count();
+                int FTM = (int)Shots.Sum(s => s.iFTMade);
                 FGP = FGA > 0 ? RoundPercent((double)(FGM / (double)FGA) * 100.0) : 0;
 
                 TotalPoints = (int)Shots.Sum(s => s.iFGMade + s.iFTMade);
