@@ -49,9 +49,9 @@ namespace Pelberia.HeatMap.PivotEx
             this.Field = field;
             this.Operator = predicateOperator;
             this.Value = literalVal;
-            // The hash is built once here, from the constructor's field, value and operator. The
-            // operator name is looked up by the enum's numeric value, so s_operatorNames must stay
-            // in the same order as PredicateOperator.
+            // The hash is built here from the field, value and operator, and rebuilt by GetHashCode
+            // from the current values. The operator name is looked up by the enum's numeric value,
+            // so s_operatorNames must stay in the same order as PredicateOperator.
             m_hashCode = (Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode();
         }
 
@@ -345,6 +345,7 @@ namespace Pelberia.HeatMap.PivotEx
         /// <returns>Hash code value</returns>
         public override int GetHashCode()
         {
+            m_hashCode = (Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode();
             return m_hashCode;
         }
 

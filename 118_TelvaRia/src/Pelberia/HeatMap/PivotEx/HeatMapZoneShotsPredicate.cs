@@ -60,9 +60,9 @@ namespace Pelberia.HeatMap.PivotEx
             Field = field;
             Operator = predicateOperator;
             Value = literalVal;
-            // The hash is computed once from the construction values and is not refreshed by the
-            // Value or Operator setters. s_operatorNames is indexed by the enum's integer value,
-            // so the array must list operators in that numeric order.
+            // The hash is computed here from the construction values, and again by GetHashCode
+            // from the current ones. s_operatorNames is indexed by the enum's integer value, so
+            // the array must list operators in that numeric order.
             m_hashCode = ((Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode());
         }
 
@@ -510,6 +510,7 @@ namespace Pelberia.HeatMap.PivotEx
         /// <returns>An int.</returns>
         public override int GetHashCode()
         {
+            m_hashCode = ((Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode());
             return m_hashCode;
         }
 
