@@ -57,7 +57,21 @@ public class BallHandlersFilter : TeamDependentFilter<BallHandlersFilter, Player
         var facets = players.Select(player => new BallHandlerFilterFacet(this, player, ValuePredicate))
                             .ToList();
 
-        // Replaces every facet, so earlier selections are lost whatever preserveSelection says.
+        // Replaces every facet; with preserveSelection, selections and flags of matching players
+        // carry over.
+        if (preserveSelection)
+        {
+            var oldFacets = _allFacets.OfType<BallHandlerFilterFacet>().ToList();
+            foreach (var facet in facets)
+            {
+                var oldFacet = oldFacets.FirstOrDefault(f => Equals(f.Model.Id, facet.Model.Id));
+                if (oldFacet != null)
+                {
+                    CopyFacetProperties(oldFacet, facet);
+                }
+            }
+        }
+
         _allFacets.Clear();
         _allFacets.AddRange(facets);
         RefreshState();

@@ -37,8 +37,21 @@ namespace TelvaRia.Model.DataFilters.Lineup
             // final before facets are built.
             var facets = players.Select(player => new LineupFilterFacet(this, player, ValuePredicate)).ToList();            
 
-            // Replaces every facet; preserveSelection is ignored, so selections are lost until
-            // LoadSelection runs again.
+            // Replaces every facet; with preserveSelection, selections and court flags of matching
+            // players carry over.
+            if (preserveSelection)
+            {
+                var oldFacets = _allFacets.OfType<LineupFilterFacet>().ToList();
+                foreach (var facet in facets)
+                {
+                    var oldFacet = oldFacets.FirstOrDefault(f => Equals(f.Model.Id, facet.Model.Id));
+                    if (oldFacet != null)
+                    {
+                        CopyFacetProperties(oldFacet, facet);
+                    }
+                }
+            }
+
             _allFacets.Clear();
             _allFacets.AddRange(facets);
             RefreshState();
