@@ -168,7 +168,7 @@ public class DataFilterStringExpression : System.Object, IDataFilterExpression
             // instead of becoming "in []".
             case 0:
                 return string.Empty;
-            case 1:
+            case 1 when compareOption != CompareOptions.All:
                 // A single value uses the scalar form, so In with one value gives "game eq 3".
                 return Build(keyword, values[0], compareOption);
             default:
