@@ -127,8 +127,7 @@ namespace TelvaRia.Model.DataFilters.Lineup
         }        
                 
         /// <summary>
-        /// Facets are compared by last name only, so two players sharing a last name count as the
-        /// same model.
+        /// Facets are ordered by last name.
         /// </summary>
         private static EntityComparer<TelvaRia.Model.Games.Player> GetModelComparer()
         {
