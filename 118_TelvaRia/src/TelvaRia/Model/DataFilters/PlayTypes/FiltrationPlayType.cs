@@ -1030,19 +1030,19 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
         [Display("Post-Up > Left Block > Post Pin > No Dribble Move")]
         PostUpLeftBlockPostPinNoDribble,
 
-        [Display("Post-Up > Left Block > Post Pin > Dribble Move > To Basket")]
+        [Display("Post-Up > Left Block > Post Pin > No Dribble Move > To Basket")]
         PostUpLeftBlockPostPinNoDribbleToBasket,
 
-        [Display("Post-Up > Left Block > Post Pin > Dribble Move > To Drop Step")]
+        [Display("Post-Up > Left Block > Post Pin > No Dribble Move > To Drop Step")]
         PostUpLeftBlockPostPinNoDribbleToDropStep,
 
-        [Display("Post-Up > Left Block > Post Pin > Dribble Move > To Hook")]
+        [Display("Post-Up > Left Block > Post Pin > No Dribble Move > To Hook")]
         PostUpLeftBlockPostPinNoDribbleToHook,
 
-        [Display("Post-Up > Left Block > Post Pin > Dribble Move > To Jumper")]
+        [Display("Post-Up > Left Block > Post Pin > No Dribble Move > To Jumper")]
         PostUpLeftBlockPostPinNoDribbleToJumper,
 
-        [Display("Post-Up > Left Block > Post Pin > Dribble Move > To Up and Under")]
+        [Display("Post-Up > Left Block > Post Pin > No Dribble Move > To Up and Under")]
         PostUpLeftBlockPostPinNoDribbleToUpandUnder,
 
         [Display("Post-Up > Right Block")]
@@ -1162,19 +1162,19 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
         [Display("Post-Up > Right Block > Post Pin > No Dribble Move")]
         PostUpRightBlockPostPinNoDribble,
 
-        [Display("Post-Up > Right Block > Post Pin > Dribble Move > To Basket")]
+        [Display("Post-Up > Right Block > Post Pin > No Dribble Move > To Basket")]
         PostUpRightBlockPostPinNoDribbleToBasket,
 
-        [Display("Post-Up > Right Block > Post Pin > Dribble Move > To Drop Step")]
+        [Display("Post-Up > Right Block > Post Pin > No Dribble Move > To Drop Step")]
         PostUpRightBlockPostPinNoDribbleToDropStep,
 
-        [Display("Post-Up > Right Block > Post Pin > Dribble Move > To Hook")]
+        [Display("Post-Up > Right Block > Post Pin > No Dribble Move > To Hook")]
         PostUpRightBlockPostPinNoDribbleToHook,
 
-        [Display("Post-Up > Right Block > Post Pin > Dribble Move > To Jumper")]
+        [Display("Post-Up > Right Block > Post Pin > No Dribble Move > To Jumper")]
         PostUpRightBlockPostPinNoDribbleToJumper,
 
-        [Display("Post-Up > Right Block > Post Pin > Dribble Move > To Up and Under")]
+        [Display("Post-Up > Right Block > Post Pin > No Dribble Move > To Up and Under")]
         PostUpRightBlockPostPinNoDribbleToUpandUnder,
 
         /// <summary>
@@ -1300,7 +1300,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
         [Display("Post-Up > Flash Middle > Post Pin > Dribble Move/To Hook")]
         PostUpFlashMiddlePostPinDribbleToHook,
 
-        [Display("Post-Up > Flash Block > Post Pin > Dribble Move > To Jumper")]
+        [Display("Post-Up > Flash Middle > Post Pin > Dribble Move > To Jumper")]
         PostUpFlashMiddlePostPinDribbleToJumper,
 
         [Display("Post-Up > Flash Middle > Post Pin > Dribble Move > To Up and Under")]
