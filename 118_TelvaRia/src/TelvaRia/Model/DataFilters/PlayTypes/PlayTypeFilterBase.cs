@@ -166,16 +166,10 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
 		protected override void LoadSelection(DataFiltersSelectionState source)
 		{
 			PlayTypesFilterSelectionState savedState = source.PlayTypes;
-			// When overall was saved, the saved ids are not applied, so facet selection is left as
-			// it stands.
-			if (savedState.IsOverallSelected)
-			{
-				IsOverallSelected = true;
-			}
-			else
-			{
-				SelectFrom(savedState.UniqueIds, (DisplayFiltrationPlayType pt) => pt.UniqueId);
-			}
+			// Both the overall choice and the saved ids are applied, so the restored state matches
+			// what was saved.
+			IsOverallSelected = savedState.IsOverallSelected;
+			SelectFrom(savedState.UniqueIds, (DisplayFiltrationPlayType pt) => pt.UniqueId);
 		}
 
 		protected override void TrueSaveSelectionState(DataFiltersSelectionState selectionState)

@@ -184,18 +184,10 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
                 return;
             }
             SelectedFilter = filter;
-            // Group-level overall wins over the sub-filter's overall, which in turn wins over the
-            // individual ids.
-            if ( playTypesWithSubGroupsState.IsGroupOverallSelected )
-            {
-                IsOverallSelected = true;
-                return;
-            }
-            if ( playTypesWithSubGroupsState.IsOverallSelected )
-            {
-                filter.IsOverallSelected = true;
-                return;
-            }
+            // Both overall choices and the saved ids are applied, so the restored state matches
+            // what was saved.
+            IsOverallSelected = playTypesWithSubGroupsState.IsGroupOverallSelected;
+            filter.IsOverallSelected = playTypesWithSubGroupsState.IsOverallSelected;
             filter.SelectFrom( playTypesWithSubGroupsState.UniqueIds, pt => pt.UniqueId );
         }
 
