@@ -175,7 +175,7 @@ namespace TelvaRia.Model.Extensions
         public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan delay,
             IScheduler? scheduler = null)
         {
-            scheduler ??= CurrentThreadScheduler.Instance;
+            scheduler ??= DefaultScheduler.Instance;
 
             // Publish shares one subscription: the first item passes, later items are dropped
             // until the delay elapses, then Repeat re-arms; the outer TakeUntil ends the result
