@@ -92,8 +92,9 @@ namespace TelvaRia.Model.Utilities
                 cts.Cancel();
                 cts.Dispose();
 
-                // The entry's semaphore is not disposed, and the next wait for this consumer
+                // The entry's semaphore is disposed, and the next wait for this consumer
                 // builds a fresh entry.
+                _lockingCollection[key].Semaphore.Dispose();
                 _lockingCollection.Remove(key); 
             }
         }
