@@ -44,11 +44,14 @@ namespace Pelberia.Client.CowboyRemote.Mac
                 // Failures here, such as the process having already exited, are swallowed so
                 // Dispose never throws.
                 _proc.Kill();
-                _proc.Dispose();
             }
             catch
             {
                 // ignored
+            }
+            finally
+            {
+                _proc.Dispose();
             }
         }
         
