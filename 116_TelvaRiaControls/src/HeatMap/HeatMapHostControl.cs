@@ -108,7 +108,7 @@ namespace TelvaRia.Controls.HeatMap
                 layer.Host = this;
             }
 
-            ((Panel)sender).Bind(Panel.BackgroundProperty, new Binding("Background") { Source = this });
+            (sender as Panel)?.Bind(Panel.BackgroundProperty, new Binding("Background") { Source = this });
             // Every layer finishes PrepareInitializeUI before any layer runs InitializeUI.
             PrepareInitializeUI();
             InitializeUI();
