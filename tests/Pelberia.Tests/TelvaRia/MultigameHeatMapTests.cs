@@ -161,6 +161,20 @@ public class MultigameHeatMapTests : IDisposable
         Assert.Null(zones["pg10"].FGPercentDescription);
     }
 
+    // Saved settings whose attempts option is no longer offered take the default attempts option,
+    // and the rest of them is restored.
+    [AvaloniaFact]
+    public void Saved_settings_with_an_attempts_option_no_longer_offered_are_restored()
+    {
+        Locator.Current.GetService<IHeatMapSettingsProvider>()!.SaveSettings(
+            new HeatMapSettings { AttemptsOptionKey = "1, 2, 3, 4+", ShowType = MultiGameShowType.Zones, DisplayNumbers = true });
+
+        var heatMap = Show(new MultiGameHeatMapControl());
+
+        Assert.Equal("1, 2, 5, 10, 11+", heatMap.SelectedAttemptsOption.Key);
+        Assert.Equal((MultiGameShowType.Zones, true), (heatMap.ShowType, heatMap.DisplayNumbers));
+    }
+
     [AvaloniaFact]
     public void Each_court_splits_the_surface_into_twos_and_threes_and_into_the_eleven_sixteen_and_forty_zones()
     {
