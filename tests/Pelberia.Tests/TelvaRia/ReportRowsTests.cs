@@ -4,7 +4,9 @@ using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Data;
 using TelvaRia.Model.DataFilters.Expressions;
+using TelvaRia.Model.Games;
 using TelvaRia.Model.Reporting;
+using EntityId = Pelberia.Baseball.Model.EntityId;
 
 namespace Pelberia.Tests.TelvaRia;
 
@@ -42,5 +44,38 @@ public class ReportRowsTests
         Assert.Equal(new[] { tag }, report.Keys);
         var row = Assert.IsType<TagReportMultiLineViewModel>(Assert.Single(new ReportMultiLineViewModelFactory().CreateRootRows(report)));
         Assert.Equal(new[] { 12d, 5d }, row.Items.Select(r => r.Possessions.Total));
+    }
+
+    // Free throws outside possessions go into the matching row of whichever tag holds it; those
+    // that match no row are added once, to the first tag.
+    [Fact]
+    public async Task Free_throws_outside_possessions_are_counted_once()
+    {
+        CustomReport Row(uint player, int points = 0) => new() { id = new PossessionReportId(1, 1, 5, 0, 2, 0, player, 0, 0, 0, 0, 0, null, null, null), pointsMade = points };
+        var (first, second) = (new TagPlaceholder { Name = "A" }, new TagPlaceholder { Name = "B" });
+        var report = new TaggingReport
+        {
+            [first] = new() { Row(7) },
+            [second] = new() { Row(8) },
+            [new TagPlaceholder { GenerationStageType = ReportGenerationStageType.Post }] = new() { Row(8, 2), Row(9, 1) },
+        };
+
+        await new PostGenerationService(null!, null!, null!).Enrich(report, default);
+
+        Assert.Equal(new uint[] { 7, 9 }, report[first].Select(r => r.id.Playerid));
+        Assert.Equal(2, Assert.Single(report[second]).pointsMade);
+    }
+
+    // A game's shot-type figures are built though one of its rows has no shot type.
+    [Fact]
+    public void Game_shot_types_are_built_past_a_row_without_a_shot_type()
+    {
+        var rows = new[] { 428u, (uint?)null }.Select(shot => new CustomReport { id = new PossessionReportId(1, 1, 5, 0, 2, 9, 0, 0, 0, 0, 0, 0, null, shot, null), possessions = 5 }).ToArray();
+        var (us, them) = (new Team(new EntityId("a", 2), "A", "A", "A", null!, null!, null!), new Team(new EntityId("b", 3), "B", "B", "B", null!, null!, null!));
+        var game = new Game(new EntityId("g", 9), "s", "l", default, new GameTeam(us.Id, "A", null!, null!), null!, new GameTeam(them.Id, "B", null!, null!), default);
+
+        var stats = new BasketballGameStatsFactory().GetGameShotTypesStat(game, us, them, rows, rows);
+
+        Assert.Equal(5, stats.ShotTypeStats!.Jumper.TargetTeamTotal.Possessions);
     }
 }
