@@ -64,6 +64,21 @@ public class StartRulesTests
         Assert.Equal(new uint[] { 3 }, server.Requests[1]);
     }
 
+    // A logout is reported to those who started listening while the user was signed in.
+    [Fact]
+    public async Task LogoutIsReportedToListenersFromTheSignedInTime()
+    {
+        var auth = new AuthenticationService(SavedStatesTests.Make<Pelberia.Common.Security.IAuthenticationService>());
+        auth.SetDataProvider(SavedStatesTests.Make<IDataProvider>((m, _) => m.Name == "GetUserAndSetToken" ? Task.FromResult(new User(new EntityId("u1"), "coach", new EntityId("t1"))) : null));
+        await auth.Login(false);
+        var logouts = 0;
+        using var _ = auth.LoggedOut.Subscribe(_ => logouts++);
+
+        await auth.Logout();
+
+        Assert.Equal(1, logouts);
+    }
+
     // The program's version is read from its build stamp.
     [Fact]
     public void VersionComesFromTheBuildStamp()
