@@ -1,5 +1,6 @@
 using TelvaRia.Data.Services;
 using TelvaRia.Data.Services.Facets.PlayTypes;
+using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.PlayTypes;
 
 namespace Pelberia.Tests.TelvaRia;
@@ -22,5 +23,22 @@ public class PlayTypeTreeTests
         left.IsSelected = true;
 
         Assert.Equal(new[] { FiltrationPlayType.HandOffFromDribbleLeft }, filter.GetSelectedPlayTypes());
+    }
+
+    // A saved selection without the overall choice turns the overall choice off when it is loaded,
+    // so the filter asks for the facets chosen in it.
+    [Fact]
+    public async Task LoadingASelectionWithoutOverallTurnsOverallOff()
+    {
+        var filter = new HandOffFilter();
+        await new PlayTypeFacetsService(new PlayTypeValuesDataProvider(), FiltrationPlayType.HandOff).PopulateFilter(filter);
+        filter.FacetsGroups.ElementAt(0).Single(f => f.Model.Label == "From Dribble").IsSelected = true;
+        var saved = new DataFiltersSelectionState();
+        filter.Save(saved);
+
+        filter.IsOverallSelected = true;
+        filter.Load(saved);
+
+        Assert.False(filter.IsOverallSelected);
     }
 }
