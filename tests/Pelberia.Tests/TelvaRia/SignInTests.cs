@@ -230,6 +230,32 @@ public class SignInTests
         }
     }
 
+    // With saved credentials the login page signs in as it opens, keeping them, and shows the
+    // sign-in under way (Cancel in place of Sign in) until the identity server answers.
+    [AvaloniaFact]
+    public void Saved_credentials_sign_in_as_the_login_page_opens()
+    {
+        var answer = new TaskCompletionSource<global::TelvaRia.Model.User>();
+        var signIns = new List<bool>();
+        var auth = Make<global::TelvaRia.Model.Services.IAuthenticationService>((method, args) =>
+        {
+            if (method.Name != "Login")
+            {
+                return null;
+            }
+            signIns.Add((bool)args![0]!);
+            return answer.Task;
+        });
+
+        using var login = new LoginViewModel(auth, null!);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(new[] { true }, signIns);
+        Assert.True(login.IsLoggingIn);
+        answer.SetResult(null!);
+        Program.Until(() => login.IsLoggingIn ? null : login);
+    }
+
     // Signing in on the login page opens the landing page with its support link.
     [AvaloniaFact]
     public void Signing_in_opens_the_landing_page()
