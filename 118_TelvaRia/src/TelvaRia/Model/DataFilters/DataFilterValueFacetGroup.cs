@@ -368,6 +368,22 @@ namespace TelvaRia.Model.DataFilters
         #endregion Protected virtual methods
 
         #region Protected methods
+        /// <summary>
+        /// Each new facet takes the properties of the current facet whose model has the same key.
+        /// </summary>
+        protected void CopyFacetPropertiesByKey(IEnumerable<ISelectableModel<TValue>> newFacets, Func<TValue, object> keyGetter)
+        {
+            var oldFacets = _allFacets.Cast<ISelectableModel<TValue>>().ToList();
+            foreach (var facet in newFacets)
+            {
+                var oldFacet = oldFacets.FirstOrDefault(f => Equals(keyGetter(f.Model), keyGetter(facet.Model)));
+                if (oldFacet != null)
+                {
+                    CopyFacetProperties(oldFacet, facet);
+                }
+            }
+        }
+
         protected void Init(Func<HeatMapShot, TValue, bool> predicate)
         {
             Init(new FuncValueFilterPredicate<HeatMapShot, TValue>(predicate));

@@ -60,17 +60,7 @@ public class BallHandlersFilter : TeamDependentFilter<BallHandlersFilter, Player
         // Replaces every facet; with preserveSelection, selections and flags of matching players
         // carry over.
         if (preserveSelection)
-        {
-            var oldFacets = _allFacets.OfType<BallHandlerFilterFacet>().ToList();
-            foreach (var facet in facets)
-            {
-                var oldFacet = oldFacets.FirstOrDefault(f => Equals(f.Model.Id, facet.Model.Id));
-                if (oldFacet != null)
-                {
-                    CopyFacetProperties(oldFacet, facet);
-                }
-            }
-        }
+            CopyFacetPropertiesByKey(facets, player => player.Id);
 
         _allFacets.Clear();
         _allFacets.AddRange(facets);

@@ -40,17 +40,7 @@ namespace TelvaRia.Model.DataFilters.Lineup
             // Replaces every facet; with preserveSelection, selections and court flags of matching
             // players carry over.
             if (preserveSelection)
-            {
-                var oldFacets = _allFacets.OfType<LineupFilterFacet>().ToList();
-                foreach (var facet in facets)
-                {
-                    var oldFacet = oldFacets.FirstOrDefault(f => Equals(f.Model.Id, facet.Model.Id));
-                    if (oldFacet != null)
-                    {
-                        CopyFacetProperties(oldFacet, facet);
-                    }
-                }
-            }
+                CopyFacetPropertiesByKey(facets, player => player.Id);
 
             _allFacets.Clear();
             _allFacets.AddRange(facets);
