@@ -37,21 +37,10 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
         // The selection is cleared because it referred to the replaced items.
         ClearSelection(null);
 
-        var binding = new Binding
-        {
-            Converter = _markerOffsetConverter,
-            ConverterParameter = Host.ShapeType
-        };
-
-        // Containers that already exist are bound here, later ones as they are prepared; each gets
-        // the hexagon offset margin for the host's shape and the visibility mirror.
+        // Containers that already exist are bound here, later ones as they are prepared.
         foreach (ZoomHeatMapLayerItem container in GetRealizedContainers().OfType<ZoomHeatMapLayerItem>())
         {
-            var bindingSubscription = container.Bind(MarginProperty, binding);
-            _bindingSubscriptions.Add(bindingSubscription);
-
-            var visibleBinding = BindVisibility(container);
-            _bindingSubscriptions.Add(visibleBinding);
+            BindContainer(container);
         }
     }
 
@@ -59,20 +48,28 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
     {
         base.PrepareContainerForItemOverride(element, item);
 
-        // Containers made after ItemsChanged get the same margin and visibility bindings.
         if (element is ZoomHeatMapLayerItem container)
         {
-            _bindingSubscriptions ??= new CompositeDisposable();
-
-            var binding = new Binding
-            {
-                Converter = _markerOffsetConverter,
-                ConverterParameter = Host.ShapeType
-            };
-
-            _bindingSubscriptions.Add(container.Bind(MarginProperty, binding));
-            _bindingSubscriptions.Add(BindVisibility(container));
+            BindContainer(container);
         }
+    }
+
+    /// <summary>
+    /// Gives the container the hexagon offset margin for the host's shape and the visibility
+    /// mirror.
+    /// </summary>
+    private void BindContainer(ZoomHeatMapLayerItem container)
+    {
+        _bindingSubscriptions ??= new CompositeDisposable();
+
+        var binding = new Binding
+        {
+            Converter = _markerOffsetConverter,
+            ConverterParameter = Host.ShapeType
+        };
+
+        _bindingSubscriptions.Add(container.Bind(MarginProperty, binding));
+        _bindingSubscriptions.Add(BindVisibility(container));
     }
 
     /// <summary>

@@ -18,8 +18,6 @@ namespace Pelberia.HeatMap.PivotEx
         public const string FilterTypeZoneSize = "ZoneSize";
         public const string FilterTypeZoneFGP = "ZoneFGP";
 
-        private int m_hashCode;
-
         /// <summary>
         /// List of the operator names in index order.
         /// </summary>
@@ -49,10 +47,6 @@ namespace Pelberia.HeatMap.PivotEx
             this.Field = field;
             this.Operator = predicateOperator;
             this.Value = literalVal;
-            // The hash is built here from the field, value and operator, and rebuilt by GetHashCode
-            // from the current values. The operator name is looked up by the enum's numeric value,
-            // so s_operatorNames must stay in the same order as PredicateOperator.
-            m_hashCode = (Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode();
         }
 
         /// <summary>
@@ -345,8 +339,10 @@ namespace Pelberia.HeatMap.PivotEx
         /// <returns>Hash code value</returns>
         public override int GetHashCode()
         {
-            m_hashCode = (Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode();
-            return m_hashCode;
+            // Built from the current field, value and operator. The operator name is looked up by
+            // the enum's numeric value, so s_operatorNames must stay in the same order as
+            // PredicateOperator.
+            return (Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode();
         }
 
 

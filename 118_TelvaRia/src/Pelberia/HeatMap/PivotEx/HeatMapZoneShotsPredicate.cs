@@ -41,7 +41,6 @@ namespace Pelberia.HeatMap.PivotEx
 
         #region Fields
 
-        private int m_hashCode;
         /// <summary>
         /// This holds the cached per-shot test. It is null until GetShotFilterFunc first runs.
         /// </summary>
@@ -60,10 +59,6 @@ namespace Pelberia.HeatMap.PivotEx
             Field = field;
             Operator = predicateOperator;
             Value = literalVal;
-            // The hash is computed here from the construction values, and again by GetHashCode
-            // from the current ones. s_operatorNames is indexed by the enum's integer value, so
-            // the array must list operators in that numeric order.
-            m_hashCode = ((Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode());
         }
 
         #endregion Constructors, Initializers
@@ -510,8 +505,9 @@ namespace Pelberia.HeatMap.PivotEx
         /// <returns>An int.</returns>
         public override int GetHashCode()
         {
-            m_hashCode = ((Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode());
-            return m_hashCode;
+            // Computed from the current values. s_operatorNames is indexed by the enum's integer
+            // value, so the array must list operators in that numeric order.
+            return ((Field.ToString() + Value + s_operatorNames[(int)Operator]).GetHashCode());
         }
 
         private static readonly string[] s_operatorNames = new string[]
