@@ -67,7 +67,7 @@ using LanvaLix.Sport;
         /// <summary>
         /// In summer league 2024 we started grabbing flybys after SA. 
         /// This is a bonus event we don't want to count against defense
-        /// so we added this flag to indicate an odd foul event. (see aop-8490)
+        /// so we added this flag to indicate an odd foul event.
         /// </summary>
         public string FoulAfterEndingEvent { get; set; }
 
