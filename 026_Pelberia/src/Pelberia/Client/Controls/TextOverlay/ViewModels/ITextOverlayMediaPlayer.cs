@@ -6,7 +6,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels;
 /// Defines the interface for media player functionality needed by the text overlay system.
 /// </summary>
 /// <remarks>
-/// SR-1401-TASK-027: Added PlaybackRate for rate property support in TextOverlay rate system.
+/// PlaybackRate is there for rate property support in the TextOverlay rate system.
 /// </remarks>
 public interface ITextOverlayMediaPlayer
 {

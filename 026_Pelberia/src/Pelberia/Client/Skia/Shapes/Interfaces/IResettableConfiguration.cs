@@ -3,7 +3,7 @@ using Pelberia.Client.Skia.Shapes.Interfaces;
 namespace Pelberia.Client.Skia.Shapes.Interfaces;
 
 /// <summary>
-/// Opt-in replay hook (SR-1369 US-1350): scoped by the concrete type of
+/// Opt-in replay hook: scoped by the concrete type of
 /// <c>shapes</c> — <c>TextShape</c> and <c>LineArrowShape</c> reset in place;
 /// other implementers may no-op until supported. Callers should target
 /// <c>TextShape</c> or <c>LineArrowShape</c> unless another type opts in explicitly.

@@ -1,7 +1,7 @@
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Enums;
 
 /// <summary>
-/// Identifies the two pinned text boxes on a Title Slide (US-1369).
+/// Identifies the two pinned text boxes on a Title Slide.
 /// Values must match <c>TitleSlideTextBoxRole</c> in Client.Shared.
 /// </summary>
 public enum TitleSlideTextRole
