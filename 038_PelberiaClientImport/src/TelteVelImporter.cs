@@ -88,7 +88,7 @@ namespace Pelberia.Client.Import
                 throw new ArgumentNullException(nameof(pkgPath));
             }
 
-            // update to exact case sensitive comparison fixing the bug SYN-2340
+            // exact case sensitive comparison
             if (pkgPath.EndsWith(TelteVelConstants.FileExtensions.Package) && Directory.Exists(pkgPath))
             {
                 var dirInfo = new DirectoryInfo(Path.Combine(pkgPath, TelteVelConstants.Folders.VideoContent));
@@ -202,14 +202,14 @@ namespace Pelberia.Client.Import
                 throw new ArgumentNullException(nameof(pkgPath));
             }
 
-            // update to exact case sensitive comparison fixing the bug SYN-2340
+            // exact case sensitive comparison
             var isMetadataFile = pkgPath.EndsWith(TelteVelConstants.FileExtensions.Metadata) ? File.Exists(pkgPath) : false;
             if (isMetadataFile)
             {
                 return pkgPath;
             }
 
-            // update to exact case sensitive comparison fixing the bug SYN-2340
+            // exact case sensitive comparison
             var isPackage = pkgPath.EndsWith(TelteVelConstants.FileExtensions.Package) ? Directory.Exists(pkgPath) : false;
             if (isPackage == false)
             {
@@ -220,7 +220,7 @@ namespace Pelberia.Client.Import
             // Strips the extension, e.g. "Match.pkg" gives "Match".
             var packageName = info.Name.Substring(0, info.Name.Length - info.Extension.Length);
 
-            // SYN-2325 package can be renamed, however internal metadata is still the same from the original naming. 
+            // package can be renamed, however internal metadata is still the same from the original naming. 
             // as workaround - detect the only one metadata file inside package.
             var pkgMetadataFileInfo = (from f in info.GetFiles()
                                        where String.Compare(f.Name, packageName + "." + TelteVelConstants.FileExtensions.Metadata, StringComparison.InvariantCultureIgnoreCase) == 0
