@@ -15,7 +15,7 @@ namespace Pelberia.Editor.View.Infrastructure.Behaviors
             if (e.Key == Key.A && control is GridView gridView && !gridView.IsEditing &&
                 e.KeyModifiers.ToModifiers().HasPlatformCmd())
             {
-                // SYW-8883 Do not do select all if some other child control handles it, e.g. TextBox
+                // Do not do select all if some other child control handles it, e.g. TextBox
                 return true;
             }
 
