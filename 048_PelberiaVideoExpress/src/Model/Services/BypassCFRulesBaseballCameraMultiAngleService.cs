@@ -122,7 +122,6 @@ namespace Pelberia.VideoExpress.Model.Services
             return result;
         }
 
-        // #6358, #6340
         public override IEnumerable<int> GetExpectedOrder(int order, IReadOnlyList<int?> angleIds)
         {
             if(angleIds == null)

@@ -106,13 +106,13 @@ namespace Pelberia.VideoExpress.Model.Services
         public bool IsUploadComplete(GameAnglesModel gameAngles, int angleId)
         {
             // AWRE files never count toward upload progress.
-            var files = gameAngles.GetFiles(angleId).Where(f => f.IsAWRE == false); // #7316
+            var files = gameAngles.GetFiles(angleId).Where(f => f.IsAWRE == false);
             
             // Team 0 is passed to ask about general access. Without it, only the user's own team's
             // files are counted.
             if (!CanViewAngle(angleId, 0))
             {
-                files = files.Where(f => _userService.Credential?.CustomerTeamID == f.TeamId).ToArray(); // #6450 hide others teams HD
+                files = files.Where(f => _userService.Credential?.CustomerTeamID == f.TeamId).ToArray(); // hide others teams HD
             }
             
             // An angle with no countable files is not complete.
@@ -126,11 +126,11 @@ namespace Pelberia.VideoExpress.Model.Services
 
         public bool IsUploadIncomplete(GameAnglesModel gameAngles, int angleId)
         {
-            var files = gameAngles.GetFiles(angleId).Where(f => f.IsAWRE == false); // #7316
+            var files = gameAngles.GetFiles(angleId).Where(f => f.IsAWRE == false);
             
             if (!CanViewAngle(angleId, 0))
             {
-                files = files.Where(f => _userService.Credential?.CustomerTeamID == f.TeamId).ToArray(); // #6450 hide others teams HD
+                files = files.Where(f => _userService.Credential?.CustomerTeamID == f.TeamId).ToArray(); // hide others teams HD
             }
             
             if (files.Any(f => f.Percent < 100 && !f.IsAWRE))
@@ -147,7 +147,7 @@ namespace Pelberia.VideoExpress.Model.Services
             
             if (!CanViewAngle(angleId, 0))
             {
-                files = files.Where(f => _userService.Credential?.CustomerTeamID == f.TeamId).ToArray(); // #6450 hide others teams HD
+                files = files.Where(f => _userService.Credential?.CustomerTeamID == f.TeamId).ToArray(); // hide others teams HD
             }
             
             if (files.Any())
