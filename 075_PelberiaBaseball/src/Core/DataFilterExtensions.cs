@@ -31,7 +31,6 @@ namespace Pelberia.Baseball.Core
             return Localization.MeasureVelocity.Equals(MeasureVelocity.KPH) ? dataFilter.SummaryWithVelocityConverted() : dataFilter.Summary;
         }
 
-        // dev-14824
         public static string GetPdfFilterSummary(this DataFilter dataFilter)
         {
             return Localization.MeasureVelocity.Equals(MeasureVelocity.KPH) ? dataFilter.PdfSummaryWithVelocityConverted() : dataFilter.GetPdfSummary();

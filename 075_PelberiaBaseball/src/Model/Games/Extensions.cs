@@ -70,7 +70,7 @@ static partial class Extensions
         if (!game.Owner.IsEmpty || game.AggregateRootType == AggregateRootType.PracticeSession || user.Scopes.Contains("trackman:full"))
             return true;
 
-        // community trackman access: dev-11068 last modified: dev-12180, dev-13673
+        // community trackman access
         #region Own team's games
         if (user.Scopes.Contains("trackman:own-team"))
         {
@@ -150,7 +150,6 @@ static partial class Extensions
         return user.Scopes.Contains("Client_App_Data_File_Export_Single_Game") || user.Scopes.Contains("Client_App_Data_File_Export_Multi_Game_Single_Game");
     }
 
-    // dev-12820
     public static bool CanExportPitchComOwnData(this User? user, string? userTeamId = null)
     {
         if (user is null) return false;
