@@ -470,7 +470,7 @@ namespace Pelberia.Baseball.Data
 
             if (lastRealEvent.EventType == EventType.Pickoff && lastRealEvent.PickoffAttempt != null)
             {
-                // SYN-109536 Multiple Pickoff Plays at The Same Base
+                // Multiple Pickoff Plays at The Same Base
                 BaseballEventEntity implicitPickOffAttemptBeforePickOffOutOrError = null;
                 // When the final pickoff is an out or an error rather than an attempt, the entity
                 // directly before it is checked. If that entity is a pickoff attempt, it is also
