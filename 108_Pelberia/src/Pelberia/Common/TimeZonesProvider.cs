@@ -42,7 +42,6 @@ namespace Pelberia.Common
         {
             // Server, UI, and Email notifications may send us a time zone name that is a 3 letter string
             // Time zone names: https://en.wikipedia.org/wiki/List_of_3-letter_time_zone_abbreviations
-            // This is a partially resolution to: DASH-10096
             if (string.IsNullOrEmpty(key)) return null;
             // Only these abbreviations are mapped; any other short name falls through to lookup by
             // ID and usually gives null.
