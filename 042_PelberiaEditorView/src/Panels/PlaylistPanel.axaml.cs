@@ -83,7 +83,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         // The further columns' cells, as the left-out markup draws them: a trimmed text of the row's
         // value (the time columns through the duration converters of Playlist.Panel.axaml, In and Out
         // Point as PlaylistPanel.axaml's InPointTemplate and OutPointTemplate, the text overlay as
-        // PlaylistPanel.2.axaml's), and text boxes to edit them, read-only where the row says so.
+        // PlaylistPanel.UserControlVersion.axaml's), and text boxes to edit them, read-only where the row says so.
         var durationWithZeros = new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DefaultValue = Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter.DefaultValueType.Zeros };
         var duration = new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DefaultValue = Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter.DefaultValueType.Empty };
         // The chat cell is the clip's new-message button (its compose flyout) and last message, with

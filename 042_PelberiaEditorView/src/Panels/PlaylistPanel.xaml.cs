@@ -127,7 +127,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         };
     }
 
-    // The row group's expander button (PlaylistPanel.3.axaml's DataGridRowGroupExpanderButtonTheme):
+    // The row group's expander button (PlaylistPanel.PanelBaseVersion.axaml's DataGridRowGroupExpanderButtonTheme):
     // the chevron and the group's header.
     private static Control BuildToggleButtonTemplate() => new Grid
     {
