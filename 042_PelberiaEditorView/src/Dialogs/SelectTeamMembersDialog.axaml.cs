@@ -23,7 +23,7 @@ public partial class SelectTeamMembersDialog : DialogBase
 
     /// <summary>
     /// The markup holds the dialog's styles; its content, resources and the rest of its styles are
-    /// built in code (SelectTeamMembersDialog.2.axaml.cs).
+    /// built in code (SelectTeamMembersDialog.Layout.axaml.cs).
     /// </summary>
     private void InitializeComponent()
     {
