@@ -464,8 +464,8 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 	}
 
 	// The cell templates the resources name, over the cell builders of the other partial files:
-	// the name cell (CustomerEditsPanel.2), the title editor and the offline status
-	// (CustomerEditsPanel.3).
+	// the name cell (CustomerEditsPanel.NameCell), the title editor and the offline status
+	// (CustomerEditsPanel.TitleAndOfflineStatus).
 	private DataTemplate BuildTitleCellTemplate(IServiceProvider? _) =>
 		CodeDataTemplate.Of<CustomerEditRowViewModel>(BuildEditNameCell);
 
