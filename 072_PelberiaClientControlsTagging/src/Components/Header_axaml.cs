@@ -14,7 +14,7 @@ namespace Pelberia.Client.Controls.Tagging.Components {
 
     public partial class Header : UserControl {
 
-        // The factories Header.2.axaml.cs registers and uses, over the resources below.
+        // The factories Header.Layout.axaml.cs registers and uses, over the resources below.
         private static object? BuildMatchingEnumToBoolConverter(IServiceProvider? _) => HeaderResources.CreateMatchingEnumToBoolConverter();
         private static object? BuildSkiaColorToBrushConverter(IServiceProvider? _) => HeaderResources.CreateSkiaColorToBrushConverter();
         private static object? BuildUInt16ToBorderThicknessPreviewConverter(IServiceProvider? _) => HeaderResources.CreateBorderThicknessPreviewConverter();
