@@ -1,36 +1,45 @@
 using Avalonia;
-using Avalonia.Collections;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
-using Pelberia.Baseball.Core.UIModel;
+using System;
+using System.Linq;
 
-namespace Pelberia.Baseball.Controls.HeatMap;
-
-// SprayChartControlBase<TPitch, TPitchGroup> (area selection, zoom and the presenter) stands in SprayChartControlBase.cs.
-
-/// <summary>
-/// A control that displays all pitches and shows heat maps of the position of the pitches in the strike zone
-/// Selection of pitch groups and area are allowed
-/// </summary>
-public class PracticeSprayChartControl : SprayChartControlBase<IPracticeAtBatEventEx, HMPracticePitchGroup>
+namespace Pelberia.Baseball.Controls.HeatMap
 {
-    /// <summary>
-    /// Restores the selection by selecting the pitches and the area.
-    /// SelectedItems is updated.
-    /// </summary>
-    /// <param name="pitches"></param>
-    /// <param name="rect"></param>
-    public void RestoreSelection(IPracticeAtBatEventEx[] pitches, Rect rect)
-    {
-        // Before the template is applied this does nothing, and the selection is lost.
-        _sprayPresenter?.RestoreSelection(pitches, rect);
-    }
+    using Zones;
+    using Core.UIModel;
 
-    protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
+    public class SprayChartControl : SprayChartControlBase<IAtBatEventEx, HMPitchGroup>
     {
-        // Set before base.OnApplyTemplate so base handling already sees the presenter; Get throws
-        // if the template has no part named "sprayPresenter".
-        _sprayPresenter = e.NameScope.Get<PracticeSprayChartPitchesPresenter>("sprayPresenter");
-        base.OnApplyTemplate(e);
+        public void RestoreSelection(IAtBatEventEx[] pitches, Rect rect)
+        {
+            // Does nothing until the template has supplied the presenter.
+            _sprayPresenter?.RestoreSelection(pitches, rect);
+        }
+
+        public event EventHandler<PitchSelectionEventArgs>? ZoneSelectionChanged;
+
+        public PitchesPresenterBase<IAtBatEventEx, HMPitchGroup>? SprayChartPitchesPresenter => _sprayPresenter;
+
+        protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
+        {
+            // The presenter is fetched before the base call, so it is already set for any base
+            // template logic that needs it.
+            _sprayPresenter = e.NameScope.Get<PitchesPresenterBase<IAtBatEventEx, HMPitchGroup>>("sprayPresenter");
+            base.OnApplyTemplate(e);
+
+            FieldZonesControl fieldZones = e.NameScope.Get<FieldZonesControl>("fieldZones");
+            fieldZones.SelectionChanged += OnFieldZonesSelectionChanged;
+        }
+
+        private void OnFieldZonesSelectionChanged(object? sender, FieldZoneSelectionChangedEventArgs e)
+        {
+            // Zone selections are cast to PitchGroup, so each selected item must be one, or the
+            // cast throws.
+            ZoneSelectionChanged?.Invoke(this, new PitchSelectionEventArgs(e.OldSelection.Cast<PitchGroup>().ToArray(), e.NewSelection.Cast<PitchGroup>().ToArray()));
+
+            // Raised after the zone event so listeners learn the pitch selection changed too.
+            NotifyPitchSelectionChanged(null);
+        }
     }
 }
