@@ -791,7 +791,7 @@ public static partial class Converters
 	public static IValueConverter FlagSubExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneraL.BipType, bool>(v => v == ThrowingRowGeneraL.BipType.AllFlyBalls || v == ThrowingRowGeneraL.BipType.AllBunts);
 	public static IValueConverter TextBoldOrNormalThrowing { get; } = new FuncValueConverter<ThrowingReportResult, global::Avalonia.Media.FontWeight>(r => r.MyResultType == MajorRowAndSubRow.Total ? global::Avalonia.Media.FontWeight.Bold : global::Avalonia.Media.FontWeight.Normal);
 
-	// BaserunningReportRowName stands in Converters.5.cs: the views bind it to Model.BaserunningReportRow.
+	// BaserunningReportRowName stands in Converters.DataPanelRows.cs: the views bind it to Model.BaserunningReportRow.
 
 	public static IValueConverter BuntAttemptsRowName { get; } = new FuncValueConverter<BuntAttemptsReport.PlayType, string>(v => v == BuntAttemptsReport.PlayType.Attempts ? BaserunningReportAttempts : v == BuntAttemptsReport.PlayType.Out ? BaserunningReportOut : v == BuntAttemptsReport.PlayType.Safe ? BaserunningReportSafe : string.Empty);
 	public static IValueConverter BuntAttemptsRowTab { get; } = new FuncValueConverter<BuntAttemptsReport.PlayType, string>(v => v == BuntAttemptsReport.PlayType.Out ? BaserunningReportSwing : v == BuntAttemptsReport.PlayType.Safe ? BaserunningReportSquare : string.Empty);
@@ -1147,7 +1147,7 @@ public static partial class Converters
 
 	public static IValueConverter OpacityPitchEventByNoVideoAssetIdInEditorMode { get; } = new FuncValueConverter<bool, double>(hasVideo => hasVideo ? 1.0 : 0.5);
 
-	// OpacityByNoVideoAssetIdInEditorMode (dims a row without a video asset in editor mode) stands in Converters.8.cs: the views bind it to Model.Assets.
+	// OpacityByNoVideoAssetIdInEditorMode (dims a row without a video asset in editor mode) stands in Converters.GameDisplay.cs: the views bind it to Model.Assets.
 
 	public static IValueConverter NumberOfAnglesMargin { get; } = new FuncValueConverter<int, Thickness>(d => d == 0 ? new Thickness(2.5, 0, 0, 0) : new Thickness());
 
