@@ -4,10 +4,16 @@ using System.Threading.Tasks;
 namespace TelvaRia.Data.Services.Performance
 {
     /// <summary>
-    /// Wraps an async load, returns its result unchanged and records how long it took.
+    /// Counter of execution time.
     /// </summary>
+    /// <typeparam name="TResult">The type of factory method result.</typeparam>
+
     public interface IPerformanceCounterBase<TResult>
     {
+        /// <summary>
+        /// Takes a task factory rather than a started task, so the work can begin inside the
+        /// measured call.
+        /// </summary>
         Task<TResult> ExecuteAndMeasure(Func<Task<TResult>> callback);
     }
 }
