@@ -1,12 +1,9 @@
 namespace TelvaRia.App.Services.CrossInstance;
 
 /// <summary>
-/// Sends launch arguments from a secondary instance to the main one.
+/// Sending side of the pipe a second launch uses to pass its arguments on.
 /// </summary>
 public interface IPipeClient
 {
-    /// <summary>
-    /// The launch context arguments to be sent and used to select a game.
-    /// </summary>
     void SendMessage(string[] contextLaunchArgs);
 }

@@ -1,12 +1,9 @@
-using System;
+namespace TelvaRia.App.Services.CrossInstance;
 
-namespace TelvaRia.App.Services.CrossInstance
+/// <summary>
+/// Receiving side of the pipe, kept open by the main instance and released on dispose.
+/// </summary>
+public interface IPipeServer : IDisposable
 {
-    /// <summary>
-    /// Listens for messages from other instances; Dispose stops listening.
-    /// </summary>
-    public interface IPipeServer : IDisposable
-    {
-        void InitializePipeServer();
-    }
+    void InitializePipeServer();
 }
