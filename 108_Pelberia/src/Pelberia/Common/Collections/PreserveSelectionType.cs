@@ -3,25 +3,27 @@ using System;
 namespace Pelberia.Common.Collections
 {
     /// <summary>
-    /// The values are flags and can be combined. ResetBeforeLoad | SetAfterLoad clears the
-    /// selection during the load and restores it afterward.
+    /// Type of preserving when selection should be restored after loading collection.
     /// </summary>
     [Flags]
     public enum PreserveSelectionType
     {
-        /// <summary>
-        /// The selection will not be touched by the load.
-        /// </summary>
-        None = 0b_0000,
+        None = 0,
 
         /// <summary>
-        /// The selection will be setted to the default value/null before load.
+        /// Selection should be reset (to default) before new collection is loading
         /// </summary>
-        ResetBeforeLoad = 0b_0001,
+        ResetBeforeLoad = 1 << 0,
 
         /// <summary>
-        /// The selection will be preserved, the current selected value will be the same after load.
+        /// Selection should be set after collection was loaded    
         /// </summary>
-        SetAfterLoad = 0b_0010
+        SetAfterLoad = 1 << 1,
+
+        /// <summary>
+        /// Selection should be reset before new collection is loading and 
+        /// should be set after collection was loaded
+        /// </summary>
+        ResetAndSetAfterLoad = ResetBeforeLoad | SetAfterLoad
     }
 }
