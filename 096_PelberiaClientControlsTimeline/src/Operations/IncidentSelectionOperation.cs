@@ -1,93 +1,105 @@
-using SkiaSharp;
 using Pelberia.Client.Controls.Operations;
 using Pelberia.Client.Skia.Interfaces;
-using Pelberia.Client.Skia.Operations;
+using SkiaSharp;
 using System;
+using System.Reactive.Disposables;
+using Pelberia.Client.Skia.Layout;
 
 namespace Pelberia.Client.Controls.Timeline.Operations;
 
-internal partial class IncidentSelectionOperation : IOperation
+partial class IncidentSelectionOperation : IOperation
 {
-	public bool SupportsRightClick => false;
+    public bool SupportsRightClick => false;
 
-	public void Dispose()
-	{
-		_autoScroller?.Dispose();
-		_scrollChangesSubscription?.Dispose();
-		_selectablesUpdater?.Dispose();
-	}
+    #region IDisposable implementation
 
-	public void MouseMove(MouseEventData eventData)
-	{
-		Process(RectangularSelectionEvent.MouseMove, eventData.Location);
+    public void Dispose()
+    {
+        _autoScroller?.Dispose();
+        _scrollChangesSubscription?.Dispose();
+        _selectablesUpdater?.Dispose();
+    }
 
-		// Runs after processing so scrolling is steered by the location just recorded.
-		_autoScroller.TryScrollTowards(LastMouseLocation);
-	}
+    #endregion
 
-	public void MouseDown(MouseEventData eventData)
-	{
-		Process(RectangularSelectionEvent.MouseDown, eventData.Location);
-	}
+    #region Implementation of IMouseInteractive
 
-	public void MouseUp(MouseEventData eventData)
-	{
-		Process(RectangularSelectionEvent.MouseUp, eventData.Location);
-	}
+    public void MouseMove(MouseEventData eventData)
+    {
+        // Process runs first so LastMouseLocation is current before the auto-scroller reads it.
+        Process(RectangularSelectionEvent.MouseMove, eventData.Location);
+        _autoScroller!.TryScrollTowards(LastMouseLocation);
+    }
 
-	public void Cancel()
-	{
-	}
+    public void MouseDown(MouseEventData eventData)
+    {
+        Process(RectangularSelectionEvent.MouseDown, eventData.Location);
+    }
 
-	private void Process(RectangularSelectionEvent selectionEvent, SKPoint mouseLocation)
-	{
-		// After a finish, late mouse or scroll events are dropped so the selection stays
-		// completed.
-		if (IsFinished)
-			return;
+    public void MouseUp(MouseEventData eventData)
+    {
+        Process(RectangularSelectionEvent.MouseUp, eventData.Location);
+    }
 
-		// Stored before processing so auto-scroll and scroll-driven replays use the newest cursor
-		// position.
-		LastMouseLocation = mouseLocation;
+    public void Cancel()
+    {
+    }
 
-		var scrollOffset = _autoScroller.ScrollableContext.ToScrollOffset();
+    #endregion
 
-		var (selection, command) = RectangularSelectionProcessor.ProcessEvent(Selection, selectionEvent, mouseLocation, scrollOffset);
-		Selection = selection;
+    #region Private Methods
 
-		HandleCommand(command, RectangularSelectionProcessor.ToSelectionData(Selection), scrollOffset);
-	}
+    /// <summary>
+    /// Every event is ignored once the selection has finished, including late scroll notifications.
+    /// </summary>
+    void Process(RectangularSelectionEvent selectionEvent, SKPoint mouseLocation)
+    {
+        if (IsFinished)
+            return;
 
-	private void HandleCommand(RectangularSelectionCommand command, SelectionData selectionData, ScrollOffset scrollOffset)
-	{
-		switch (command)
-		{
-			case RectangularSelectionCommand.Update:
-				_rectangularSelection.Selection = selectionData;
-				_selectablesUpdater.Update(selectionData.GetSelectionArea(scrollOffset), false);
-				break;
-			case RectangularSelectionCommand.UpdateAndFinish:
-				_rectangularSelection.Selection = selectionData;
-				_selectablesUpdater.Update(selectionData.GetSelectionArea(scrollOffset), true);
-				_autoScroller.Finish();
-				// Stops scroll notifications once finished, so no further ContextScroll events
-				// feed a completed selection.
-				_scrollChangesSubscription.Dispose();
-				IsFinished = true;
-				break;
-			case RectangularSelectionCommand.None:
-				break;
-			default:
-				throw new ArgumentOutOfRangeException();
-		}
-	}
+        LastMouseLocation = mouseLocation;
+        // The offset is read once so the processor and the selection area use the same scroll
+        // position.
+        var scrollOffset = _autoScroller!.ScrollableContext.ToScrollOffset();
+        (Selection, RectangularSelectionCommand command) = RectangularSelectionProcessor.ProcessEvent(Selection, selectionEvent, mouseLocation, scrollOffset);
 
-	/// <summary>
-	/// Scrolling moves content under a still cursor, so the last mouse location is replayed to keep
-	/// the selection rectangle matching the content.
-	/// </summary>
-	private void ContextScrollChanges_Next((double OffsetX, double OffsetY) _)
-	{
-		Process(RectangularSelectionEvent.ContextScroll, LastMouseLocation);
-	}
+        HandleCommand(command, RectangularSelectionProcessor.ToSelectionData(Selection), scrollOffset);
+    }
+
+    void HandleCommand(RectangularSelectionCommand command, SelectionData selectionData, ScrollOffset scrollOffset)
+    {
+        switch (command)
+        {
+            case RectangularSelectionCommand.Update:
+                _rectangularSelection.Selection = selectionData;
+                _selectablesUpdater!.Update(selectionData.GetSelectionArea(scrollOffset), isFinalUpdate: false);
+                break;
+            case RectangularSelectionCommand.UpdateAndFinish:
+                _rectangularSelection.Selection = selectionData;
+                _selectablesUpdater!.Update(selectionData.GetSelectionArea(scrollOffset), isFinalUpdate: true);
+                _autoScroller!.Finish();
+                // Stops scroll notifications so a later scroll cannot feed events into a finished
+                // selection.
+                _scrollChangesSubscription!.Dispose();
+                // Set last, after the final update, so this same pass still delivers the finishing
+                // update.
+                IsFinished = true;
+                break;
+            case RectangularSelectionCommand.None:
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+    }
+
+    /// <summary>
+    /// Auto-scrolling moves content under a still pointer; replaying the last location keeps the
+    /// selection rectangle tied to the content.
+    /// </summary>
+    void OnScrollChanged((double, double) scrollChange)
+    {
+        Process(RectangularSelectionEvent.ContextScroll, LastMouseLocation);
+    }
+
+    #endregion
 }
