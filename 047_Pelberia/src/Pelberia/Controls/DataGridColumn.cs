@@ -69,7 +69,7 @@ namespace Pelberia.Controls
         static DataGridColumn()
         {
             // Any change to Width, including bindings and styles, runs OnWidthChanged.
-            PersprexPropertyExtensionsEx.AddClassHandlerForPropertyValue<DataGridColumn>(WidthProperty.Changed, c => c.OnWidthChanged());
+            PerspexPropertyExtensionsEx.AddClassHandlerForPropertyValue<DataGridColumn>(WidthProperty.Changed, c => c.OnWidthChanged());
         }
 
         public DataGridColumn()

@@ -6,7 +6,7 @@ namespace Avalonia
     /// <summary>
     /// Typed wrappers over AddClassHandler that skip senders not of TTarget.
     /// </summary>
-    public static class PersprexPropertyExtensionsEx
+    public static class PerspexPropertyExtensionsEx
     {
         /// <summary>
         /// Subscribes an subscriber for property changed events that are sent to instances
