@@ -17,7 +17,7 @@ using ReactiveUI;
 using AvaloniaShapes = Avalonia.Controls.Shapes;
 using Path = Avalonia.Controls.Shapes.Path;
 using AvaloniaPoint = Avalonia.Point;
-using AvalaniaRect = Avalonia.Rect;
+using AvaloniaRect = Avalonia.Rect;
 using Avalonia.Layout;
 using Avalonia.Interactivity;
 using Pelberia.Common;
