@@ -81,7 +81,7 @@ namespace ReactiveUI
             set
             {
                 var old = _inner[index];
-                var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, (object)value, old, index);
+                var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, old, index);
                 if (Notifying)
                 {
                     _beforeItemsRemoved.OnNext(old);
