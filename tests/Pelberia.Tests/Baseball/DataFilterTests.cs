@@ -141,7 +141,7 @@ public class DataFilterTests
             ("AtBatEventType", AtBatEventType.Pitch), ("FieldZone", (FieldZone)zone));
         var events = new[] { Hit(DbFieldZone.InfieldRight), Hit(DbFieldZone.InfieldCenter) };
         var zones = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame).BipZoneFilter;
-        ((ISelectableModel)zones.BipZoneByOption.AllFacets[1]).IsSelected = true;
+        zones.BipZoneByOption.AllFacets[1].IsSelected = true;
 
         Assert.Equal(new[] { false, true }, events.Select(zones.IsFiltered).ToArray());
         Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.InfieldRightSide, zones.ShortSummary);

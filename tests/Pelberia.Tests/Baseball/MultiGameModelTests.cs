@@ -77,7 +77,7 @@ public class MultiGameModelTests
     [Fact]
     public void PracticeBallInPlayLandsOnTheSprayChart()
     {
-        var ball = FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", (object)AtBatEventType.Pitch), ("Result", Pelberia.Baseball.Model.Games.PitchResult.HitIntoPlay),
+        var ball = FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch), ("Result", Pelberia.Baseball.Model.Games.PitchResult.HitIntoPlay),
             ("AtBat.InningHalf.Inning.Game.SessionType", PracticeSessionType.BattingPractice), ("AtBat.HitFallPositionX", 0.3), ("AtBat.HitFallPositionY", 0.6));
 
         var eventEx = Pelberia.Baseball.Core.UIModel.MultiPracticeAtBatEventEx.Create(ball);

@@ -17,7 +17,7 @@ public class PicturesLayoutViewsTests
         // The unit reads the program's units.
         Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
         var row = Pelberia.Tests.BaseballViews.AtBatPitchListTests.BallRow();
-        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).Speed = 88.6;
+        row.Model.Speed = 88.6;
         var list = (ListBox)new Pelberia.Baseball.App.Game.AtBatCombinedViewControl().Content!;
         var cell = new ContentControl { ContentTemplate = list.ItemTemplate, Content = new PitchViewModelWrapper { PitchViewModel = row } };
         var window = new Window { Content = cell };

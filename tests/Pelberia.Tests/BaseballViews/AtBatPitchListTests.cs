@@ -82,7 +82,7 @@ public class AtBatPitchListTests
     {
         var list = (ListBox)new AtBatCombinedViewControl().Content!;
         var cell = new ContentControl { ContentTemplate = list.ItemTemplate, Content = new PitchViewModelWrapper { PitchViewModel = BallRow() } };
-        var legendTemplate = (IDataTemplate)((ItemsControl)new PitchResultsLegend().Content!).DataTemplates[0];
+        var legendTemplate = ((ItemsControl)new PitchResultsLegend().Content!).DataTemplates[0];
         var legend = new StackPanel();
         foreach (var category in PitchResultsLegend.PitchResults)
             legend.Children.Add(new ContentControl { ContentTemplate = legendTemplate, Content = category });
@@ -111,7 +111,7 @@ public class AtBatPitchListTests
     public void A_bullpen_pictures_row_shows_the_pitch_type_and_speed()
     {
         var row = BallRow();
-        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).Speed = 88.6;
+        row.Model.Speed = 88.6;
         var list = (ListBox)new Pelberia.Baseball.App.Practice.AtBatCombinedViewForBullpenControl().Content!;
         var cell = new ContentControl { ContentTemplate = list.ItemTemplate, Content = new PitchViewModelWrapper { PitchViewModel = row } };
         var window = new Window { Content = cell };
@@ -137,8 +137,8 @@ public class AtBatPitchListTests
     static Window PitchChart(Control view, Func<PitchChartData, object> dataContext)
     {
         var row = BallRow();
-        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).PositionX = 10;
-        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).PositionY = -20;
+        row.Model.PositionX = 10;
+        row.Model.PositionY = -20;
         var data = new PitchChartData { Pitches = { row }, PitchesWrappers = { new PitchViewModelWrapper { PitchViewModel = row, PitchPresentationType = PitchPresentationType.Default } } };
         view.DataContext = dataContext(data);
         var window = new Window { Width = 1400, Height = 900 };

@@ -125,7 +125,7 @@ public class FilterScreenOptionsTests
 
         var chart = view.GetVisualDescendants().OfType<FieldZonesControl>().Single();
         window.MouseDown(chart.TranslatePoint(new Point(307, 388), window)!.Value, MouseButton.Left);
-        Assert.True(((ISelectableModel)zones.Model.BipZoneFilter.BipZoneById.AllFacets.Single(f => ((IFieldZoneFacet)f).Model == FieldZone.InfieldCenter)).IsSelected);
+        Assert.True(zones.Model.BipZoneFilter.BipZoneById.AllFacets.Single(f => ((IFieldZoneFacet)f).Model == FieldZone.InfieldCenter).IsSelected);
         Dispatcher.UIThread.RunJobs();
         var zone = chart.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().Single(p => p.Name == "InfieldCenter");
         Assert.Equal(Avalonia.Media.Color.Parse("#FF1C3E6D"), ((Avalonia.Media.ISolidColorBrush)zone.Fill!).Color);

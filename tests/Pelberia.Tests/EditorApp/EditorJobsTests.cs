@@ -1036,7 +1036,7 @@ public class EditorJobsTests
         editor.Window.MouseDown(cell, MouseButton.Left);
         editor.Window.MouseUp(cell, MouseButton.Left);
         var fullScreen = editor.Window.GetVisualDescendants().OfType<Button>().Single(b => b.Content as string == "Full screen");
-        var statusBar = (Visual)editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.OfflineIndicator>().Single().GetVisualParent()!;
+        var statusBar = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.OfflineIndicator>().Single().GetVisualParent()!;
         Assert.True(statusBar.IsVisible);
 
         Click(editor, RunUntil(() => fullScreen.IsEffectivelyEnabled ? fullScreen : null)!);

@@ -45,7 +45,7 @@ public class TaggingShapeEditorsTests
         Assert.Equal("", hotkey.Text ?? "");
         Assert.Equal("Manual Clip", (Find<ComboBox>(c => c.FindAncestorOfType<Pelberia.Client.Controls.Tagging.Editors.Properties>() != null).SelectedItem as TypesViewModel.TypeItem)?.Name);
         hotkey.KeyEntry = "R";
-        Assert.Equal("R", ((IWithShapeConfiguration)shape).ActionConfiguration()!.Hotkey.ToString());
+        Assert.Equal("R", shape.ActionConfiguration()!.Hotkey.ToString());
         canvas.IsPositionGroupExpanded = true;
         var boxes = Find<Pelberia.Client.Controls.Tagging.Editors.Position>(_ => true).GetVisualDescendants().OfType<TextBox>().ToList();
         boxes[1].Text = "260";
@@ -55,7 +55,7 @@ public class TaggingShapeEditorsTests
         canvas.IsTextStyleGroupExpanded = true;
         var size = Find<ComboBox>(c => c.FindAncestorOfType<Pelberia.Client.Controls.Tagging.Editors.TextStyle>() != null && c.SelectedItem is ushort);
         size.SelectedItem = (ushort)24;
-        Assert.Equal(24, ((IWithShapeConfiguration)shape).TextConfiguration()!.FontSize);
+        Assert.Equal(24, shape.TextConfiguration()!.FontSize);
         Assert.Empty(editor.Errors);
         canvas.Dispose();
     }
@@ -100,7 +100,7 @@ public class TaggingShapeEditorsTests
         })!;
         var before = bold.Background;
         bold.IsChecked = true;
-        Assert.NotNull(RunUntil(() => ((IWithShapeConfiguration)shape).TextConfiguration()!.IsBold && bold.Background != before ? bold : null));
+        Assert.NotNull(RunUntil(() => shape.TextConfiguration()!.IsBold && bold.Background != before ? bold : null));
         Assert.Empty(editor.Errors);
         canvas.Dispose();
     }

@@ -341,7 +341,7 @@ public class SignedInTests
         public static List<(string Method, object[] Args)> ApiCalls;
         public static string[] PickedFiles = Array.Empty<string>();
 
-        private readonly IDependencyResolver _previous = (IDependencyResolver)Locator.GetLocator();
+        private readonly IDependencyResolver _previous = Locator.GetLocator();
 
         public MainWindow Window => (MainWindow)Lifetime.MainWindow!;
         public MainViewModel Main => Window.ViewModel!;
@@ -354,7 +354,7 @@ public class SignedInTests
             {
                 // The program's locator: the container behind Splat that Main initializes first.
                 RuntimeHelpers.RunClassConstructor(typeof(ServiceLocator).TypeHandle);
-                _program = (IDependencyResolver)Locator.GetLocator();
+                _program = Locator.GetLocator();
                 Register();
                 _views = Locator.Current.GetService<IViewLocator>();
             }
