@@ -41,21 +41,21 @@ internal class SliderShape : IHitTestable
 
   private float GetInPosition(SliderMarkerType markerType, bool forceUse = false)
   {
-    float num = _sliderRect.Left;
+    float position = _sliderRect.Left;
     // Non-short-circuit OR; either an enabled marker or forceUse places the line at the marker,
     // otherwise it starts at the bar's left edge.
     if (this.vm[markerType].Use | forceUse)
-      num += _sliderRect.Width * Convert.ToSingle((double) (this.vm[markerType].Position - this.vm.StartVisiblePosition.GetValueOrDefault()) / this.vm.VisibleDuration);
-    return num;
+      position += _sliderRect.Width * Convert.ToSingle((double) (this.vm[markerType].Position - this.vm.StartVisiblePosition.GetValueOrDefault()) / this.vm.VisibleDuration);
+    return position;
   }
 
   private float GetOutPosition(SliderMarkerType markerType, bool forceUse = false)
   {
-    float num = _sliderRect.Right;
+    float position = _sliderRect.Right;
     // An unused out marker leaves the line running to the bar's right edge.
     if (this.vm[markerType].Use | forceUse)
-      num = _sliderRect.Left + _sliderRect.Width * Convert.ToSingle((double) (this.vm[markerType].Position - this.vm.StartVisiblePosition.GetValueOrDefault()) / this.vm.VisibleDuration);
-    return num;
+      position = _sliderRect.Left + _sliderRect.Width * Convert.ToSingle((double) (this.vm[markerType].Position - this.vm.StartVisiblePosition.GetValueOrDefault()) / this.vm.VisibleDuration);
+    return position;
   }
 
   internal void Draw(SKCanvas canvas, SKRect sliderRect)
@@ -72,8 +72,8 @@ internal class SliderShape : IHitTestable
     {
       // Lifts the clip line so it sits just above the active line without overlapping, offset by
       // half of each stroke width.
-      float num = (float) ((double) sliderRect.MidY - (double) Styles.SliderPaintActive.StrokeWidth / 2.0 - (double) Styles.SliderPaintClip.StrokeWidth / 2.0);
-      this.DrawLineCropped(canvas, this.GetInPosition(SliderMarkerType.TrimIn, true), num, this.GetOutPosition(SliderMarkerType.TrimOut, true), num, Styles.SliderPaintClip);
+      float clipLineY = (float) ((double) sliderRect.MidY - (double) Styles.SliderPaintActive.StrokeWidth / 2.0 - (double) Styles.SliderPaintClip.StrokeWidth / 2.0);
+      this.DrawLineCropped(canvas, this.GetInPosition(SliderMarkerType.TrimIn, true), clipLineY, this.GetOutPosition(SliderMarkerType.TrimOut, true), clipLineY, Styles.SliderPaintClip);
       this.DrawLineCropped(canvas, this.GetInPosition(SliderMarkerType.CutIn), sliderRect.MidY, this.CurrentPositionInPixels, sliderRect.MidY, Styles.SliderPaintActive);
       // CutOut goes through GetOutPosition, so when unused it runs to the right edge rather
       // than the left.
@@ -98,10 +98,10 @@ internal class SliderShape : IHitTestable
   public bool HitTest(SKPoint location, out ShapePartHit partHit)
   {
     partHit = ShapePartHit.None;
-    // The literal 5 matches SliderVerticalHitTolerance; the band is half the active stroke plus
-    // that margin above and below the middle.
-    float num = Styles.SliderPaintActive.StrokeWidth / 2f + 5f;
-    if (new SKRect(_sliderRect.Left, _sliderRect.MidY - num, _sliderRect.Right, _sliderRect.MidY + num).Contains(location))
+    // The band is half the active stroke plus SliderVerticalHitTolerance above and below the
+    // middle.
+    float halfBandHeight = Styles.SliderPaintActive.StrokeWidth / 2f + SliderVerticalHitTolerance;
+    if (new SKRect(_sliderRect.Left, _sliderRect.MidY - halfBandHeight, _sliderRect.Right, _sliderRect.MidY + halfBandHeight).Contains(location))
       partHit = ShapePartHit.Inside;
     return partHit > ShapePartHit.None;
   }

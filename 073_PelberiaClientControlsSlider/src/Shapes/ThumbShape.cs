@@ -34,18 +34,17 @@ namespace Pelberia.Client.Controls.Slider.Shapes;
     {
       _sliderRect = sliderRect;
       SKPaint paint = this.IsDragging ? Styles.SliderThumbPaintDragging : Styles.SliderPaintActive;
-      // Hides the knob once it is more than the epsilon of 1 pixel outside the bar; the literal
-      // matches ThumbVisibilityEpsilon.
-      if ((double) (this._sliderRect.Left - 1f) > (double) this.CurrentPixelPosition || (double) this.CurrentPixelPosition > (double) (this._sliderRect.Right + 1f))
+      // Hides the knob once it is more than ThumbVisibilityEpsilon (1 pixel) outside the bar.
+      if (this._sliderRect.Left - ThumbVisibilityEpsilon > this.CurrentPixelPosition || this.CurrentPixelPosition > this._sliderRect.Right + ThumbVisibilityEpsilon)
         return;
-      canvas.DrawCircle(this.CurrentPixelPosition, sliderRect.MidY, 7.5f, paint);
+      canvas.DrawCircle(this.CurrentPixelPosition, sliderRect.MidY, ThumbRadius, paint);
     }
 
     public bool HitTest(SKPoint location, out ShapePartHit partHit)
     {
       partHit = ShapePartHit.None;
       // Strictly inside the knob radius counts as a hit.
-      if (new SKPoint(this.CurrentPixelPosition, _sliderRect.MidY).GetDistance(location) < 7.5)
+      if (new SKPoint(this.CurrentPixelPosition, _sliderRect.MidY).GetDistance(location) < ThumbRadius)
         partHit = ShapePartHit.Thumb;
       return partHit > ShapePartHit.None;
     }
@@ -53,18 +52,18 @@ namespace Pelberia.Client.Controls.Slider.Shapes;
     public float NudgePosition(float distanceInPixels)
     {
       // Works in offsets from the bar's left edge so the clamp range is 0 to the width.
-      float num = this.CurrentPixelPosition - _sliderRect.Left;
-      float val1 = num + distanceInPixels;
-      float num2 = Math.Clamp(val1, 0.0f, _sliderRect.Width);
-      double num3 = this.vm.Duration;
-      double num4 = this.vm.VisibleDuration * ((double) num2 / _sliderRect.Width) + this.vm.StartVisiblePosition.GetValueOrDefault();
+      float offset = this.CurrentPixelPosition - _sliderRect.Left;
+      float nudgedOffset = offset + distanceInPixels;
+      float clampedOffset = Math.Clamp(nudgedOffset, 0.0f, _sliderRect.Width);
+      double duration = this.vm.Duration;
+      double position = this.vm.VisibleDuration * ((double) clampedOffset / _sliderRect.Width) + this.vm.StartVisiblePosition.GetValueOrDefault();
       // Positions outside 0 to Duration are dropped, but the clamped pixel change is still
       // returned.
-      if (0.0 <= num4 && num4 <= num3)
-        this.vm.DraggedPosition = num4;
+      if (0.0 <= position && position <= duration)
+        this.vm.DraggedPosition = position;
       // Returns the movement actually applied, which the caller adds to its pointer tracking so
       // clamping at an end is not lost.
-      return num2 - num;
+      return clampedOffset - offset;
     }
 
     public void Cancel() => this.vm.CancelDragging();
