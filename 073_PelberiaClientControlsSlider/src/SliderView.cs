@@ -141,7 +141,7 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
         var controlTopOffset = (info.Height - ControlHeight) / 2;
         var controlRect = new SKRect(0, controlTopOffset, info.Width, controlTopOffset + ControlHeight);
         // The bar is the bottom 15 px of the band, inset 80 px on each side.
-        _sliderRect = new SKRect(controlRect.Left + SlidebarHorizontalOffsetLeft, controlRect.Bottom - 15, controlRect.Right - SlidebarHorizontalOffsetRight, controlRect.Bottom);
+        _sliderRect = new SKRect(controlRect.Left + SlidebarHorizontalOffsetLeft, controlRect.Bottom - SliderShape.SlidebarHeight, controlRect.Right - SlidebarHorizontalOffsetRight, controlRect.Bottom);
 
         _slider.Draw(canvas, _sliderRect);
 
@@ -177,7 +177,7 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
         // _sliderRect is rebuilt here after all drawing so that hit tests and pointer-to-position
         // conversion between frames use the bar bounds from this render, whatever the shapes did
         // to the rect they were handed.
-        _sliderRect = new SKRect(controlRect.Left + SlidebarHorizontalOffsetLeft, controlRect.Bottom - 15, controlRect.Right - SlidebarHorizontalOffsetRight, controlRect.Bottom);
+        _sliderRect = new SKRect(controlRect.Left + SlidebarHorizontalOffsetLeft, controlRect.Bottom - SliderShape.SlidebarHeight, controlRect.Right - SlidebarHorizontalOffsetRight, controlRect.Bottom);
     }
 
     public double PointerPositionToPlayerPosition(SKPoint pointerPosition)
@@ -186,8 +186,7 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
         // Maps pixels over the whole Duration, not the visible window used for markers. With the
         // bar from 80 to 480 and Duration 10000, x = 280 gives 5000. Points left of the bar give
         // negative values; nothing clamps the result.
-        var result = (currentPositionInPixels - _sliderRect.Left) / _sliderRect.Width * _viewModel.Duration;
-        return result;
+        return (currentPositionInPixels - _sliderRect.Left) / _sliderRect.Width * _viewModel.Duration;
     }
 
     public IHitTestable GetHitView(SKPoint location)

@@ -263,15 +263,15 @@ internal class FlagShape : IHitTestable, IDraggableShape, IHoverable, IAnimatabl
         var position = _markerViewModel.Position;
         var duration = _viewModel.Duration;
 
-        // Edges are matched within 0.5 to absorb rounding of the drag position.
-        if (_trimType.HasFlag(SliderMarkerType.In) && position.NearEqualTo(0, tolerance: 0.5))
+        // Edges are matched within EdgePositionToleranceMs to absorb rounding of the drag position.
+        if (_trimType.HasFlag(SliderMarkerType.In) && position.NearEqualTo(0, tolerance: EdgePositionToleranceMs))
             return false;
 
         // With no duration the Out bound is meaningless, so the label stays visible.
         if (_trimType.HasFlag(SliderMarkerType.Out) && duration > 0)
         {
             var maxPosition = _viewModel.GetAllowedDragBounds(_trimType).MaxPosition;
-            if (position.NearEqualTo(maxPosition, tolerance: 0.5))
+            if (position.NearEqualTo(maxPosition, tolerance: EdgePositionToleranceMs))
                 return false;
         }
 
