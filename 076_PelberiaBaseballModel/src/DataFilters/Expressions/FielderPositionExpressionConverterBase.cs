@@ -25,23 +25,23 @@ internal abstract class FielderPositionExpressionConverterBase<T> : IDataFilterE
 	/// </summary>
 	private string GetMatchExpression(T filter)
 	{
-		EntityId[] array = GetSelectedFielderIds(filter).ToArray();
-		IEnumerable<string> enumerable = null;
-		bool flag = !((IEnumerable<EntityId>)array).IsEmpty();
-		if (flag)
+		EntityId[] fielderIds = GetSelectedFielderIds(filter).ToArray();
+		IEnumerable<string> fielderExpressions = null;
+		bool hasFielders = !fielderIds.IsEmpty();
+		if (hasFielders)
 		{
-		    enumerable = ((IEnumerable<EntityId>)array).Select((Func<EntityId, string>)((EntityId sf) => "fielder eq " + sf.ToId()));
+		    fielderExpressions = fielderIds.Select((EntityId sf) => "fielder eq " + sf.ToId());
 		}
 		// Built before the branch because both branches embed the same position clause.
 		string positionExpr = DataFilterStringExpression.Or(filter.AllFacets.Cast<ISelectableModel<FielderPositionFilterOption>>().Where((ISelectableModel<FielderPositionFilterOption> facet) => facet.IsSelected)
 		    .Select((ISelectableModel<FielderPositionFilterOption> facet) => GetFielderPositionExpression(facet.Model)));
-		if (!flag)
+		if (!hasFielders)
 		{
 			return DataFilterStringExpression.Match("touches", new string[1] { positionExpr });
 		}
 		return DataFilterStringExpression.Match("touches", new string[1]
 		{
-			DataFilterStringExpression.Or(from fe in enumerable
+			DataFilterStringExpression.Or(from fe in fielderExpressions
 				select DataFilterStringExpression.And(fe, positionExpr))
 		});
 	}

@@ -22,23 +22,23 @@ internal sealed class FielderTouchOrderExpressionConverter : IDataFilterExpressi
 
     private static string GetMatchExpression(FielderTouchOrderFilter filter)
     {
-        IEnumerable<string> enumerable = null;
-        var flag = !filter.SelectedFielderIds.IsEmpty();
-        if (flag)
+        IEnumerable<string> fielderExpressions = null;
+        var hasFielders = !filter.SelectedFielderIds.IsEmpty();
+        if (hasFielders)
         {
-            enumerable = filter.SelectedFielderIds.Select((Func<EntityId, string>)((EntityId sf) => "fielder eq " + sf.ToId()));
+            fielderExpressions = filter.SelectedFielderIds.Select((EntityId sf) => "fielder eq " + sf.ToId());
         }
         // Computed once and repeated inside every fielder pairing, e.g. fielders A and B give (A
         // And order) Or (B And order).
         var touchOrderExpr = DataFilterStringExpression.Build<int>("fieldertouchorder", filter.AllFacets.Cast<ISelectableModel<int>>().Where((ISelectableModel<int> facet) => facet.IsSelected).Select((ISelectableModel<int> facet) => facet.Model)
             .ToArray());
-        if (!flag)
+        if (!hasFielders)
         {
             return DataFilterStringExpression.Match("touches", [touchOrderExpr]);
         }
         return DataFilterStringExpression.Match("touches", new string[1]
         {
-            DataFilterStringExpression.Or(from fe in enumerable
+            DataFilterStringExpression.Or(from fe in fielderExpressions
                 select DataFilterStringExpression.And(fe, touchOrderExpr))
         });
     }
