@@ -128,7 +128,7 @@ public sealed class ConferenceFilter:ConferenceDivisionBaseFilter
             home = game.HomeTeam.Team.Division.Conference.Id.Equals(value.Id);
         }
 
-        var flag = away || home;
-        return !flag;
+        var teamMatches = away || home;
+        return !teamMatches;
     }
 }

@@ -36,8 +36,8 @@ namespace Pelberia.Baseball.Model.Persistance
         public int CompareTo(IReadOnlyAtBatCount other)
         {
             // Ordering example: 1-2 sorts before 2-0 because balls decide first.
-            var num = Balls.CompareTo(other.Balls);
-            return num != 0 ? num : Strikes.CompareTo(other.Strikes);
+            var ballsComparison = Balls.CompareTo(other.Balls);
+            return ballsComparison != 0 ? ballsComparison : Strikes.CompareTo(other.Strikes);
         }
 
         public bool Equals(IReadOnlyAtBatCount other)
