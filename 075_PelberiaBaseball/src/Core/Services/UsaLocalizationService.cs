@@ -182,27 +182,27 @@ namespace Pelberia.Baseball.Core.Services
         /// </summary>
         public string FormatGameResult(int scores1, int scores2, bool? victory)
         {
-            string str;
+            string resultPrefix;
 
             if (victory.HasValue)
             {
                 if (victory.Value)
                 {
-                    str = Abbreviations.W + " ";
+                    resultPrefix = Abbreviations.W + " ";
                 }
                 else
                 {
-                    str = Abbreviations.L + " ";
+                    resultPrefix = Abbreviations.L + " ";
                 }
             }
             else
             {
-                str = string.Empty;
+                resultPrefix = string.Empty;
             }
 
             var data = new object[]
             {
-              str,
+              resultPrefix,
               scores1,
               "-",
               scores2,
@@ -585,8 +585,8 @@ namespace Pelberia.Baseball.Core.Services
         /// </summary>
         public double GetVelocityInCurrentUnit(double mph, bool useRounding = false, int roundPrecision = 0)
         {
-            double num = MeasureVelocity == MeasureVelocity.KPH ? UnitConverter.ConvertMphToKph(mph) : mph;
-            return !useRounding ? num : Math.Round(num, roundPrecision, MidpointRounding.AwayFromZero);
+            double velocity = MeasureVelocity == MeasureVelocity.KPH ? UnitConverter.ConvertMphToKph(mph) : mph;
+            return !useRounding ? velocity : Math.Round(velocity, roundPrecision, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
@@ -739,35 +739,35 @@ namespace Pelberia.Baseball.Core.Services
             if (asset.Game.IsPracticeSessionOfType(PracticeSessionType.Bullpen))
                 return LocalizeVideoAssetForBullpen(asset);
 
-            string playerName1 = GetPlayerName(asset.Parent.PitcherShift.Player);
-            string playerName2 = GetPlayerName(asset.Parent.BatterShift.Player);
+            string pitcherName = GetPlayerName(asset.Parent.PitcherShift.Player);
+            string batterName = GetPlayerName(asset.Parent.BatterShift.Player);
             string inningHalf = GetInningHalf(asset.Parent.AtBat.InningHalf.Kind, asset.Parent.AtBat.InningHalf.Inning.DisplayIndex);
             // The result description gets its ", " separator only when it is non-empty, so an
             // empty result leaves no stray comma.
-            string str1 = LocalizeResultDescription(asset.Parent);
-            if (!string.IsNullOrEmpty(str1))
-                str1 = ", " + str1;
+            string resultText = LocalizeResultDescription(asset.Parent);
+            if (!string.IsNullOrEmpty(resultText))
+                resultText = ", " + resultText;
 
             // A catcher pick-off on a pitch appends POAC to the result text. With no result text,
             // POAC is used alone with a leading ", ", like the other parts.
             if (asset.Parent is Pitch pitch && pitch.IsCatcherPickOffEvent)
             {
-                if (string.IsNullOrEmpty(str1))
-                    str1 = ", " + Master.POAC;
+                if (string.IsNullOrEmpty(resultText))
+                    resultText = ", " + Master.POAC;
                 else
-                    str1 += ", " + Master.POAC;
+                    resultText += ", " + Master.POAC;
             }
 
-            string str2 = string.Empty;
-            string str3 = string.Empty;
-            string str4 = string.Empty;
+            string outsText = string.Empty;
+            string countText = string.Empty;
+            string atBatResultText = string.Empty;
 
             // Count and outs are filled only for pitch events. For other events both stay empty,
             // so the caption still shows the " Out, " text with nothing around it.
-            if (asset.Parent is IReadOnlyPitchEvent parent1)
+            if (asset.Parent is IReadOnlyPitchEvent pitchEvent)
             {
-                str3 = parent1.CountBefore.ToString();
-                str2 = parent1.OutsCountBefore.ToString();
+                countText = pitchEvent.CountBefore.ToString();
+                outsText = pitchEvent.OutsCountBefore.ToString();
             }
 
             // The at-bat result is shown only on the event that ends the at-bat. A strikeout shown
@@ -775,34 +775,34 @@ namespace Pelberia.Baseball.Core.Services
             if (ShouldIncludeAtBatResultInVideoEventText(asset.Parent))
             {
                 if (asset.Parent.AtBat.Result == AtBatResult.Strikeout && isPitcher)
-                    str4 = ", " + RuntimeResources.DataFilter.StrikeoutPitcher;
+                    atBatResultText = ", " + RuntimeResources.DataFilter.StrikeoutPitcher;
                 else
-                    str4 = ", " + Localize(asset.Parent.AtBat.Result);
+                    atBatResultText = ", " + Localize(asset.Parent.AtBat.Result);
             }
 
-            if (asset.Parent is IReadOnlyPitch parent2)
+            if (asset.Parent is IReadOnlyPitch readOnlyPitch)
             {
-                string str5 = string.Empty;
-                string str6 = string.Empty;
+                string pitchTypeText = string.Empty;
+                string speedText = string.Empty;
                 // The pitch type is left out when it is None, and also when the modifier is one
                 // that PitchResultMapper ignores for counts.
-                if (parent2.PitchType != PitchType.None && !PitchResultMapper.ShouldIgnoreForCounts(parent2.Modifier))
-                    str5 = ", " + Localize(parent2.PitchType, false);
+                if (readOnlyPitch.PitchType != PitchType.None && !PitchResultMapper.ShouldIgnoreForCounts(readOnlyPitch.Modifier))
+                    pitchTypeText = ", " + Localize(readOnlyPitch.PitchType, false);
                 // The speed is shown only when it is positive. It is rounded to whole units away
                 // from zero, so 90.5 mph shows as 91 MPH, and in kph mode it is converted before
                 // rounding.
-                if (parent2.Speed > 0.0)
-                    str6 = $", {GetVelocityInCurrentUnit(parent2.Speed, true)} {MeasureVelocityText}";
-                var sb = new StringBuilder($"{playerName1} {Abbreviations.VS} {playerName2} {inningHalf}, {str2} {Master.Out}, {str3}{str1}{str4}");
-                if (!string.IsNullOrEmpty(str5))
-                    sb.Append(str5);
-                if (!string.IsNullOrEmpty(str6))
-                    sb.Append(str6);
+                if (readOnlyPitch.Speed > 0.0)
+                    speedText = $", {GetVelocityInCurrentUnit(readOnlyPitch.Speed, true)} {MeasureVelocityText}";
+                var sb = new StringBuilder($"{pitcherName} {Abbreviations.VS} {batterName} {inningHalf}, {outsText} {Master.Out}, {countText}{resultText}{atBatResultText}");
+                if (!string.IsNullOrEmpty(pitchTypeText))
+                    sb.Append(pitchTypeText);
+                if (!string.IsNullOrEmpty(speedText))
+                    sb.Append(speedText);
                 return sb.ToString();
             }
             // Events that are not pitches use the same layout without the pitch type and speed
             // parts.
-            return $"{playerName1} {Abbreviations.VS} {playerName2} {inningHalf}, {str2} {Master.Out}, {str3}{str1}{str4}";
+            return $"{pitcherName} {Abbreviations.VS} {batterName} {inningHalf}, {outsText} {Master.Out}, {countText}{resultText}{atBatResultText}";
         }
 
         /// <summary>
