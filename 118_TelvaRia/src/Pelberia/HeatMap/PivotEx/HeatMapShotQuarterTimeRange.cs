@@ -6,12 +6,12 @@ public class HeatMapShotQuarterTimeRange:IComparable
 {
     public override bool Equals(object obj)
     {
-        HeatMapShotQuarterTimeRange obj2 = obj as HeatMapShotQuarterTimeRange;
-        if (obj2 != null && obj2.Name == Name && obj2.MinTime == MinTime)
+        HeatMapShotQuarterTimeRange other = obj as HeatMapShotQuarterTimeRange;
+        if (other != null && other.Name == Name && other.MinTime == MinTime)
         {
-            TimeSpan? maxTime = obj2.MaxTime;
-            TimeSpan? maxTime2 = MaxTime;
-            if ((maxTime.HasValue == maxTime2.HasValue) ? (!maxTime.HasValue || maxTime.GetValueOrDefault() == maxTime2.GetValueOrDefault()) : false)
+            TimeSpan? otherMaxTime = other.MaxTime;
+            TimeSpan? maxTime = MaxTime;
+            if ((otherMaxTime.HasValue == maxTime.HasValue) ? (!otherMaxTime.HasValue || otherMaxTime.GetValueOrDefault() == maxTime.GetValueOrDefault()) : false)
             {
                 return true;
             }
@@ -35,20 +35,20 @@ public class HeatMapShotQuarterTimeRange:IComparable
     public static HeatMapShotQuarterTimeRange Parse(string value)
     {
         // With no '(', or one at index 0, the whole text becomes Name and both times stay null.
-        int num = value.IndexOf('(');
+        int openIndex = value.IndexOf('(');
         HeatMapShotQuarterTimeRange heatMapShotQuarterTimeRange = new HeatMapShotQuarterTimeRange
         {
-            Name = ((num <= 0) ? value : value.Substring(0, num))
+            Name = ((openIndex <= 0) ? value : value.Substring(0, openIndex))
         };
-        if (num > 0)
+        if (openIndex > 0)
         {
             // The text lists the later clock time first: "Q1(12:00-06:00)" gives MaxTime 12:00 and
             // MinTime 06:00.
-            string[] array = value.Substring(num + 1, value.Length - num - 1).Split(new char[2] { '-', ')' });
-            heatMapShotQuarterTimeRange.MaxTime = ParseTimeSpan(array[0]);
-            if (array.Length > 1)
+            string[] times = value.Substring(openIndex + 1, value.Length - openIndex - 1).Split(new char[2] { '-', ')' });
+            heatMapShotQuarterTimeRange.MaxTime = ParseTimeSpan(times[0]);
+            if (times.Length > 1)
             {
-                heatMapShotQuarterTimeRange.MinTime = ParseTimeSpan(array[1]);
+                heatMapShotQuarterTimeRange.MinTime = ParseTimeSpan(times[1]);
             }
         }
 
