@@ -101,10 +101,10 @@ public struct HotKey : IEquatable<HotKey>, IEquatable<Key>
             // Takes the last non-modifier key still held. It becomes a synthesized key-down, and
             // the modifiers are rebuilt only from the held modifier keys, replacing the ones
             // passed in.
-            Key key2 = AllPressedKeys.LastOrDefault(k => k.GetModifier() == ModifierKeys.None);
-            if (key2 != Key.None)
+            Key heldKey = AllPressedKeys.LastOrDefault(k => k.GetModifier() == ModifierKeys.None);
+            if (heldKey != Key.None)
             {
-                Key = key2;
+                Key = heldKey;
                 IsKeyUp = false; // FAKE IS KEYDOWN
                 IsFake = true;
 
@@ -244,12 +244,12 @@ public static class ByteExtensions
 {
     public static int GetSetBitCount(this byte value)
     {
-        int num;
+        int count;
         // Each pass clears the lowest set bit. Example: 0b1011 takes three passes, giving 3; at
         // most eight.
-        for (num = 0; value != 0; value &= (byte)(value - 1))
-            checked { ++num; }
-        return num;
+        for (count = 0; value != 0; value &= (byte)(value - 1))
+            checked { ++count; }
+        return count;
     }
 }
 

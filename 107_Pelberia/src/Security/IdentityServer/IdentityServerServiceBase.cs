@@ -438,10 +438,10 @@ public abstract partial class IdentityServerServiceBase
         {
             indexOf = response.IndexOf("code", StringComparison.InvariantCultureIgnoreCase);
         }
-        var num = response.IndexOf("HTTP", StringComparison.InvariantCulture);
-        if (indexOf != -1 && num != -1 && indexOf < num)
+        var httpIndex = response.IndexOf("HTTP", StringComparison.InvariantCulture);
+        if (indexOf != -1 && httpIndex != -1 && indexOf < httpIndex)
         {
-            response = response.Substring(indexOf, num - indexOf - 1);
+            response = response.Substring(indexOf, httpIndex - indexOf - 1);
             return string.IsNullOrEmpty(response) ? null : HttpUtility.ParseQueryString(response);
         }
         return null;
