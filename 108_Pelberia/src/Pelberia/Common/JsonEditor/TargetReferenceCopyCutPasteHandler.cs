@@ -749,7 +749,7 @@ namespace Pelberia.Common.JsonEditor
             }
 
             string prefix = baseName;
-            int num = 1;
+            int nextNumber = 1;
             // The lazy prefix with a greedy digit group takes the whole trailing number. "Gear10"
             // splits into "Gear" and 10.
             var match = Regex.Match(baseName, @"^(.+?)(\d+)$");
@@ -757,14 +757,14 @@ namespace Pelberia.Common.JsonEditor
             {
                 prefix = match.Groups[1].Value;
                 // Parsing throws on a digit run longer than int can hold.
-                num = int.Parse(match.Groups[2].Value) + 1;
+                nextNumber = int.Parse(match.Groups[2].Value) + 1;
             }
 
             string candidate;
             do
             {
-                candidate = $"{prefix}{num}";
-                num++;
+                candidate = $"{prefix}{nextNumber}";
+                nextNumber++;
             } while (existingNames.Contains(candidate));
 
             return candidate;

@@ -135,12 +135,12 @@ namespace BelvoTo.Synergy.Shared.PinManager
                     IMatchMaker matchMaker = global::Pelberia.Common.Setup.CommonSetupScript.StaticReference.MatchMaker;
 
                     // Check if room is running
-                    System.Threading.Tasks.Task t1 = BelvoTo.Utilities.TaskUtil.WaitForCondition(
+                    System.Threading.Tasks.Task sessionsUpdated = BelvoTo.Utilities.TaskUtil.WaitForCondition(
                         () => matchMaker.DidUpdateSessions, 0);
 
                     // Waits until the matchmaker reports updated sessions, so the room list
                     // searched below has been filled.
-                    await t1;
+                    await sessionsUpdated;
 
                     var session = CMDLineParamManager.GetMultiuserTrainingSession(
                         matchMaker.GetLatestRoomList().ToList(), 
