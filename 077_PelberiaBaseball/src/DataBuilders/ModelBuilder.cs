@@ -556,8 +556,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			if (venue == null)
 				return null;
 
-			var result = new Stadium(BuildEntityId(venue), venue.Name) {Location = venue.Location, Owner = BuildOwner(venue.Owner)};
-			return result;
+			return new Stadium(BuildEntityId(venue), venue.Name) {Location = venue.Location, Owner = BuildOwner(venue.Owner)};
 		}
 
 		public static IEnumerable<Stadium> BuildStadiums(IEnumerable<Venue> result) {
@@ -657,16 +656,14 @@ namespace Pelberia.Baseball.DataBuilders {
 			if (dbUmpire.Player == null)
 				return null;
 
-			var result = new Referee(BuildEntityId(dbUmpire), dbUmpire.Player.FirstName, dbUmpire.Player.LastName) {Owner = BuildOwner(dbUmpire.Owner)};
-			return result;
+			return new Referee(BuildEntityId(dbUmpire), dbUmpire.Player.FirstName, dbUmpire.Player.LastName) {Owner = BuildOwner(dbUmpire.Owner)};
 		}
 
 		public static Referee BuildUmpire(this DataContracts.Sport.Referee referee) {
 			if (referee == null)
 				return null;
 
-			var result = new Referee(BuildEntityId(referee), referee.FirstName, referee.LastName) {Owner = BuildOwner(referee.Owner)};
-			return result;
+			return new Referee(BuildEntityId(referee), referee.FirstName, referee.LastName) {Owner = BuildOwner(referee.Owner)};
 		}
 
 		public static IEnumerable<Referee> BuildUmpires(IEnumerable<DataContracts.Sport.Referee> result) {

@@ -1016,8 +1016,7 @@ namespace Pelberia.Baseball.Model.Games
       // FirstOrDefault on key/value pairs yields the default pair when nothing matches. An unknown
       // name therefore returns default(VideoCameraAngle), and the nullable result is never null
       // here.
-      var result = Angles0.FirstOrDefault(kvp => kvp.Value.Item2.Contains(angleName)).Key;
-      return result;
+      return Angles0.FirstOrDefault(kvp => kvp.Value.Item2.Contains(angleName)).Key;
     }
 
     /// <summary>

@@ -677,8 +677,7 @@ namespace Pelberia.Baseball.App.MultiGame
       }
 
       Matrix m = Matrix.CreateTranslation(offset);
-      IDisposable t = dc.PushTransform(m);
-      return t;
+      return dc.PushTransform(m);
     }
 
     /// <summary>

@@ -93,8 +93,7 @@ namespace Pelberia.Editor
                 {
                     var factory = container.GetService<IRemoteStoragePathBuilderFactory>();
                     // Built once from the factory and then shared as a singleton.
-                    var res = factory.Create();
-                    return res;
+                    return factory.Create();
                 });
 
                 container.RegisterSingleton<ILocalStoragePathBuilderFactory, LocalStoragePathBuilderFactory>();
@@ -102,8 +101,7 @@ namespace Pelberia.Editor
                 {
                     var factory = container.GetService<ILocalStoragePathBuilderFactory>();
                     // Every consumer of the single builder gets the one created with true.
-                    var res = factory.Create(true);
-                    return res;
+                    return factory.Create(true);
                 });
 
                 container.RegisterSingleton<IHyperManagerService, HyperManagerService>();

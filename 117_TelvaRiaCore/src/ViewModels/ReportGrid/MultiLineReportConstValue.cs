@@ -23,8 +23,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
         {
             ReportValue mainValue = valueGetter.Invoke(mainRow);
             ReportValue subValue = valueGetter.Invoke(subRow);
-            var result = new MultiLineReportConstValue(mainValue, subValue);
-            return result;
+            return new MultiLineReportConstValue(mainValue, subValue);
         }
     }
 }

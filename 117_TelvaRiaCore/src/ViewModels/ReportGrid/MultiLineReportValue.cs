@@ -84,8 +84,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
         {
             ReportValue mainValue = valueGetter.Invoke(mainRow);
             ReportValue subValue = valueGetter.Invoke(subRow);
-            var result = new MultiLineReportValue(mainValue, subValue);
-            return result;
+            return new MultiLineReportValue(mainValue, subValue);
         }
     }
 }

@@ -16,15 +16,13 @@ namespace TelvaRia.Data.Extensions
         public static IFilterFacetsService GetFilterFacetsService(this IFilterFacetsServiceFactory service, Type filterType)
         {
             var filterTypeKey = filterType.GetFilterRegistrationKey();
-            var result = service.GetFilterFacetsService(filterTypeKey);
-            return result;
+            return service.GetFilterFacetsService(filterTypeKey);
         }
 
         public static IFilterFacetsService GetFilterFacetsService(this IFilterFacetsServiceFactory service, IDataFilter filter)
         {
             var filterTypeKey = filter.GetType().GetFilterRegistrationKey();
-            var result = service.GetFilterFacetsService(filterTypeKey);
-            return result;
+            return service.GetFilterFacetsService(filterTypeKey);
         }
 
         /// <summary>

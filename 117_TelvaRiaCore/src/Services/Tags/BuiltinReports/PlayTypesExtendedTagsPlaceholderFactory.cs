@@ -34,8 +34,7 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
             // commits and shots by defense commits.
             var specificFilter = await _facetServiceFactory.GetFilter<IsoDefenseCommitsFilter>(FiltrationPlayType.ISODefenseCommits, FiltrationPlayType.ShotByDefenseCommits);
 
-            var res = GetTagPlaceholder("ISO - Defense Commits", LogicalOperator.And, overallFilter, specificFilter);
-            return res;
+            return GetTagPlaceholder("ISO - Defense Commits", LogicalOperator.And, overallFilter, specificFilter);
         }
 
         public async Task<TagPlaceholder> CreateIsolationIncludingPasses()
