@@ -225,7 +225,7 @@ public sealed class Vmp4Context : IDisposable
             writer.WriteField32(0); // version and flags 
             writer.WriteField32(0x00000000); // creation time 
             writer.WriteField32(0x00000000); // modification time
-            writer.WriteField32(1000); // timescale
+            writer.WriteField32(MovTimescale); // timescale
             // The movie timescale is 1000, so durations are given in milliseconds. The value is
             // truncated to 32 bits.
             writer.WriteField32((uint) Rescale.ToMillis(_videoDuration, _videoTimescale)); // duration

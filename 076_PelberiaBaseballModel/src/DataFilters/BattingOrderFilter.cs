@@ -47,8 +47,8 @@ public sealed class BattingOrderFilter : DataFilterValueFacetGroup<int>
         // Highest bat order seen, at least the regular nine; for slots up to 12 the facets are 1
         // to 12. Empty events, or null orders only, fall back to nine.
         int count = items?.Max(s => s?.BatterShift?.BatOrder) ?? RegularLineupCount;
-        if (count <= 9)
-            count = 9;
+        if (count <= RegularLineupCount)
+            count = RegularLineupCount;
 
         return Enumerable.Range(1, count);
     }

@@ -966,7 +966,7 @@ namespace Pelberia.Client.Skia.Utilities
                 {
                     Color = _color.WithAlpha(128),
                     Style = SKPaintStyle.Stroke,
-                    StrokeWidth = 3,
+                    StrokeWidth = QuoteBorderWidth,
                     IsAntialias = true
                 })
                 {

@@ -80,7 +80,7 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
             // Results with Idd 6 to 8 come from the "pitchkind in [6,8,15]" queries and are folded
             // into one kind, so they group into a single block below. ToList takes a snapshot
             // before Kind is changed.
-            foreach (var plateDisciplineReportResult in reports.Where(w => 6 <= w.Id.Idd && w.Id.Idd <= 8).ToList())
+            foreach (var plateDisciplineReportResult in reports.Where(w => PlateDisciplineFastballFirstRowIndex <= w.Id.Idd && w.Id.Idd <= PlateDisciplineFastballLastRowIndex).ToList())
             {
                 plateDisciplineReportResult.Kind = PitchKind.Fastball;
                 plateDisciplineReportResult.Id.Kind = (int)PitchKind.Fastball;
@@ -88,7 +88,7 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
 
             // Results with Idd 9 to 11 come from the "pitchkind in [1,0]" queries and are grouped
             // under PitchKind.None.
-            foreach (var plateDisciplineReportResult in reports.Where(w => 9 <= w.Id.Idd && w.Id.Idd <= 11).ToList())
+            foreach (var plateDisciplineReportResult in reports.Where(w => PlateDisciplineUnknownFirstRowIndex <= w.Id.Idd && w.Id.Idd <= PlateDisciplineUnknownLastRowIndex).ToList())
             {
                 plateDisciplineReportResult.Kind = PitchKind.None;
                 plateDisciplineReportResult.Id.Kind = (int)PitchKind.None;
