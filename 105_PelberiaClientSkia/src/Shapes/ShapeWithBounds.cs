@@ -253,10 +253,10 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
         patternPaint.IsAntialias = false;
         patternPaint.StrokeWidth = strokeWidth;
             
-        patternCanvas.DrawLine(0f, 0, 0, (float) spacing, patternPaint);
+        patternCanvas.DrawLine(0f, 0, 0, spacing, patternPaint);
         if (isCrossHatch)
         {
-            patternCanvas.DrawLine(0f, 0, (float) spacing, 0, patternPaint);
+            patternCanvas.DrawLine(0f, 0, spacing, 0, patternPaint);
         }
             
         // Create shader with rotation matrix
