@@ -59,7 +59,7 @@ namespace Pelberia.HeatMap.PivotEx
 
             value = value.Replace("(", "").Replace(")", "");
 
-            string[] str = new[] { "", "" };
+            string[] parts = new[] { "", "" };
             List<int> indexes = new List<int>();
 
 
@@ -102,23 +102,23 @@ namespace Pelberia.HeatMap.PivotEx
 
             // With no dash, splitIndex stays 0, so the whole text goes to the maximum and the
             // minimum is empty.
-            str[0] = value.Substring(0, splitIndex);
+            parts[0] = value.Substring(0, splitIndex);
             if (splitIndex + 1 < value.Length)
-                str[1] = value.Substring(splitIndex + 1);
+                parts[1] = value.Substring(splitIndex + 1);
 
 
             // Empty sides keep default(T), which is null for int?.
             T minValue = default(T);
             T maxValue = default(T);
             
-            if (str.Length>=1 && !string.IsNullOrEmpty( str[0]))
+            if (parts.Length>=1 && !string.IsNullOrEmpty( parts[0]))
             {
-                minValue = ParseValue(str[0]);
+                minValue = ParseValue(parts[0]);
             }
 
-            if (str.Length>1 && ! string.IsNullOrEmpty(str[1]))
+            if (parts.Length>1 && ! string.IsNullOrEmpty(parts[1]))
             {
-                maxValue = ParseValue(str[1]);
+                maxValue = ParseValue(parts[1]);
             }
             RT res = new RT();
             res.MinValue = minValue;
@@ -225,7 +225,7 @@ namespace Pelberia.HeatMap.PivotEx
 
             // Plain split on every dash, so negative numbers are not supported here, unlike the
             // generic parser.
-            var str = value.Split('-');
+            var parts = value.Split('-');
 
             int? minValue = null;
             int? maxValue = null;
@@ -234,36 +234,36 @@ namespace Pelberia.HeatMap.PivotEx
             int? checkBoxIndex = null;
             bool IsDistanceChecked = false;
             
-            if (str.Length >= 1 && !string.IsNullOrEmpty(str[0]))
+            if (parts.Length >= 1 && !string.IsNullOrEmpty(parts[0]))
             {
-                minValue = Convert.ToInt32(str[0]);
+                minValue = Convert.ToInt32(parts[0]);
             }
 
-            if (str.Length > 1 && !string.IsNullOrEmpty(str[1]))
+            if (parts.Length > 1 && !string.IsNullOrEmpty(parts[1]))
             {
-                maxValue = Convert.ToInt32(str[1]);
+                maxValue = Convert.ToInt32(parts[1]);
             }
 
-            if (str.Length > 2 && !string.IsNullOrEmpty(str[2]))
+            if (parts.Length > 2 && !string.IsNullOrEmpty(parts[2]))
             {
-                lMinValue = Convert.ToInt32(str[2]);
+                lMinValue = Convert.ToInt32(parts[2]);
             }
 
-            if (str.Length > 3 && !string.IsNullOrEmpty(str[3]))
+            if (parts.Length > 3 && !string.IsNullOrEmpty(parts[3]))
             {
-                lMaxValue = Convert.ToInt32(str[3]);
+                lMaxValue = Convert.ToInt32(parts[3]);
             }
 
-            if (str.Length > 4 && !string.IsNullOrEmpty(str[4]))
+            if (parts.Length > 4 && !string.IsNullOrEmpty(parts[4]))
             {
-                checkBoxIndex = Convert.ToInt32(str[4]);
+                checkBoxIndex = Convert.ToInt32(parts[4]);
             }
 
-            if (str.Length > 5 && !string.IsNullOrEmpty(str[5]))
+            if (parts.Length > 5 && !string.IsNullOrEmpty(parts[5]))
             {
                 // Accepts either "1" or a true boolean word, so older "True" text still reads as
                 // checked.
-                IsDistanceChecked = str[5] == "1" || (bool.TryParse(str[5], out bool parsedChecked) && parsedChecked);
+                IsDistanceChecked = parts[5] == "1" || (bool.TryParse(parts[5], out bool parsedChecked) && parsedChecked);
             }
 
 
