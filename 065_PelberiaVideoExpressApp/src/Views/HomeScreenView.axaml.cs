@@ -149,12 +149,12 @@ namespace Pelberia.VideoExpress.App.Views
         private void popupButton_Click(object sender, RoutedEventArgs e)
         {
             //search for popup due to this being within a flyout
-            Avalonia.StyledElement obj = (sender as Button).Parent;
-            while (obj != null && (obj is Avalonia.Controls.Primitives.Popup) == false)
-                obj = obj.Parent;
+            Avalonia.StyledElement ancestor = (sender as Button).Parent;
+            while (ancestor != null && (ancestor is Avalonia.Controls.Primitives.Popup) == false)
+                ancestor = ancestor.Parent;
 
-            if (obj is Avalonia.Controls.Primitives.Popup)
-                ((Avalonia.Controls.Primitives.Popup)obj).Close();
+            if (ancestor is Avalonia.Controls.Primitives.Popup)
+                ((Avalonia.Controls.Primitives.Popup)ancestor).Close();
         }
 
         DownloadItemModel _downloadsGrid_DraggedItem = null;
