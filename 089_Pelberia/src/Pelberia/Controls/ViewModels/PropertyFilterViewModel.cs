@@ -133,8 +133,8 @@ public abstract partial class PropertyFilterViewModel : ReactiveObject
         get => SelectableValues.AllAndNotEmpty(x => x.IsIncluded);
         set
         {
-            foreach (var value2 in SelectableValues)
-                value2.IsIncluded = value;
+            foreach (var selectableValue in SelectableValues)
+                selectableValue.IsIncluded = value;
             this.RaisePropertyChanged(nameof(AreAllIncluded));
             this.RaisePropertyChanged([nameof(AreAllExcluded), nameof(AreNotAll)]);
         }
@@ -145,8 +145,8 @@ public abstract partial class PropertyFilterViewModel : ReactiveObject
         get => SelectableValues.AllAndNotEmpty(x => x.IsExcluded);
         set
         {
-            foreach (var value2 in SelectableValues)
-                value2.IsExcluded = value;
+            foreach (var selectableValue in SelectableValues)
+                selectableValue.IsExcluded = value;
             this.RaisePropertyChanged(nameof(AreAllExcluded));
             this.RaisePropertyChanged([nameof(AreAllIncluded), nameof(AreNotAll)]);
         }
