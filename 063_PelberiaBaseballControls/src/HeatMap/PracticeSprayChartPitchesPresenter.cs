@@ -246,8 +246,7 @@ namespace Pelberia.Baseball.Controls.HeatMap
             SelectionSettings selectionSettings = GetSelectionSettings();
             // Hits are kept only when their fall position in pixels lies inside the selection
             // rectangle.
-            List<IPracticeAtBatEventEx> r = selectionSettings.GetGroupsForManySelections(area).Where(g => area.Contains(selectionSettings.GetPitchPositionForSelection(g))).ToList();
-            return r;
+            return selectionSettings.GetGroupsForManySelections(area).Where(g => area.Contains(selectionSettings.GetPitchPositionForSelection(g))).ToList();
         }
     }
 }
