@@ -93,10 +93,10 @@ namespace Pelberia.Asset.DownloadClient
         /// </summary>
         public void ResetLive()
         {
-            var tmp = _liveLists;
+            var liveLists = _liveLists;
             _liveLists = null;
-            if (tmp != null)
-                tmp.ForEach(f => { try { System.IO.File.Delete(f); } catch {} });
+            if (liveLists != null)
+                liveLists.ForEach(f => { try { System.IO.File.Delete(f); } catch {} });
         }
 
         /// <summary>
@@ -389,20 +389,20 @@ namespace Pelberia.Asset.DownloadClient
             // Round-robin merge that takes one item from each list in turn and skips exhausted
             // lists. For example, [a1,a2,a3] and [b1] merge to a1,b1,a2,a3. Early segments of all
             // tracks are therefore queued first.
-            var tmp = lists.ToArray();
-            var total = tmp.Sum(x => x.Count);
+            var listArray = lists.ToArray();
+            var total = listArray.Sum(x => x.Count);
             var result = new K[total];
-            var herads = new int[tmp.Count()];
-            var limits = tmp.Select(x => x.Count).ToArray();
+            var positions = new int[listArray.Count()];
+            var limits = listArray.Select(x => x.Count).ToArray();
 
             var k = 0;
             var head = 0;
             while (k < total)
             {
-                while (herads[head] == limits[head]) head = (head + 1) % herads.Length;
+                while (positions[head] == limits[head]) head = (head + 1) % positions.Length;
 
-                result[k] = tmp[head][herads[head]++];
-                head = (head + 1) % herads.Length;
+                result[k] = listArray[head][positions[head]++];
+                head = (head + 1) % positions.Length;
                 k++;
             }
 
