@@ -108,10 +108,10 @@ namespace Pelberia.Baseball.Data.Provider.Web
             var serverEventsDictionary = serverEvents.ToDictionary(e => e.Id);
             foreach (var entity in insertedEntities)
             {
-                if (serverEventsDictionary.TryGetValue(entity.Id, out var tmp))
+                if (serverEventsDictionary.TryGetValue(entity.Id, out var serverEntity))
                 {
                     // Entities the server did not return keep their locally filled values.
-                    UpdateInsertedFromServer(entity, tmp);
+                    UpdateInsertedFromServer(entity, serverEntity);
                 }
             }
         }
