@@ -83,10 +83,10 @@ public class DragDropOperation : ShapeOperation<IDraggableShape>, IMultiSelectSh
 
         this._visualRefresher.InvalidateVisual();
 
-        var location2 = new SKPoint(this.SelectedShape.Bounds.MidX, this.SelectedShape.Bounds.MidY);
+        var shapeCentre = new SKPoint(this.SelectedShape.Bounds.MidX, this.SelectedShape.Bounds.MidY);
         // Offset from the primary shape's centre to the grab point, kept so the shape stays under
         // the cursor at the same spot. Centre (100,50) grabbed at (110,60) gives (10,10).
-        this._originalOffset = location - location2;
+        this._originalOffset = location - shapeCentre;
 
         CanvasSize = canvasSize;
     }
@@ -174,7 +174,7 @@ public class DragDropOperation : ShapeOperation<IDraggableShape>, IMultiSelectSh
 
     public override void MouseMove(SKPoint location, bool isWithinClickRange, ModifierKeys modifierKeys)
     {
-        SKPoint location2;
+        SKPoint grabPoint;
 
         if (!_mouseMoved && !isWithinClickRange)
         {
@@ -196,9 +196,9 @@ public class DragDropOperation : ShapeOperation<IDraggableShape>, IMultiSelectSh
 
         // Where the cursor would be if it still held the grab point; the difference to the real
         // cursor is how far every shape must move.
-        location2 = new SKPoint(SelectedShape.Bounds.MidX, SelectedShape.Bounds.MidY) + _originalOffset;
+        grabPoint = new SKPoint(SelectedShape.Bounds.MidX, SelectedShape.Bounds.MidY) + _originalOffset;
 
-        var distance = location - location2;
+        var distance = location - grabPoint;
 
         // Nothing moves until the cursor leaves the click range, so a plain click never shifts
         // shapes.

@@ -87,7 +87,7 @@ namespace Pelberia.Client.Skia.Operations
         {
             // Total drag offset since the operation started. It is applied to the original bounds,
             // so repeated moves do not accumulate rounding.
-            SKPoint location2 = location - _originalLocation;
+            SKPoint dragOffset = location - _originalLocation;
             bool doNotSnap = modifierKeys.HasFlag(ModifierKeys.Alt);
             _snappedVerticalRuler = null;
             _snappedHorizontalRuler = null;
@@ -99,7 +99,7 @@ namespace Pelberia.Client.Skia.Operations
             {
                 var shape = _allSelectedShapes[i];
                 var originalBounds = _allOriginalBounds[i];
-                var (success, newBounds, snappedVertical, snappedHorizontal) = TryResizeShape(shape, location2, originalBounds, _partResized, doNotSnap);
+                var (success, newBounds, snappedVertical, snappedHorizontal) = TryResizeShape(shape, dragOffset, originalBounds, _partResized, doNotSnap);
                 // Each iteration overwrites the guides, so the guides drawn are those of the last
                 // shape.
                 _snappedVerticalRuler = snappedVertical;
