@@ -35,11 +35,11 @@ public sealed class AppWindowManager : IAppWindowManager
         // Show the account creation?
         if(result?.ShowCreate == true)
         {
-            var window2 = new CreateAccountWindow();
-            var viewModel2 = new CreateAccountViewModel(result.AccessCode, 
+            var createAccountWindow = new CreateAccountWindow();
+            var createAccountViewModel = new CreateAccountViewModel(result.AccessCode, 
                 result.Leagues);
-            window2.DataContext = viewModel2;
-            await window2.ShowDialog(Avalonia.Application.Current.MainWindow());
+            createAccountWindow.DataContext = createAccountViewModel;
+            await createAccountWindow.ShowDialog(Avalonia.Application.Current.MainWindow());
         }
     }
 
