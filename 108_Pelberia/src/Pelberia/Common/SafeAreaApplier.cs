@@ -51,12 +51,12 @@ namespace Pelberia.Common
         private void ApplyInverseSafeArea()
         {
             Rect safeArea = Screen.safeArea;
-            Vector2 vector = new Vector2(safeArea.x * _multiplier * (float)(_left ? 1 : 0), _rectTransform.offsetMin.y);
-            Vector2 vector2 = new Vector2(-((float)Screen.width - safeArea.width - safeArea.x) * _multiplier * (float)(_right ? 1 : 0), _rectTransform.offsetMax.y);
+            Vector2 safeOffsetMin = new Vector2(safeArea.x * _multiplier * (float)(_left ? 1 : 0), _rectTransform.offsetMin.y);
+            Vector2 safeOffsetMax = new Vector2(-((float)Screen.width - safeArea.width - safeArea.x) * _multiplier * (float)(_right ? 1 : 0), _rectTransform.offsetMax.y);
             // Negating the horizontal offsets pushes the edges outward by the insets instead of
             // inward; the vertical offsets stay as they are.
-            _rectTransform.offsetMin = new Vector2(-vector.x, vector.y);
-            _rectTransform.offsetMax = new Vector2(-vector2.x, vector2.y);
+            _rectTransform.offsetMin = new Vector2(-safeOffsetMin.x, safeOffsetMin.y);
+            _rectTransform.offsetMax = new Vector2(-safeOffsetMax.x, safeOffsetMax.y);
         }
     }
 }
