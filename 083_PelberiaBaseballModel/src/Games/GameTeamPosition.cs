@@ -46,7 +46,7 @@ namespace Pelberia.Baseball.Model.Games
 			System.Action<CompositeLineupChange> reportLineupChangeToCheckIfEmpty = null, GamePlayer oldPlayer = null)
 		{
 			var index = 0;
-			CompositeLineupChange on2 = null;
+			CompositeLineupChange nextShiftStart = null;
 			if (start == null)
 			{
 				// Later shifts that now equal the new starting assignment would be redundant, so
@@ -145,10 +145,10 @@ namespace Pelberia.Baseball.Model.Games
 						if (nextShift.GamePlayer == player && nextShift.Position == position)
 						{
 							reportLineupChangeToCheckIfEmpty?.Invoke(nextShift.Start);
-							on2 = nextShift.Start;
+							nextShiftStart = nextShift.Start;
 							nextShift.Start = start;
 
-							ReplacePlayerInNextPitchEvents(prevShift.GamePlayer, start, on2, nextShift, replaceInNextOffenceEvents, replaceInNextDefenceEvents);
+							ReplacePlayerInNextPitchEvents(prevShift.GamePlayer, start, nextShiftStart, nextShift, replaceInNextOffenceEvents, replaceInNextDefenceEvents);
 							return;
 						}
 					}
@@ -172,14 +172,14 @@ namespace Pelberia.Baseball.Model.Games
 
 				if (index < _shifts.Count)
 				{
-					on2 = _shifts[index].Start;
+					nextShiftStart = _shifts[index].Start;
 				}
 			}
 
-			var shift2 = new GamePlayerShiftEx(this, player, position, start);
-			_shifts.Insert(index, shift2);
+			var newShift = new GamePlayerShiftEx(this, player, position, start);
+			_shifts.Insert(index, newShift);
 
-			ReplacePlayerInNextPitchEvents(oldPlayer, start, on2, shift2, replaceInNextOffenceEvents, replaceInNextDefenceEvents);
+			ReplacePlayerInNextPitchEvents(oldPlayer, start, nextShiftStart, newShift, replaceInNextOffenceEvents, replaceInNextDefenceEvents);
 		}
 
 		internal void ResetAllShifts(GamePlayer player, FieldPosition position, CompositeLineupChange start)
