@@ -622,11 +622,11 @@ namespace Pelberia.Baseball.DataBuilders
                 bool isAdvancedRunnerTagsActionEvent = DataSource == DataSourceType.Pelberia && dbEvent.EventType == EventType.Substitution && dbEvent.ActionResult == ActionType.LeadRunner;
                 if (isAdvancedRunnerTagsActionEvent && (atBat == null || dbEvent.EventNumInGame > atBat.EventNum))
                 {
-                    TDbEvent dbEvent2 = permittedEvents.Skip(i + 1)
+                    TDbEvent nextAtBatEvent = permittedEvents.Skip(i + 1)
                         .TakeWhile(e => e.Inning == dbEvent.Inning && e.InningTop == dbEvent.InningTop)
                         .FirstOrDefault(e => e.EventType != EventType.Substitution);
-                    if (dbEvent2 != null)
-                        TryToGetOrBuildAtBat(dbEvent2, ref atBat);
+                    if (nextAtBatEvent != null)
+                        TryToGetOrBuildAtBat(nextAtBatEvent, ref atBat);
                 }
                 else if (!(atBat != null && atBat.InningHalf.Inning.DisplayIndex == dbEvent.Inning
                                           && atBat.InningHalf.IsTop == dbEvent.InningTop
