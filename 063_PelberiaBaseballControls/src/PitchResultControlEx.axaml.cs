@@ -320,13 +320,13 @@ public partial class PitchResultControlEx : UserControl
 
         // The line runs from the end point to the start point. Both are mapped from the spray
         // coordinate system into the 300x300 view.
-        var figure2 = new PathFigure
+        var lineFigure = new PathFigure
         {
             StartPoint = p2,
             IsClosed = false
         };
-        figure2.Segments.Add(new LineSegment { Point = p1 });
-        figure.Figures.Add(figure2);
+        lineFigure.Segments.Add(new LineSegment { Point = p1 });
+        figure.Figures.Add(lineFigure);
 
         overlayPoints.Children.Add(path);
     }
