@@ -705,12 +705,12 @@ public class MultiGameHeatMapControlBase : HeatMapHostControl, IMGHeatMapHost
         var withoutColors = this.PossitionGrid.AllCells.Except(cellset).ToArray();
 
         // drawing "No enough data"
-        var conv3 = HeatMapZoneConverter.CreateCopyLink(!offensive);
+        var notEnoughDataConverter = HeatMapZoneConverter.CreateCopyLink(!offensive);
         foreach (var cell in withoutColors)
         {
             cell.CellMetadata["hmZoneConverterPercent"] = "Default";
-            cell.CellMetadata["hmZoneConverter"] = conv3;
-            cell.CellMetadata["hmFullZoneConverter"] = conv3;
+            cell.CellMetadata["hmZoneConverter"] = notEnoughDataConverter;
+            cell.CellMetadata["hmFullZoneConverter"] = notEnoughDataConverter;
         }
 
         // When this key equals the current one, the setter calls UpdateCellsHMZoneConverters
