@@ -32,7 +32,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
         {
             var regEx = Filter.GetStringExpression();
             var advRegEx = Model.DataFilters.Expressions.DataFilterStringExpression.Group(regEx, Filter.MainPlayerFilter.OpponentKeyWord);
-            var advRegEx2 = Model.DataFilters.Expressions.DataFilterStringExpression.Group(Model.DataFilters.Expressions.DataFilterStringExpression.And(regEx, _outOfZoneExp), Filter.MainPlayerFilter.OpponentKeyWord);
+            var outOfZoneAdvRegEx = Model.DataFilters.Expressions.DataFilterStringExpression.Group(Model.DataFilters.Expressions.DataFilterStringExpression.And(regEx, _outOfZoneExp), Filter.MainPlayerFilter.OpponentKeyWord);
 
             // Leaves out the " and " joiner when there is no filter expression, so index 2 does
             // not start with a dangling operator.
@@ -44,7 +44,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
                     regEx, 
                     advRegEx,
                     regEx + and + _outOfZoneExp,
-                    advRegEx2 ?? ""
+                    outOfZoneAdvRegEx ?? ""
                 },
             ];
 		}
