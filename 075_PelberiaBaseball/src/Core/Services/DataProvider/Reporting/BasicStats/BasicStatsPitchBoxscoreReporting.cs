@@ -276,14 +276,14 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
         }
 
         var report = (BasicStatsReportResult)result;
-        var column2 = (BasicStatsReportColumn)column;
+        var basicStatsColumn = (BasicStatsReportColumn)column;
 
         // The cell's row id selects the same expression that produced its figures, so the playlist
         // matches the counted pitches.
         var pitchReportId = (PitchBoxscoreId)report.PitchReportId!;
         var outOfZoneExpression = BuildExpression()[(int)pitchReportId.Idd];
 
-        var descriptor = new PitchBoxscorePlaylistDescriptor(pitchReportId, column2.ToPitchBoxscoreStatistic(), outOfZoneExpression);
+        var descriptor = new PitchBoxscorePlaylistDescriptor(pitchReportId, basicStatsColumn.ToPitchBoxscoreStatistic(), outOfZoneExpression);
 
         // GetAll pages through the playlist using Skip and Take, and the collected items are then
         // converted to video assets.
