@@ -468,12 +468,12 @@ namespace Pelberia.Common.Procedures
             // callback handler.
             if (PhotonNetwork.IsMasterClient && _playerState.Mode.Valid && _playerState.Mode.Value >= ProcedurePlayerMode.TransitioningIncoming) {
                 var encodedTransitionState = _playerState.CallbackHandler.GetLockedPlayerState();
-                var locked2 = _playerState.CallbackHandler.IsLocked();
+                var currentlyLocked = _playerState.CallbackHandler.IsLocked();
                 PhotonMessageManager.SendMessage(
                     _photonView, new System.Action<string, string, bool, PlatformState.Type, string>(RpcGoToPlayerState), RpcTarget.AllViaServer,
-                    encodedTransitionState, null, locked2, _latestPlatform, null);
+                    encodedTransitionState, null, currentlyLocked, _latestPlatform, null);
                 SendOutgoingNetworkCommandsImmediately();
-                RpcGoToPlayerState(encodedTransitionState, null, locked2, _latestPlatform, null);
+                RpcGoToPlayerState(encodedTransitionState, null, currentlyLocked, _latestPlatform, null);
             }
         }
         
