@@ -171,13 +171,13 @@ namespace Pelberia.Baseball.App.Practice
         /// </summary>
         public static IMultiValueConverter PitchViewPointToBkImageForBullpen { get; } = new FuncMultiValueConverter<object, Bitmap>(x =>
         {
-            var enumerable = x as object[] ?? x.ToArray();
-            if (enumerable.Any(v => v == AvaloniaProperty.UnsetValue))
+            var bindingValues = x as object[] ?? x.ToArray();
+            if (bindingValues.Any(v => v == AvaloniaProperty.UnsetValue))
                 return null;
 
-            var viewPoint = enumerable.ElementAtOrDefault(0) is PitchViewPoint p ? p : PitchViewPoint.Pitcher;
-            var hand = enumerable.ElementAtOrDefault(1) is Hand h ? h
-                : enumerable.ElementAtOrDefault(2) is AtBat atBat ? SingleHand(atBat.Pitches.Select(v => v.BatHand)) ?? Hand.Unknown
+            var viewPoint = bindingValues.ElementAtOrDefault(0) is PitchViewPoint p ? p : PitchViewPoint.Pitcher;
+            var hand = bindingValues.ElementAtOrDefault(1) is Hand h ? h
+                : bindingValues.ElementAtOrDefault(2) is AtBat atBat ? SingleHand(atBat.Pitches.Select(v => v.BatHand)) ?? Hand.Unknown
                 : Hand.Unknown;
 
             var side = viewPoint == PitchViewPoint.Pitcher ? "Pitcher" : "Catcher";
