@@ -650,12 +650,12 @@ public class BaseTimelineViewModel : ViewModelWithSubscriptions
     public void UnhideAdjacentRows(RowViewModel sourceRow, bool unhidePreviousRow, bool saveToHistory)
     {
         var rows = Rows.ToArraySynced();
-        var enumerable = unhidePreviousRow ? rows : rows.Reverse();
+        var orderedRows = unhidePreviousRow ? rows : rows.Reverse();
 
         // This takes the rows between the source row and the edge on the requested side, nearest
         // first, up to the first visible row. Only user-hidden rows are kept, so rows hidden by a
         // collapse stay hidden.
-        var rowsList = enumerable.TakeWhile(r => r != sourceRow).Reverse().TakeWhile(r => !r.IsVisible)
+        var rowsList = orderedRows.TakeWhile(r => r != sourceRow).Reverse().TakeWhile(r => !r.IsVisible)
             .Where(r => r.IsHiddenByUser)
             .ToList();
 
