@@ -18,7 +18,7 @@ internal sealed class InZoneExpressionConverter : IDataFilterExpressionConverter
         ModelContract.RequiresArgumentNotNull(filter != null, "filter");
         // Options can map to overlapping zones, so the values are cast to int, made distinct and
         // sorted before building, giving a stable result.
-        var array = (from x in (from x in new[]
+        var zoneIds = (from x in (from x in new[]
                 {
                     GetZones(filter.InZoneByOption),
                     GetZones(filter.InZoneById)
@@ -28,7 +28,7 @@ internal sealed class InZoneExpressionConverter : IDataFilterExpressionConverter
                 orderby x
                 select x).ToArray()
             select (int)x).ToArray();
-        return (DataFilterStringExpression)DataFilterStringExpression.Build<int>("zone", array);
+        return (DataFilterStringExpression)DataFilterStringExpression.Build<int>("zone", zoneIds);
     }
 
     private PitchZone[] GetZones(InZoneByIdFilter filter)
