@@ -9,7 +9,7 @@ namespace Pelberia.Infrastructure.Editor.Utilities
 		{
 			public static bool IsBitSet<T>(T value, T check) where T : IConvertible
 			{
-				return (value.ToInt32((IFormatProvider?)CultureInfo.InvariantCulture) & check.ToInt32((IFormatProvider?)CultureInfo.InvariantCulture)) == check.ToInt32((IFormatProvider?)CultureInfo.InvariantCulture);
+				return (value.ToInt32(CultureInfo.InvariantCulture) & check.ToInt32(CultureInfo.InvariantCulture)) == check.ToInt32(CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -61,17 +61,17 @@ namespace Pelberia.Infrastructure.Editor.Utilities
 			// later fields are padded to two digits, so 65 s shows as "1:05".
 			if (((!EnumUtils.IsBitSet(mode, ConverterModes.NoLeadingZeros) || hours != 0L) | fieldWritten) ? true : false)
 			{
-				result = result + hours.ToString(format, (IFormatProvider)CultureInfo.CurrentCulture) + separator;
+				result = result + hours.ToString(format, CultureInfo.CurrentCulture) + separator;
 				fieldWritten = true;
 				format = "00";
 			}
 			if (((!EnumUtils.IsBitSet(mode, ConverterModes.NoLeadingZeros) || minutes != 0L) | fieldWritten) ? true : false)
 			{
-				result = result + minutes.ToString(format, (IFormatProvider)CultureInfo.CurrentCulture) + separator;
+				result = result + minutes.ToString(format, CultureInfo.CurrentCulture) + separator;
 				fieldWritten = true;
 				format = "00";
 			}
-			result += seconds.ToString(format, (IFormatProvider)CultureInfo.CurrentCulture);
+			result += seconds.ToString(format, CultureInfo.CurrentCulture);
 			if (!EnumUtils.IsBitSet(mode, ConverterModes.NoMilliseconds))
 			{
 				if ((mode & ConverterModes.TenthSecond) == ConverterModes.TenthSecond)
@@ -79,12 +79,12 @@ namespace Pelberia.Infrastructure.Editor.Utilities
 					// The clamp keeps tenths to one digit: 1970 ms gives 10 tenths, which is shown
 					// as "1.9" with no carry.
 					long tenths = Math.Min(9L, (long)(milliseconds / 100.0 + 0.5));
-					result = result + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + tenths.ToString("0", (IFormatProvider)CultureInfo.CurrentCulture);
+					result = result + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + tenths.ToString("0", CultureInfo.CurrentCulture);
 				}
 				else
 				{
 					long wholeMilliseconds = (long)(milliseconds + 0.5);
-					result = result + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + wholeMilliseconds.ToString("000", (IFormatProvider)CultureInfo.CurrentCulture);
+					result = result + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + wholeMilliseconds.ToString("000", CultureInfo.CurrentCulture);
 				}
 			}
 			if (isNegative)
