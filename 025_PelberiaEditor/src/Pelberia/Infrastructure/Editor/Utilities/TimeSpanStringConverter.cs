@@ -55,7 +55,7 @@ namespace Pelberia.Infrastructure.Editor.Utilities
 			string format = "";
 			if (!EnumUtils.IsBitSet(mode, ConverterModes.NoLeadingZeros))
 			{
-				format = "00";
+				format = PaddedFormat;
 			}
 			// With NoLeadingZeros, zero hours and minutes are left out. Once any field is written,
 			// later fields are padded to two digits, so 65 s shows as "1:05".
@@ -63,13 +63,13 @@ namespace Pelberia.Infrastructure.Editor.Utilities
 			{
 				result = result + hours.ToString(format, CultureInfo.CurrentCulture) + separator;
 				fieldWritten = true;
-				format = "00";
+				format = PaddedFormat;
 			}
 			if (((!EnumUtils.IsBitSet(mode, ConverterModes.NoLeadingZeros) || minutes != 0L) | fieldWritten) ? true : false)
 			{
 				result = result + minutes.ToString(format, CultureInfo.CurrentCulture) + separator;
 				fieldWritten = true;
-				format = "00";
+				format = PaddedFormat;
 			}
 			result += seconds.ToString(format, CultureInfo.CurrentCulture);
 			if (!EnumUtils.IsBitSet(mode, ConverterModes.NoMilliseconds))
