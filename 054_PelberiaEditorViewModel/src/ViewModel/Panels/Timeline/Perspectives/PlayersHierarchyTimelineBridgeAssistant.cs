@@ -89,39 +89,39 @@ internal partial class PlayersHierarchyTimelineBridgeAssistant : HierarchyTimeli
 		// The play type, offence category and defence folders are only built for a player with no
 		// team. The condition is rebuilt before each section because the previous section's clip
 		// count overwrote it.
-		bool flag = teamTag == null && playerTag != null;
+		bool addFolder = teamTag == null && playerTag != null;
 		List<CustomerClipRowBaseViewModel> playTypeClips = null;
-		if (flag)
+		if (addFolder)
 		{
 			// A clip counts when its non-sport tags include this player and a tag from the play
 			// type hierarchies that passes the selector.
 			playTypeClips = clips.Where((CustomerClipRowBaseViewModel c) => c.GetIsClipIncludedByNonSportTags(null, _teamHierarchies, playerTag.Text, _playerHierarchies, null, null, (EventTag t) => _playTypeHierarchies.Contains(t.TagHierarchyId) && tagSelector(t))).ToList();
-			flag = playTypeClips.Count > 0;
+			addFolder = playTypeClips.Count > 0;
 		}
 		RowViewModel playTypeRow = null;
-		if (flag)
+		if (addFolder)
 		{
 			playTypeRow = GetCreatePlayerPlayTypeTimelineRow(playerTag, null, teamType);
 			tuple.Item1.Add(playTypeRow);
 		}
 		// A row and its incidents are added only when at least one clip matched, so empty folders
 		// are never created.
-		if (flag)
+		if (addFolder)
 		{
 			foreach (CustomerClipRowBaseViewModel item in playTypeClips)
 			{
 				tuple.Item2.Add(GetCreateIncident(item, playTypeRow));
 			}
 		}
-		flag = teamTag == null && playerTag != null;
+		addFolder = teamTag == null && playerTag != null;
 		List<CustomerClipRowBaseViewModel> offCategoryClips = null;
-		if (flag)
+		if (addFolder)
 		{
 			offCategoryClips = clips.Where((CustomerClipRowBaseViewModel c) => c.GetIsClipIncludedByNonSportTags(null, _teamHierarchies, playerTag.Text, _playerHierarchies, null, null, (EventTag t) => _offenseCategoryHierarchies.Contains(t.TagHierarchyId) && tagSelector(t))).ToList();
-			flag = offCategoryClips.Count > 0;
+			addFolder = offCategoryClips.Count > 0;
 		}
 		RowViewModel offCategoryRow = null;
-		if (flag)
+		if (addFolder)
 		{
 			offCategoryRow = GetCreatePlayerOffenseCategoryTimelineRow(playerTag, null, teamType);
 			tuple.Item1.Add(offCategoryRow);
@@ -130,15 +130,15 @@ internal partial class PlayersHierarchyTimelineBridgeAssistant : HierarchyTimeli
 				tuple.Item2.Add(GetCreateIncident(item2, offCategoryRow));
 			}
 		}
-		flag = teamTag == null && playerTag != null;
+		addFolder = teamTag == null && playerTag != null;
 		List<CustomerClipRowBaseViewModel> defenseClips = null;
-		if (flag)
+		if (addFolder)
 		{
 			defenseClips = clips.Where((CustomerClipRowBaseViewModel c) => c.GetIsClipIncludedByNonSportTags(null, _teamHierarchies, playerTag.Text, _playerHierarchies, null, null, (EventTag t) => _defenseHierarchyId == t.TagHierarchyId && tagSelector(t))).ToList();
-			flag = defenseClips.Count > 0;
+			addFolder = defenseClips.Count > 0;
 		}
 		RowViewModel defenseRow = null;
-		if (flag)
+		if (addFolder)
 		{
 			defenseRow = GetCreatePlayerDefenseTimelineRow(playerTag, null, teamType);
 			tuple.Item1.Add(defenseRow);
@@ -374,12 +374,12 @@ internal partial class PlayersHierarchyTimelineBridgeAssistant : HierarchyTimeli
 		// at the root right after the last row that has no team.
 		if (orderedPlayerNames.Count == 1)
 		{
-			int num = _timeline.Rows.IndexOf(parentRow) + 1;
+			int insertIndex = _timeline.Rows.IndexOf(parentRow) + 1;
 			if (parentRow == null)
 			{
-				num = GetIndexOfLastRowWithoutTeam() + 1;
+				insertIndex = GetIndexOfLastRowWithoutTeam() + 1;
 			}
-			return num;
+			return insertIndex;
 		}
 		// A name that sorts last goes after the whole subtree of the last player row in the list,
 		// not directly after that row, so it does not split that player's children.
@@ -489,19 +489,19 @@ internal partial class PlayersHierarchyTimelineBridgeAssistant : HierarchyTimeli
 		// Plain rows under the player go in front of the dedicated folders. The folder's own row
 		// plus all its descendants are subtracted from the end position. For example, a play types
 		// folder with 3 descendants moves the index back by 4.
-		int num = 0;
+		int folderRowCount = 0;
 		if (playerPlayTypeRow != null && targetFolder is PlayerUserTagRowViewModel)
 		{
-			num += 1 + _timeline.GetAllHierarchyChildRows(playerPlayTypeRow).Count();
+			folderRowCount += 1 + _timeline.GetAllHierarchyChildRows(playerPlayTypeRow).Count();
 		}
 		if (playerOffenseCategoryRow != null && targetFolder is PlayerUserTagRowViewModel)
 		{
-			num += 1 + _timeline.GetAllHierarchyChildRows(playerOffenseCategoryRow).Count();
+			folderRowCount += 1 + _timeline.GetAllHierarchyChildRows(playerOffenseCategoryRow).Count();
 		}
 		if (playerDefenseRow != null && targetFolder is PlayerUserTagRowViewModel)
 		{
-			num += 1 + _timeline.GetAllHierarchyChildRows(playerDefenseRow).Count();
+			folderRowCount += 1 + _timeline.GetAllHierarchyChildRows(playerDefenseRow).Count();
 		}
-		return GetIndexOfLastChildRow(targetFolder) + 1 - num;
+		return GetIndexOfLastChildRow(targetFolder) + 1 - folderRowCount;
 	}
 }
