@@ -156,15 +156,15 @@ namespace Pelberia.Data.Local
             finally
             {
                 watch.Stop();
-                var result2 = success ? OperationResult.Success : OperationResult.Error;
+                var auditResult = success ? OperationResult.Success : OperationResult.Error;
                 // NotAvailable takes priority over Error in the audit when the pre-call check
                 // failed.
                 if (!serviceStatus)
                 {
-                    result2 = OperationResult.NotAvailable;
+                    auditResult = OperationResult.NotAvailable;
                 }
 
-                AuditLog(auditContext, result2, watch.Elapsed);
+                AuditLog(auditContext, auditResult, watch.Elapsed);
             }
 
             // A stored unrecoverable error takes priority over this call's error.

@@ -155,7 +155,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 }
             }
 
-            bool result2 = false;
+            bool inviteSent = false;
             // Without the selection permission, the invite goes out with no IDs at all, and the
             // chosen games are ignored.
             if (_userService.Credential.FilmExchangeGameSelectionPermission)
@@ -168,14 +168,14 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
                 // isGame tells the server whether the IDs are game uploads or non-game uploads.
                 bool isGame = SelectedItem is SendFilmExchangeInviteGameViewModel;
-                result2 = await _dataService.SendFilmExchangeInviteWithIDs(OpponentName, OpponentEmail, gameIDs, isGame);
+                inviteSent = await _dataService.SendFilmExchangeInviteWithIDs(OpponentName, OpponentEmail, gameIDs, isGame);
             }
             else
             {
-                result2 = await _dataService.SendFilmExchangeInviteWithoutIDs(OpponentName, OpponentEmail);
+                inviteSent = await _dataService.SendFilmExchangeInviteWithoutIDs(OpponentName, OpponentEmail);
             }
 
-            if (result2)
+            if (inviteSent)
             {
                 // These result messages are not awaited, so the method returns before the user
                 // dismisses them.
