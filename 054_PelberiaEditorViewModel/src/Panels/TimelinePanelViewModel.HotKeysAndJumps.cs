@@ -40,7 +40,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     /// </summary>
     private Task InternalDeleteClipsAndTags(IReadOnlyCollection<CustomerClipRowBaseViewModel> clipsToDelete, IReadOnlyCollection<EventTag> tagsToDelete, bool shouldAutoPlay)
     {
-        List<Task> list = new(2);
+        List<Task> storeTasks = new(2);
         if (clipsToDelete.Any())
         {
             // Sync jobs are cancelled and overlays released before the data delete, so no job
@@ -56,8 +56,8 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                     PlayNextClip(false, PlaybackRateBehaviorMode.AdaptToNewContent, true, shouldAutoPlay);
             // Several rows can share one customer clip, so the ids are deduplicated before the
             // store is asked to delete them.
-            List<string> list2 = clipsToDelete.Select<CustomerClipRowBaseViewModel, string>((Func<CustomerClipRowBaseViewModel, string>)(c => ((ModelState<EditorClip>)c.GetModel()).Data.CustomerClip.Id)).Distinct<string>().ToList<string>();
-            list.Add(DataAggregator.Clips.Delete((IEnumerable<string>)list2));
+            List<string> clipIds = clipsToDelete.Select<CustomerClipRowBaseViewModel, string>((Func<CustomerClipRowBaseViewModel, string>)(c => ((ModelState<EditorClip>)c.GetModel()).Data.CustomerClip.Id)).Distinct<string>().ToList<string>();
+            storeTasks.Add(DataAggregator.Clips.Delete((IEnumerable<string>)clipIds));
             // The player is told to drop each deleted clip as content, even rows that share an id.
             foreach (CustomerClipRowBaseViewModel viewModel in (IEnumerable<CustomerClipRowBaseViewModel>)clipsToDelete)
                 EventManager.Raise<MediaPlayerUnloadContentEvent, MediaPlayerContentEventArgs>(new MediaPlayerContentEventArgs()
@@ -66,7 +66,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 });
         }
         if (tagsToDelete.Any())
-            list.Add(DataAggregator.EventTags.Remove((IEnumerable<EventTag>)tagsToDelete));
+            storeTasks.Add(DataAggregator.EventTags.Remove((IEnumerable<EventTag>)tagsToDelete));
         // The first action restores the deleted clips and cloned non-sport tags; the second action
         // deletes them again through this same method.
         _clipCuttingHistory.Snapshot((Action)(() =>
@@ -92,7 +92,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         RefreshTaggingAnimations(clipsToDelete, false);
         // Clip and tag removal run side by side. The task completes when both finish, or right
         // away when neither list has items.
-        return Task.WhenAll((IEnumerable<Task>)list);
+        return Task.WhenAll((IEnumerable<Task>)storeTasks);
     }
 
     /// <summary>
@@ -209,8 +209,8 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     {
         // Pastes after the selected item furthest down the list. With no selection, -1 means the
         // paste goes after all items.
-        int num = this.GetSelectedItems().Select<CustomerClipRowBaseViewModel, int>((Func<CustomerClipRowBaseViewModel, int>)(item => this.ItemsProxy.IndexOf(item))).DefaultIfEmpty<int>(-1).Max();
-        return num >= 0 ? InsertPosition.After(num) : InsertPosition.AfterAll;
+        int lastSelectedIndex = this.GetSelectedItems().Select<CustomerClipRowBaseViewModel, int>((Func<CustomerClipRowBaseViewModel, int>)(item => this.ItemsProxy.IndexOf(item))).DefaultIfEmpty<int>(-1).Max();
+        return lastSelectedIndex >= 0 ? InsertPosition.After(lastSelectedIndex) : InsertPosition.AfterAll;
     }
 
     protected override Task OnClipCopiesInsertedAsync(IReadOnlyList<CustomerClipRowBaseViewModel> rows)
@@ -257,7 +257,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             else
                 seekMode = (SeekMode)new SeekToEnd(true);
             SeekMode seek = seekMode;
-            MediaPlayerLoadContentEventArgs args1 = new(StreamPlaybackMode.Clip, false)
+            MediaPlayerLoadContentEventArgs loadArgs = new(StreamPlaybackMode.Clip, false)
             {
                 Content = content,
                 Panel = this.GetDescriptor(),
@@ -265,7 +265,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 PlaylistType = this.PlaylistType,
                 SeekMode = seek
             };
-            EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(args1);
+            EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(loadArgs);
         }
         else if (this.IsAutoplayClipMode)
         {
@@ -323,7 +323,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             return;
         // Seeks to a fixed offset before the end of the interval, which stays near live but not
         // past what is buffered. With seekToEnd false, it seeks to 0.
-        double num = seekToEnd ? interval.Duration - Pelberia.Editor.Model.Constants.Playback.JumpToLiveVideoBeforeEnd : 0.0;
+        double seekTime = seekToEnd ? interval.Duration - Pelberia.Editor.Model.Constants.Playback.JumpToLiveVideoBeforeEnd : 0.0;
         IPlaybackContent playbackContent = this._bridge.GetPlaybackContent(new PositionInfo(0.0, false, (IncidentViewModel)null, interval, false));
         MediaPlayerLoadContentEventArgs args = new(StreamPlaybackMode.Clip, false)
         {
@@ -331,7 +331,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             Panel = this.GetDescriptor(),
             EditType = this.Edit?.Data.EditType,
             PlaylistType = this.PlaylistType,
-            SeekMode = (SeekMode)new SeekToTime(requestPlay, num, false),
+            SeekMode = (SeekMode)new SeekToTime(requestPlay, seekTime, false),
             AutoPlay = new bool?(requestPlay)
         };
         EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(args);
@@ -362,12 +362,12 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         // A change in tag count changes which tag rows hold this clip. So the clip is taken off
         // the bridge before the update and added back after it, which regroups it under the new
         // tags.
-        bool flag1 = ((ModelState<EditorClip>)existingRow.GetModel()).Data.Tags.Count != ((ModelState<EditorClip>)changedClip).Data.Tags.Count;
-        bool flag2 = TimelinePanelViewModel.HasTimelinePlacementChanged(existingRow, changedClip);
+        bool tagCountChanged = ((ModelState<EditorClip>)existingRow.GetModel()).Data.Tags.Count != ((ModelState<EditorClip>)changedClip).Data.Tags.Count;
+        bool placementChanged = TimelinePanelViewModel.HasTimelinePlacementChanged(existingRow, changedClip);
         // Whether the row was in the list is captured before the change, so filtering can compare
         // against it.
-        bool flag3 = this.ItemsProxy.Contains(existingRow);
-        if (flag1)
+        bool wasVisible = this.ItemsProxy.Contains(existingRow);
+        if (tagCountChanged)
         {
             List<CustomerClipRowBaseViewModel> clips = new()
             {
@@ -379,7 +379,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         this.FillTagsInfo(new[] { existingRow });
         if (((ModelState<EditorClip>)changedClip).Data?.CustomerClip?.IsGroup ?? false)
             this.RefreshGroupParentsIfNeeded();
-        if (flag1)
+        if (tagCountChanged)
         {
             List<CustomerClipRowBaseViewModel> clips = new()
             {
@@ -388,11 +388,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             this._bridge.OnClipsAdded(clips);
         }
         // The bridge only redraws the clip when its tags or placement actually changed.
-        if (flag1 || flag2)
+        if (tagCountChanged || placementChanged)
         {
             this._bridge.OnClipChanged(existingRow);
         }
-        this.RefreshTimelineFilteringForRow(existingRow, flag3);
+        this.RefreshTimelineFilteringForRow(existingRow, wasVisible);
     }
 
     private static bool HasTimelinePlacementChanged(
