@@ -56,7 +56,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                     PlayNextClip(false, PlaybackRateBehaviorMode.AdaptToNewContent, true, shouldAutoPlay);
             // Several rows can share one customer clip, so the ids are deduplicated before the
             // store is asked to delete them.
-            List<string> clipIds = clipsToDelete.Select<CustomerClipRowBaseViewModel, string>((Func<CustomerClipRowBaseViewModel, string>)(c => ((ModelState<EditorClip>)c.GetModel()).Data.CustomerClip.Id)).Distinct<string>().ToList<string>();
+            List<string> clipIds = clipsToDelete.Select<CustomerClipRowBaseViewModel, string>(c => ((ModelState<EditorClip>)c.GetModel()).Data.CustomerClip.Id).Distinct<string>().ToList<string>();
             storeTasks.Add(DataAggregator.Clips.Delete((IEnumerable<string>)clipIds));
             // The player is told to drop each deleted clip as content, even rows that share an id.
             foreach (CustomerClipRowBaseViewModel viewModel in (IEnumerable<CustomerClipRowBaseViewModel>)clipsToDelete)
@@ -69,7 +69,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             storeTasks.Add(DataAggregator.EventTags.Remove((IEnumerable<EventTag>)tagsToDelete));
         // The first action restores the deleted clips and cloned non-sport tags; the second action
         // deletes them again through this same method.
-        _clipCuttingHistory.Snapshot((Action)(() =>
+        _clipCuttingHistory.Snapshot(() =>
         {
             if (clipsToDelete.Any())
                 AddRows(false, clipsToDelete.ToArray<CustomerClipRowBaseViewModel>());
@@ -78,16 +78,16 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 // Only non-sport tags are restored, and each is cloned before it is added back.
                 // Reassigning the captured variable means a later redo removes these clones
                 // instead of the original tags.
-                tagsToDelete = tagsToDelete.GetNonSportEventTags().Select<EventTag, EventTag>((Func<EventTag, EventTag>)(et => et.CloneEventTag())).ToArray<EventTag>();
+                tagsToDelete = tagsToDelete.GetNonSportEventTags().Select<EventTag, EventTag>(et => et.CloneEventTag()).ToArray<EventTag>();
                 DataAggregator.EventTags.Add((IEnumerable<EventTag>)tagsToDelete);
             }
             RefreshTaggingAnimations(clipsToDelete, true);
-        }), (Action)(() =>
+        }, () =>
         {
             // Passes shouldAutoPlay as false, so a redo never starts playback on its own.
             InternalDeleteClipsAndTags(clipsToDelete, tagsToDelete, false);
             RefreshTaggingAnimations(clipsToDelete, false);
-        }));
+        });
         // This runs once for the delete itself, outside the undo record.
         RefreshTaggingAnimations(clipsToDelete, false);
         // Clip and tag removal run side by side. The task completes when both finish, or right
@@ -105,30 +105,30 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         switch (action)
         {
             case ActionKeys.LastMatchingIncident:
-                return IsActivePanel && InvokeAsHandled((Action)(() => this.Timeline.FocusNextIncident()));
+                return IsActivePanel && InvokeAsHandled(() => this.Timeline.FocusNextIncident());
             case ActionKeys.PrevMatchingIncident:
-                return IsActivePanel && InvokeAsHandled((Action)(() => this.Timeline.FocusPreviousIncident()));
+                return IsActivePanel && InvokeAsHandled(() => this.Timeline.FocusPreviousIncident());
             // Next and previous item only apply while this panel drives playback and is playing.
             // Otherwise the key falls through to the F and D key handlers.
             case ActionKeys.NextPlayItem:
                 if (IsPlaybackPanel && IsPlaying)
-                    return InvokeAsHandled((Action)(() =>
+                    return InvokeAsHandled(() =>
                     {
                         PlayNextClip(true, PlaybackRateBehaviorMode.AdaptToNewContent, true);
                         this.Timeline.FocusIncident(this._bridge.GetIncidentForItem(PlaybackItem));
-                    }));
+                    });
                 break;
             case ActionKeys.PrevPlayItem:
                 if (IsPlaybackPanel && IsPlaying)
-                    return InvokeAsHandled((Action)(() =>
+                    return InvokeAsHandled(() =>
                     {
                         PlayPrevClip(true, PlaybackRateBehaviorMode.AdaptToNewContent, true);
                         this.Timeline.FocusIncident(this._bridge.GetIncidentForItem(PlaybackItem));
-                    }));
+                    });
                 break;
             case ActionKeys.Delete:
                 if (IsActivePanel && this.HasSelection && this.CanDeleteClips())
-                    return ReactiveViewModel.InvokeAsHandled((Action)(() => this.DoDeleteClips().Forget((Action<Exception>)(e => Serilog.Log.Error(e, "Delete error")))));
+                    return ReactiveViewModel.InvokeAsHandled(() => this.DoDeleteClips().Forget(e => Serilog.Log.Error(e, "Delete error")));
                 break;
             case ActionKeys.Cut:
             case ActionKeys.Copy:
@@ -144,7 +144,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 break;
             case ActionKeys.AssistanceFlag:
                 if (IsActivePanel && this.CanToggleFlagClips())
-                    return InvokeAsHandled((Action)(() => this.DoToggleFlagClips()));
+                    return InvokeAsHandled(() => this.DoToggleFlagClips());
                 break;
             case ActionKeys.ClipProperties:
                 return IsActivePanel && this.EditAutoTitleCommand.ExecuteIfCan();
@@ -166,14 +166,14 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 if (IsActivePanel && IsPlaybackPanel)
                     return this.GetFocusedClip()
                         .OrElse(() => this.GetClipsForCue().FirstOrDefault())
-                        .Map((Func<CustomerClipRowBaseViewModel, bool>)(clipToCue => ReactiveViewModel.InvokeAsHandled((Action)(() => this.CueClip(clipToCue, CuePosition.Start)))))
+                        .Map(clipToCue => ReactiveViewModel.InvokeAsHandled(() => this.CueClip(clipToCue, CuePosition.Start)))
                         .Reduce(false);
                 break;
             case ActionKeys.KeyActionCueOut:
                 if (IsActivePanel && IsPlaybackPanel)
                     return this.GetFocusedClip()
                         .OrElse(() => this.GetClipsForCue().LastOrDefault())
-                        .Map((Func<CustomerClipRowBaseViewModel, bool>)(clipToCue => ReactiveViewModel.InvokeAsHandled((Action)(() => this.CueClip(clipToCue, CuePosition.End)))))
+                        .Map(clipToCue => ReactiveViewModel.InvokeAsHandled(() => this.CueClip(clipToCue, CuePosition.End)))
                         .Reduce(false);
                 break;
         }
@@ -184,10 +184,10 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     {
         // The lists are copied first, because clearing IsSelected changes the selected collections
         // while they are being read.
-        this.Timeline.SelectedRows.ToList<RowViewModel>().ForEach((Action<RowViewModel>)(row => row.IsSelected = false));
-        this.Timeline.SelectedIncidents.ToList<IncidentViewModel>().ForEach((Action<IncidentViewModel>)(incident => incident.IsSelected = false));
+        this.Timeline.SelectedRows.ToList<RowViewModel>().ForEach(row => row.IsSelected = false);
+        this.Timeline.SelectedIncidents.ToList<IncidentViewModel>().ForEach(incident => incident.IsSelected = false);
         // Only enabled clip incidents get selected; rows stay unselected.
-        foreach (CustomerClipIncidentViewModel incidentViewModel in this.Timeline.Incidents.OfType<CustomerClipIncidentViewModel>().Where<CustomerClipIncidentViewModel>((Func<CustomerClipIncidentViewModel, bool>)(incident => incident.IsEnabled)))
+        foreach (CustomerClipIncidentViewModel incidentViewModel in this.Timeline.Incidents.OfType<CustomerClipIncidentViewModel>().Where<CustomerClipIncidentViewModel>(incident => incident.IsEnabled))
             incidentViewModel.IsSelected = true;
     }
 
@@ -209,7 +209,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     {
         // Pastes after the selected item furthest down the list. With no selection, -1 means the
         // paste goes after all items.
-        int lastSelectedIndex = this.GetSelectedItems().Select<CustomerClipRowBaseViewModel, int>((Func<CustomerClipRowBaseViewModel, int>)(item => this.ItemsProxy.IndexOf(item))).DefaultIfEmpty<int>(-1).Max();
+        int lastSelectedIndex = this.GetSelectedItems().Select<CustomerClipRowBaseViewModel, int>(item => this.ItemsProxy.IndexOf(item)).DefaultIfEmpty<int>(-1).Max();
         return lastSelectedIndex >= 0 ? InsertPosition.After(lastSelectedIndex) : InsertPosition.AfterAll;
     }
 
@@ -253,17 +253,16 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 return;
             SeekMode seekMode;
             if (args.IsForward)
-                seekMode = (SeekMode)new SeekToStart(true);
+                seekMode = new SeekToStart(true);
             else
-                seekMode = (SeekMode)new SeekToEnd(true);
-            SeekMode seek = seekMode;
+                seekMode = new SeekToEnd(true);
             MediaPlayerLoadContentEventArgs loadArgs = new(StreamPlaybackMode.Clip, false)
             {
                 Content = content,
                 Panel = this.GetDescriptor(),
                 EditType = this.Edit?.Data.EditType,
                 PlaylistType = this.PlaylistType,
-                SeekMode = seek
+                SeekMode = seekMode
             };
             EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(loadArgs);
         }
@@ -294,7 +293,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     private void JumpToLive()
     {
         // The interval with the greatest position is taken as the live one.
-        IntervallineViewModel interval = this.Timeline.IntervalsLine.OrderByDescending<IntervallineViewModel, double>((Func<IntervallineViewModel, double>)(i => i.Position)).FirstOrDefault<IntervallineViewModel>();
+        IntervallineViewModel interval = this.Timeline.IntervalsLine.OrderByDescending<IntervallineViewModel, double>(i => i.Position).FirstOrDefault<IntervallineViewModel>();
         if (interval == null)
             return;
         // A zero duration means the live interval has no length yet. In that case, the code waits
@@ -306,11 +305,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         else
         {
             IDisposable eventSubscription = null;
-            eventSubscription = interval.ObservePropertyChanged().Where<EventPattern<PropertyChangedEventArgs>>((Func<EventPattern<PropertyChangedEventArgs>, bool>)(e => e.EventArgs.PropertyName == nameof(IntervallineViewModel.Duration) && ((IntervallineViewModel)e.Sender).Duration != 0.0)).Subscribe<EventPattern<PropertyChangedEventArgs>>((Action<EventPattern<PropertyChangedEventArgs>>)(_ =>
+            eventSubscription = interval.ObservePropertyChanged().Where<EventPattern<PropertyChangedEventArgs>>(e => e.EventArgs.PropertyName == nameof(IntervallineViewModel.Duration) && ((IntervallineViewModel)e.Sender).Duration != 0.0).Subscribe<EventPattern<PropertyChangedEventArgs>>(_ =>
             {
                 this.JumpToInterval(interval);
                 eventSubscription.Dispose();
-            })).DisposeWith(this._subscriptions);
+            }).DisposeWith(this._subscriptions);
         }
     }
 
@@ -331,7 +330,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             Panel = this.GetDescriptor(),
             EditType = this.Edit?.Data.EditType,
             PlaylistType = this.PlaylistType,
-            SeekMode = (SeekMode)new SeekToTime(requestPlay, seekTime, false),
+            SeekMode = new SeekToTime(requestPlay, seekTime, false),
             AutoPlay = new bool?(requestPlay)
         };
         EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(args);
@@ -339,7 +338,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
     private void JumpToItem(CustomerClipRowBaseViewModel item, bool requestPlay)
     {
-        (CustomerClipRowBaseViewModel, bool, bool) playbackItem = MoveToPlaybackItem(false, (Func<CustomerClipRowBaseViewModel>)(() => item), true);
+        (CustomerClipRowBaseViewModel, bool, bool) playbackItem = MoveToPlaybackItem(false, () => item, true);
         PlayItem(playbackItem.Item2, true, PlaybackRateBehaviorMode.AdaptToNewContent, false, requestPlay, playbackItem.Item1);
     }
 
@@ -408,5 +407,5 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     /// <summary>
     /// The row titles joined by commas, in their current order on the timeline.
     /// </summary>
-    private string GetTagOrder() => string.Join(",", ((IEnumerable<RowViewModel>)this.Timeline.Rows).Select<RowViewModel, string>((Func<RowViewModel, string>)(row => row.Title)));
+    private string GetTagOrder() => string.Join(",", ((IEnumerable<RowViewModel>)this.Timeline.Rows).Select<RowViewModel, string>(row => row.Title));
 }
