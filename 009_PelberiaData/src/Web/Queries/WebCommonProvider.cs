@@ -43,12 +43,11 @@ public class WebCommonProvider : IDataCommonProvider
 		// GetSports and GetLeagues ignore alreadyRead and send null skip and take, so every page
 		// request asks for the same first result.
 		return await PagedResponseExtensions.ReadAll<Sport>("getting all sports", async alreadyRead => {
-			ISportsCommands client1 = client.Sport.Sports;
+			ISportsCommands sports = client.Sport.Sports;
 			CancellationToken cancellationToken = _ctsFactory(cancellation);
 			int? skip = null;
 			int? take = null;
-			CancellationToken cancellation1 = cancellationToken;
-			return await client1.Get(skip, take, cancellation1);
+			return await sports.Get(skip, take, cancellationToken);
 		});
 	}
 
@@ -67,12 +66,11 @@ public class WebCommonProvider : IDataCommonProvider
 	public async Task<IEnumerable<League>> GetLeagues(CancellationToken cancellation = default) {
 		var client = _clientFactory(cancellation);
 		return await PagedResponseExtensions.ReadAll<League>("getting all leagues", async alreadyRead => {
-			ILeaguesCommands client1 = client.Sport.Leagues;
+			ILeaguesCommands leagues = client.Sport.Leagues;
 			CancellationToken cancellationToken = _ctsFactory(cancellation);
 			int? skip = null;
 			int? take = null;
-			CancellationToken cancellation1 = cancellationToken;
-			return await client1.Get(skip, take, cancellation1);
+			return await leagues.Get(skip, take, cancellationToken);
 		});
 	}
 
@@ -85,8 +83,8 @@ public class WebCommonProvider : IDataCommonProvider
 			UserStatus userStatus = UserStatus.All;
 			int? skip = alreadyRead;
 			int? take = null;
-			CancellationToken cancellation1 = _ctsFactory(cancellation);
-			return await users.GetTeamUsers(userStatus, skip, take, cancellation1);
+			CancellationToken cancellationToken = _ctsFactory(cancellation);
+			return await users.GetTeamUsers(userStatus, skip, take, cancellationToken);
 		});
 	}
 
@@ -94,11 +92,10 @@ public class WebCommonProvider : IDataCommonProvider
 		var client = _clientFactory(cancellation);
 		return await PagedResponseExtensions.ReadAll("getting seasons by league", async alreadyRead => {
 			global::Pelberia.Api.Commands.Sport.ISeasonsCommands seasons = client.Sport.Seasons;
-			string leagueId1 = leagueId;
 			int? skip = alreadyRead;
 			int? take = null;
-			CancellationToken cancellation1 = _ctsFactory(cancellation);
-			return await seasons.GetByLeague(leagueId1, skip, take, cancellation1);
+			CancellationToken cancellationToken = _ctsFactory(cancellation);
+			return await seasons.GetByLeague(leagueId, skip, take, cancellationToken);
 		});
 	}
 
