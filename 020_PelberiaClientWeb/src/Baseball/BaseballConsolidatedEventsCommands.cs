@@ -35,35 +35,35 @@ namespace Pelberia.Client.Web.Baseball
 			// Every write here sends noQaMode as a query value written by bool.ToString, so "True"
 			// or "False", not lowercase.
 			const string NoQaModeKey = "noQaMode";
-			var requestQling = new Dictionary<string, string>
+			var queryParams = new Dictionary<string, string>
 				{
 					{ NoQaModeKey, noQaMode.ToString() },
 				};
 
-			return this.webApiClient.Put<TEventEntity, Response>(this.uriBuilder.Create(this.UrlPath), item, requestQling, cancellationToken);
+			return this.webApiClient.Put<TEventEntity, Response>(this.uriBuilder.Create(this.UrlPath), item, queryParams, cancellationToken);
 		}
 
 		public Task<Response> Update(IEnumerable<TEventEntity> items, bool noQaMode, CancellationToken cancellationToken = default)
 		{
 			const string NoQaModeKey = "noQaMode";
-			var requestQling = new Dictionary<string, string>
+			var queryParams = new Dictionary<string, string>
 				{
 					{ NoQaModeKey, noQaMode.ToString() },
 				};
 
 			// Bulk writes go to the bulk sub-route, and the whole collection goes in one request.
-			return this.webApiClient.Put<IEnumerable<TEventEntity>, Response>(this.uriBuilder.Create(this.UrlPath, "bulk"), items, requestQling, cancellationToken);
+			return this.webApiClient.Put<IEnumerable<TEventEntity>, Response>(this.uriBuilder.Create(this.UrlPath, "bulk"), items, queryParams, cancellationToken);
 		}
 
 		public Task<Response<string>> Create(TEventEntity item, bool noQaMode, CancellationToken cancellationToken = default)
 		{
 			const string NoQaModeKey = "noQaMode";
-			var requestQling = new Dictionary<string, string>
+			var queryParams = new Dictionary<string, string>
 				{
 					{ NoQaModeKey, noQaMode.ToString() },
 				};
 
-			return this.webApiClient.Post<TEventEntity, Response<string>>(this.uriBuilder.Create(this.UrlPath), item, requestQling, cancellationToken);
+			return this.webApiClient.Post<TEventEntity, Response<string>>(this.uriBuilder.Create(this.UrlPath), item, queryParams, cancellationToken);
 		}
 
 		/// <summary>
@@ -73,25 +73,25 @@ namespace Pelberia.Client.Web.Baseball
 		public Task<Response<IEnumerable<string>>> Create(IEnumerable<TEventEntity> items, bool noQaMode, CancellationToken cancellationToken = default)
 		{
 			const string NoQaModeKey = "noQaMode";
-			var requestQling = new Dictionary<string, string>
+			var queryParams = new Dictionary<string, string>
 				{
 					{ NoQaModeKey, noQaMode.ToString() },
 				};
 
-			return this.webApiClient.Post<IEnumerable<TEventEntity>, Response<IEnumerable<string>>>(this.uriBuilder.Create(this.UrlPath, "bulk"), items, requestQling, cancellationToken);
+			return this.webApiClient.Post<IEnumerable<TEventEntity>, Response<IEnumerable<string>>>(this.uriBuilder.Create(this.UrlPath, "bulk"), items, queryParams, cancellationToken);
 		}
 
 		public Task Delete(string id, bool noQaMode, CancellationToken cancellationToken = default)
 		{
 			const string NoQaModeKey = "noQaMode";
-			var requestQling = new Dictionary<string, string>
+			var queryParams = new Dictionary<string, string>
 				{
 					{ NoQaModeKey, noQaMode.ToString() },
 				};
 
 			// Deletion uses the item id as the last path segment, and noQaMode rides along in the
 			// query.
-			return this.webApiClient.Delete(this.uriBuilder.Create(this.UrlPath, id), requestQling, cancellationToken);
+			return this.webApiClient.Delete(this.uriBuilder.Create(this.UrlPath, id), queryParams, cancellationToken);
 		}
 
 		public Task<PagedResponse<TEventEntity>> GetByGame(string gameId, Datasource source, bool? onlyAtbats = null, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
@@ -230,7 +230,7 @@ namespace Pelberia.Client.Web.Baseball
 			var url = this.uriBuilder.Create(this.UrlPath, "save-game-events");
 
 			const string noQaModeKey = "noQaMode";
-			var qling = new Dictionary<string, string>
+			var queryParams = new Dictionary<string, string>
 			            {
 				            { noQaModeKey, noQaMode.ToString() },
 			            };
@@ -244,7 +244,7 @@ namespace Pelberia.Client.Web.Baseball
 				              EventsToInsert = [..eventsToInsert],
 			              };
 
-			return this.webApiClient.Put<SaveGameEventsRequest, List<string>>(url, request, qling, cancellationToken);
+			return this.webApiClient.Put<SaveGameEventsRequest, List<string>>(url, request, queryParams, cancellationToken);
 		}
 
 		public Task<List<string>> SaveGameEventsPhase2(IEnumerable<string> eventIdsToDelete, IEnumerable<BaseballEventEntityPhase2> eventsToUpdate, IEnumerable<BaseballEventEntity> eventsToInsert,
