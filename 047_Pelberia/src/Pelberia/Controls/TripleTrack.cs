@@ -321,24 +321,24 @@ namespace Pelberia.Controls
         {
             // Each thumb is clamped to Minimum..Maximum only. This handler does not keep MinValue,
             // Value and MaxValue in any order relative to each other.
-            Value = GetVelue(e, ValueThumb, Value, Minimum, Maximum);
+            Value = GetValue(e, ValueThumb, Value, Minimum, Maximum);
         }
 
         private void MinThumbDragged(object sender, VectorEventArgs e)
         {
-            MinValue = GetVelue(e, MinThumb, MinValue, Minimum, Maximum);
+            MinValue = GetValue(e, MinThumb, MinValue, Minimum, Maximum);
         }
 
         private void MaxThumbDragged(object sender, VectorEventArgs e)
         {
-            MaxValue = GetVelue(e, MaxThumb, MaxValue, Minimum, Maximum);
+            MaxValue = GetValue(e, MaxThumb, MaxValue, Minimum, Maximum);
         }
 
         /// <summary>
         /// Adds the drag distance, converted to range units, to the current value and clamps the
-        /// result to minVelue..maxVelue.
+        /// result to minValue..maxValue.
         /// </summary>
-        protected double GetVelue(VectorEventArgs e, Thumb thumb, double value, double minVelue, double maxVelue)
+        protected double GetValue(VectorEventArgs e, Thumb thumb, double value, double minValue, double maxValue)
         {
             var offset = GetOffset(e, thumb);
 
@@ -348,8 +348,8 @@ namespace Pelberia.Controls
                 return value;
 
             value += offset;
-            value = Math.Max(value, minVelue);
-            value = Math.Min(value, maxVelue);
+            value = Math.Max(value, minValue);
+            value = Math.Min(value, maxValue);
 
             return value;
         }

@@ -84,12 +84,12 @@ namespace Pelberia.Controls
 
         private void CustomMinThumbDragged(object sender, VectorEventArgs e)
         {
-            CustomMinValue = GetVelue(e, CustomMinThumb, CustomMinValue, Minimum, Maximum);
+            CustomMinValue = GetValue(e, CustomMinThumb, CustomMinValue, Minimum, Maximum);
         }
 
         private void CustomMaxThumbDragged(object sender, VectorEventArgs e)
         {
-            CustomMaxValue = GetVelue(e, CustomMaxThumb, CustomMaxValue, Minimum, Maximum);
+            CustomMaxValue = GetValue(e, CustomMaxThumb, CustomMaxValue, Minimum, Maximum);
         }
     }
 }
