@@ -11,16 +11,16 @@ internal class MergedReportStat : ReportStat
 {
     public ReportStat[] Stats { get; }
 
-    public override bool DislayEmptyValue
+    public override bool DisplayEmptyValue
     {
-        get => base.DislayEmptyValue;
+        get => base.DisplayEmptyValue;
         // Sets the flag on every inner stat too, so all parts format empty values alike.
         set
         {
-            base.DislayEmptyValue = value;
+            base.DisplayEmptyValue = value;
             foreach (var s in Stats)
             {
-                s.DislayEmptyValue = value;
+                s.DisplayEmptyValue = value;
             }
         }
     }
@@ -33,16 +33,16 @@ internal class MergedReportStat : ReportStat
 
     public override string GetFormattedCount()
     {
-        if (!DislayEmptyValue)
+        if (!DisplayEmptyValue)
         {
             // If any part has a value, all parts are shown so each position stays filled. Setting
             // the flag back to false also clears it on every inner stat. If no part has a value,
             // the cell is empty.
             if (Stats.Any(s => s.GetFormattedCount() != ""))
             {
-                DislayEmptyValue = true;
+                DisplayEmptyValue = true;
                 string result = GetFormattedCount();
-                DislayEmptyValue = false;
+                DisplayEmptyValue = false;
                 return result;
             }
             else

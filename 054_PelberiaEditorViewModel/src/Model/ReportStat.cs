@@ -8,7 +8,7 @@ namespace Pelberia.Editor.ViewModel.Model;
 
 /// <summary>
 /// One column of a report row: which tags it counts, the count, and how its cell is drawn. A zero
-/// count shows as an empty cell unless DislayEmptyValue is set.
+/// count shows as an empty cell unless DisplayEmptyValue is set.
 /// </summary>
 public abstract class ReportStat
 {
@@ -29,7 +29,7 @@ public abstract class ReportStat
 
     public float CellWidth { get; set; } = 1f;
 
-    public virtual bool DislayEmptyValue { get; set; }
+    public virtual bool DisplayEmptyValue { get; set; }
 
     /// <summary>Whether the team rows (team only, totals) show a zero instead of an empty cell.</summary>
     public virtual bool DisplayEmptyValueInTeamRow => false;
@@ -44,7 +44,7 @@ public abstract class ReportStat
 
     public virtual string GetFormattedCount()
     {
-        if (!DislayEmptyValue && Count == 0)
+        if (!DisplayEmptyValue && Count == 0)
         {
             return "";
         }

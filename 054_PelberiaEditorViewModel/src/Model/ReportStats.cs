@@ -97,7 +97,7 @@ public class TeamOnlyReportRowStats : ReportRowStats
     {
         foreach (var stat in stats)
         {
-            stat.DislayEmptyValue = stat.DisplayEmptyValueInTeamRow;
+            stat.DisplayEmptyValue = stat.DisplayEmptyValueInTeamRow;
         }
     }
 
@@ -110,7 +110,7 @@ public class TotalReportRowStats : ReportRowStats
     {
         foreach (var stat in stats)
         {
-            stat.DislayEmptyValue = stat.DisplayEmptyValueInTeamRow;
+            stat.DisplayEmptyValue = stat.DisplayEmptyValueInTeamRow;
         }
     }
 

@@ -155,8 +155,8 @@ public abstract class PercentageBaseBoxScoreStat : ReportStat
 
     public override string GetFormattedCount()
     {
-        // With zero attempts the cell stays blank unless DislayEmptyValue is set.
-        if (!DislayEmptyValue && Denominator == 0)
+        // With zero attempts the cell stays blank unless DisplayEmptyValue is set.
+        if (!DisplayEmptyValue && Denominator == 0)
         {
             return "";
         }
