@@ -23,22 +23,14 @@ namespace LanvaLix.Payroll
         {
             switch (group)
             {
-                // BRAZIL
-                case 16:
-                // PERU
-                case 21:
-                // ARGENTINA
-                case 23:
-                // CHILE
-                case 24:
-                // COLUMBIA
-                case 25:
-                // ECUADOR
-                case 26:
-                // MEXICO
-                case 27:
-                // VENEZUELA
-                case 29:
+                case Brazil:
+                case Peru:
+                case Argentina:
+                case Chile:
+                case Columbia:
+                case Ecuador:
+                case Mexico:
+                case Venezuela:
                     return true;
                 default:
                     return false;
