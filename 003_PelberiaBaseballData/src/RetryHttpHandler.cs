@@ -22,7 +22,7 @@ public sealed class RetryHttpHandler : DelegatingHandler {
         CancellationTokenSource appStateChangeCancellation = new CancellationTokenSource();
         try {
             using CancellationTokenSource combinedCancellation = CancellationTokenSource.CreateLinkedTokenSource(new CancellationToken[2] { cancellationToken, appStateChangeCancellation.Token });
-            using IDisposable disposable = _cancellationReasonObs.Value.Take(1).Do(delegate(string reason) {
+            using IDisposable cancellationReasonSubscription = _cancellationReasonObs.Value.Take(1).Do(delegate(string reason) {
                 cancellationReason = reason;
             }).Subscribe(delegate {
                 appStateChangeCancellation.Cancel();
@@ -34,7 +34,7 @@ public sealed class RetryHttpHandler : DelegatingHandler {
             // throttled or unavailable response was seen. A dropped connection is retried once,
             // and never when it is a timeout.
             PolicyResult<HttpResponseMessage> result = await Policy.HandleResult((HttpResponseMessage m) => anyBadResult = ShouldRetry(m.StatusCode)).Or((HttpRequestException ex) => ex.InnerException is ObjectDisposedException && anyBadResult).Or<Exception>((Exception ex) => ex.IsConnectionFailed(cancellationToken) && !ex.IsTimeout(cancellationToken) && !connectionFailedRetried)
-                .WaitAndRetryAsync(RetryAttempts, (int attempt) => TimeSpan.FromSeconds(attempt * RetryDelayBaseInSeconds), delegate(DelegateResult<HttpResponseMessage> res, TimeSpan attempt) {
+                .WaitAndRetryAsync(RetryAttempts, (int attempt) => TimeSpan.FromSeconds(attempt * RetryDelayBaseInSeconds), delegate(DelegateResult<HttpResponseMessage> res, TimeSpan delay) {
                     res.Result?.Dispose();
                     Exception? ex = res.Exception;
                     if (ex != null && ex.IsConnectionFailed(cancellationToken)) {
