@@ -62,7 +62,7 @@ namespace Pelberia.Baseball.Data
                 }
                 catch (Exception ex)
                 {
-                    return (Object)("Exeption:" + ex.Message);
+                    return "Exeption:" + ex.Message;
                 }
             }).ToList();
         }

@@ -74,7 +74,7 @@ namespace Pelberia.Baseball.Data
         /// </summary>
         public static _BasicMonikerRefModel CreateCompetitionRef(Competition competition)
             => competition == null
-                ? (_BasicMonikerRefModel)null
+                ? null
                 : new _BasicMonikerRefModel
                 {
                     Id = competition.Id.Id,
@@ -105,7 +105,7 @@ namespace Pelberia.Baseball.Data
 
         public static _MonikerRefModel CreateConferenceRef(Conference conference)
             => conference == null
-                ? (_MonikerRefModel)null
+                ? null
                 : new _MonikerRefModel
                 {
                     Id = conference.Id.Id,
@@ -116,7 +116,7 @@ namespace Pelberia.Baseball.Data
 
         public static _MonikerRefModel CreateDivisionRef(Division division)
             => division == null
-               ? (_MonikerRefModel)null
+               ? null
                 : new _MonikerRefModel
                 {
                     Id = division.Id.Id,
@@ -149,7 +149,7 @@ namespace Pelberia.Baseball.Data
         /// </summary>
         public static _UserRefModel CreateUserRef(User user)
             => user == null
-                ? (_UserRefModel)null
+                ? null
                 : new _UserRefModel
                 {
                     Id = (string)user.Id,

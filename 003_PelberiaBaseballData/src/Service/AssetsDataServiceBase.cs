@@ -167,7 +167,7 @@ namespace Pelberia.Baseball.Data.Service
                    assetId: asset.AssetId,
                    assetDuration: asset.Length,
                    angle: new Pelberia.Baseball.Model.Games.VideoAngle(
-                       id: new EntityId(((LanvaLix.DocumentRef)asset.Angle).Id, ((LanvaLix.DocumentRef)asset.Angle).Iid),
+                       id: new EntityId(asset.Angle.Id, asset.Angle.Iid),
                        name: asset.Angle.Name,
                        angle: VideoAngles.GetEnum(asset.Angle.Name)),
                    localRawVideoFilePath: null)
