@@ -21,7 +21,7 @@ namespace Pelberia.Editor.Data
         /// The duration of the asset
         /// If <see langword="null"/> then the duration will need to be retrieved from the asset metadata
         /// </summary>
-        public virtual ulong? Duration => (ulong?)Mp4SegmentSettings?.Duration;
+        public virtual ulong? Duration => Mp4SegmentSettings?.Duration;
 
         /// <summary>
         /// The start time for a segment source

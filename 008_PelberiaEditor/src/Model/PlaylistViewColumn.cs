@@ -121,7 +121,7 @@ public abstract class BasePlaylistViewColumn<TSelectorSource> : BasePlaylistView
         _valueSelector = valueSelector;
         // The compiled delegate is built once, so GetValue does not compile the expression per
         // call.
-        _valueDelegate = _valueSelector.Compile() as Func<TSelectorSource, object>;
+        _valueDelegate = _valueSelector.Compile();
         // Throws NotSupportedException if the value selector is not a member access.
         DataPath = Resolve(_valueSelector);
         if (sortSelector != null)
