@@ -9,7 +9,7 @@ namespace Pelberia.Data
             /// The cast assumes Extended holds a Dictionary&lt;string, object&gt;. The constructor
             /// guarantees this only when Extended starts as null.
             /// </summary>
-            protected override IDictionary<string, object> ExtendedDataSource => (Dictionary<string, object>) Data.Extended;
+            protected override IDictionary<string, object> ExtendedDataSource => Data.Extended;
 
             public GenericItem Data { get; }
 

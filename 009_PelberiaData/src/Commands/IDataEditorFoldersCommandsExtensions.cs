@@ -50,6 +50,6 @@ public static class IDataEditorFoldersCommandsExtensions
 	{
 		// Throws if a folder's Data is not an ApiEntity. The ids are taken lazily, when the
 		// command enumerates them.
-		return commands.Delete(folders.Select(f => ((ApiEntity)f.Data).Id));
+		return commands.Delete(folders.Select(f => f.Data.Id));
 	}
 }

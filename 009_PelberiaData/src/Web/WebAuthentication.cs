@@ -81,7 +81,7 @@ namespace Pelberia.Data.Web
                         AuthenticationTime = result.AuthenticationTime,
                         AccessTokenExpiresAt = result.AccessTokenExpiration,
                         RefreshTokenExpiresAt = result.AuthenticationTime == null
-                            ? (DateTimeOffset?)null
+                            ? null
                             : result.AuthenticationTime.GetValueOrDefault() + TimeSpan.FromDays(30.0)
                     },
                     IsOffline = false,

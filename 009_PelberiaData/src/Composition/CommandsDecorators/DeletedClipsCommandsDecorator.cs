@@ -64,6 +64,6 @@ class DeletedClipsCommandsDecorator : IDataClipsCommands
     /// <summary>
     /// The id is read through the ApiEntity cast.
     /// </summary>
-    private void MarkClipAsAlive(CustomerClipState clip) => _deletedClips.Remove(((ApiEntity)clip.Data.CustomerClip).Id);
-    private bool IsClipAlive(CustomerClipState clip) => !_deletedClips.Contains(((ApiEntity)clip.Data.CustomerClip).Id);
+    private void MarkClipAsAlive(CustomerClipState clip) => _deletedClips.Remove(clip.Data.CustomerClip.Id);
+    private bool IsClipAlive(CustomerClipState clip) => !_deletedClips.Contains(clip.Data.CustomerClip.Id);
 }
