@@ -1310,7 +1310,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                     "app.videoClipNavigation",
                     "User navigated video clip",
                     step < 0 ? "prev" : "next",
-                    IsSideBySideMode ? -1 : (int?)null);
+                    IsSideBySideMode ? -1 : null);
             }
             // Prefers the stored index and falls back to searching for the selected asset; with
             // neither, navigation does nothing.
@@ -1532,7 +1532,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                 "app.videoFrameStep",
                 "User stepped video frame",
                 framesToSkip < 0 ? "-1" : "+1",
-                IsSideBySideMode ? -1 : (int?)null);
+                IsSideBySideMode ? -1 : null);
             ResetMarkersAndPlaybackRate();
             await _player.SkipFrames(framesToSkip);
         }
@@ -1559,7 +1559,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                 "app.videoSeek",
                 "User seeked video position",
                 "start",
-                IsSideBySideMode ? -1 : (int?)null);
+                IsSideBySideMode ? -1 : null);
             _player.SeekTo(TimeSpan.Zero);
             await _player.Play();
         }
@@ -1583,7 +1583,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                 "app.videoSeek",
                 "User seeked video position",
                 "end",
-                IsSideBySideMode ? -1 : (int?)null);
+                IsSideBySideMode ? -1 : null);
             // Lands 1.5 seconds before the end, past the one-second threshold, so a second press
             // selects the next clip.
             _player.SeekTo(TimeSpan.FromMilliseconds(_player.Duration.TotalMilliseconds - 1500));
@@ -1606,7 +1606,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                     "app.videoPlayback",
                     "User played video",
                     "play",
-                    IsSideBySideMode ? -1 : (int?)null);
+                    IsSideBySideMode ? -1 : null);
             }
             _recordingInProgress = recordingStarted;
             ResetMarkersAndPlaybackRate();
@@ -1646,7 +1646,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                     "app.videoPlayback",
                     "User paused video",
                     "pause",
-                    IsSideBySideMode ? -1 : (int?)null);
+                    IsSideBySideMode ? -1 : null);
             }
             ResetMarkersAndPlaybackRate();
             return _player?.Pause() ?? Task.CompletedTask;
@@ -2212,7 +2212,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                 "app.videoSeekPosition",
                 "User seeked video position with scrollbar",
                 string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F0}", percentagePosition),
-                IsSideBySideMode ? -1 : (int?)null);
+                IsSideBySideMode ? -1 : null);
         }
 
         private static string MapScreenMode(PlayersLayout layout) {

@@ -166,7 +166,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             var adornerManager = control
                 .GetVisualAncestors()
                 .OfType<Control>()
-                .First(c => c.Name == "FullScreenVideoAdornerManager") as Control;
+                .First(c => c.Name == "FullScreenVideoAdornerManager");
 
             return adornerManager.GetVisualChildren()
                 .OfType<AdornerLayer>()

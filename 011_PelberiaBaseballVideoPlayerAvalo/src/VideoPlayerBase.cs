@@ -1218,7 +1218,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                         {
                             Uri = uri,
                             Tag = firstComponent.AssetId,
-                            RangeStartTime = prevAssetAdded ? null : ((startTime < TimeSpan.Zero) ? (TimeSpan?)null : startTime),
+                            RangeStartTime = prevAssetAdded ? null : ((startTime < TimeSpan.Zero) ? null : startTime),
                             RangeEndTime = endTime,
                             Offset = offset
                         });
