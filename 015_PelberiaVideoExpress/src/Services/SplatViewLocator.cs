@@ -26,7 +26,7 @@ namespace Pelberia.VideoExpress.Services
             // contract used to look the view up.
             Func<IViewFor> createViewFunc = resolveViewCallback != null
                 ? () => resolveViewCallback()
-                : (Func<IViewFor>)(() => (IViewFor)Locator.Current.GetService(typeof(TView), contract));
+                : (() => (IViewFor)Locator.Current.GetService(typeof(TView), contract));
 
             // Dictionary.Add throws when the same view model and contract pair is registered
             // twice.
