@@ -39,7 +39,7 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
 
             // One shared action means a refusal shows the message once for whichever device was
             // refused, and never when showMessageIfFailed is false.
-            Action deniedAction = showMessageIfFailed ? () => ShowDeniedMessage(dialog) : (Action) null;
+            Action deniedAction = showMessageIfFailed ? () => ShowDeniedMessage(dialog) : null;
             var cameraCallback = new MediaAuthCallback("Camera", x => _runningCallbacks.Remove(x.Identifier), deniedAction);
             var microphoneCallback = new MediaAuthCallback("Microphone", x => _runningCallbacks.Remove(x.Identifier), deniedAction);
 
@@ -134,7 +134,7 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
         {
             try
             {
-                _dialogService.MessageBox("Capture Failure", "To start capture, you must first allow the application to access the camera and the microphone. To change access permissions, go to Security & Privacy in your System Preferences.", (Action<int?>) null, parent, true);
+                _dialogService.MessageBox("Capture Failure", "To start capture, you must first allow the application to access the camera and the microphone. To change access permissions, go to Security & Privacy in your System Preferences.", null, parent, true);
             }
             catch (Exception ex)
             {
