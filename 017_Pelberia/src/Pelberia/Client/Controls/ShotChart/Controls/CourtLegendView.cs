@@ -52,7 +52,7 @@ public class CourtLegendView : ShotChartThemeView
             // lands nearest to "High" on the right.
             for (int i = 0; i < 7; i++)
             {
-                var efficiency = 1.0 - ((double)i / 7.0);
+                var efficiency = 1.0 - (i / 7.0);
                 var color = ZoneEfficiencyCalculator.GetColorForZoneEfficiency(this.ShotChartTheme, efficiency);
                 // Keyed by index only, so a cached colour stays as it is after a theme change.
                 var paint = this.RenderCache.GetOrCreateItem(i.ToString(), () => new SKPaint { Color = color, IsAntialias = true, });

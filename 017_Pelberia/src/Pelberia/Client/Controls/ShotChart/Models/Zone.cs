@@ -15,7 +15,7 @@ public class Zone
 	/// <summary>
 	/// Null rather than zero when there were no attempts, so an empty zone is not shown as 0%.
 	/// </summary>
-	public double? Efficiency => this.Attempts == 0 ? null : (double)this.Hits / (double)this.Attempts;
+	public double? Efficiency => this.Attempts == 0 ? null : this.Hits / (double)this.Attempts;
 
 	/// <summary>
 	/// The point must be in the same coordinate space as Path.

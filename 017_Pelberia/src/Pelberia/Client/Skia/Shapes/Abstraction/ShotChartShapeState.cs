@@ -19,7 +19,7 @@ public class ShotChartShapeState : BaseShapeState, IShotChartShapeState
     /// 5.
     /// </summary>
     public override Thickness Padding => new((ushort)(Configuration!.BorderThickness + 2));
-    public IShotChartShapeConfiguration? Configuration => (IShotChartShapeConfiguration?)((IWithShapeConfiguration)Shape).Configuration;
+    public IShotChartShapeConfiguration? Configuration => (IShotChartShapeConfiguration?)Shape.Configuration;
     public override bool IsEnabled => !Configuration!.EnforceDisabled;
     public bool ShowCourtTypeLabel
     {
