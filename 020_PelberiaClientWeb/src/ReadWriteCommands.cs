@@ -58,7 +58,7 @@ namespace Pelberia.Client.Web
         {
             // The cast to object picks the Delete overload that takes a body, so the ids go in the
             // request body.
-            await webApiClient.Delete(uriBuilder.Create(UrlPath, "bulk"), (object)ids, cancellationToken);
+            await webApiClient.Delete(uriBuilder.Create(UrlPath, "bulk"), ids, cancellationToken);
         }
 
         /// <summary>

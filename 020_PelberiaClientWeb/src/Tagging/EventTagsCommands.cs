@@ -71,7 +71,7 @@ namespace Pelberia.Client.Web.Tagging
 
         public async Task<Response> DeleteByEvents(ICollection<SportEventRef> eventRefs, CancellationToken cancellationToken = default)
         {
-            var reply = await WebApiClient.Delete(UriBuilder.Create(UrlPath, "byevents"), (object)eventRefs, cancellationToken).ConfigureAwait(false);
+            var reply = await WebApiClient.Delete(UriBuilder.Create(UrlPath, "byevents"), eventRefs, cancellationToken).ConfigureAwait(false);
             return string.IsNullOrEmpty(reply) ? new Response() : Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(reply);
         }
 
@@ -82,7 +82,7 @@ namespace Pelberia.Client.Web.Tagging
 
         public Task Delete(IEnumerable<string> ids, CancellationToken cancellationToken = default)
         {
-            return WebApiClient.Delete(UriBuilder.Create(UrlPath, "bulk"), (object)ids, cancellationToken);
+            return WebApiClient.Delete(UriBuilder.Create(UrlPath, "bulk"), ids, cancellationToken);
         }
 
         private static IDictionary<string, string> WriteOptions(bool createProxyTags, bool? ignoreExistingUpdatePolicy)
