@@ -144,7 +144,7 @@ public abstract class OnlineVideoSyncProviderBase<TJob> : FileSyncProvider<TJob>
                             // Bytes per second times 8 gives bits per second. Example: 10 MB over
                             // 2 s is about 41.9 million bps.
                             stat.AverageDownloadBandwidth = (downloadedBytes / tDownload.TotalSeconds) * 8; // calculate bps in bits so bitrate doesn't think its 1/8 as large as it is
-                            stat.Bytes = (long)downloadedBytes;
+                            stat.Bytes = downloadedBytes;
                         }
                     }
                 }
