@@ -23,6 +23,6 @@ public class PlaylistViewSportsColumn<TSportsContent> : BasePlaylistViewColumn<T
     {
         // The row must implement ISportsContentHost and its SportsData must be both TSportsContent
         // and a selector source, or this throws InvalidCastException.
-        return (IPlaylistViewColumnSelectorSource)(TSportsContent)((ISportsContentHost)row).SportsData;
+        return (TSportsContent)((ISportsContentHost)row).SportsData;
     }
 }

@@ -714,13 +714,13 @@ namespace Pelberia.Editor.Services
         {
             var amountInMilliseconds = args.Amount * 1000;
 
-            var playbackStart = ((IPlaybackRange)_activeContent!).GetPlaybackStartTime();
-            var playbackStop = ((IPlaybackRange)_activeContent!).GetPlaybackEndTime();
+            var playbackStart = _activeContent!.GetPlaybackStartTime();
+            var playbackStop = _activeContent!.GetPlaybackEndTime();
             // Outbound means the position lies outside the content's play range, in the lead-in
             // before the start or in the tail after the stop.
             var playingOutboundBackward = playbackStart > 0 && _activePlayer!.AbsolutePosition < playbackStart; // check if we are currently playing in an outbound zone
             var playingOutboundForward = playbackStop < _activePlayer!.Duration && _activePlayer.AbsolutePosition > playbackStop;
-            var currentPlaybackIntoMillis = playingOutboundBackward ? _activePlayer.AbsolutePosition : _activePlayer.AbsolutePosition - ((IPlaybackRange)_activeContent!).GetPlaybackStartTime();
+            var currentPlaybackIntoMillis = playingOutboundBackward ? _activePlayer.AbsolutePosition : _activePlayer.AbsolutePosition - _activeContent!.GetPlaybackStartTime();
             var currentPlaybackOutOfMillis = playingOutboundForward ? _activePlayer.Duration - _activePlayer.Position : playbackStop - _activePlayer.AbsolutePosition;
 
             // A step leaves the clip when it goes past the distance left to the end, or back

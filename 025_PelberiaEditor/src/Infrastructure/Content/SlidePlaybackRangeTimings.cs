@@ -18,7 +18,7 @@ public class SlidePlaybackRangeTimings(CustomerClipState data) : DirectPlaybackT
         {
             if (Data.Data.CustomerClip.IsGroup)
             {
-                return (ulong)Data.Data.CustomerClip.GroupDuration.GetValueOrDefault();
+                return Data.Data.CustomerClip.GroupDuration.GetValueOrDefault();
             }
             return base.EndTime;
         }

@@ -10,7 +10,7 @@ public static class JObjectExtensions
     /// </summary>
     public static IDictionary<string, object> ToDictionary(this JObject @object)
     {
-        var result = ((JToken)@object).ToObject<Dictionary<string, object>>();
+        var result = @object.ToObject<Dictionary<string, object>>();
 
         // Keys are gathered into lists before any rewrite so the dictionary is not modified while
         // it is being enumerated.
@@ -41,7 +41,7 @@ public static class JObjectExtensions
 
     private static object ToPlainObject(JToken token) => token switch
     {
-        JObject obj => (object)ToDictionary(obj),
+        JObject obj => ToDictionary(obj),
         JArray array => array.Select(ToPlainObject).ToArray(),
         JValue value => value.Value,
         _ => token

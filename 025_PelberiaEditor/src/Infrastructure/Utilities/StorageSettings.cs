@@ -262,7 +262,7 @@ public class StorageSettings : IDictionary<string, object>
 
     public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
     {
-        return (IEnumerator<KeyValuePair<string, object>>)appDictionary.GetEnumerator();
+        return appDictionary.GetEnumerator();
     }
 
     IEnumerator IEnumerable.GetEnumerator()

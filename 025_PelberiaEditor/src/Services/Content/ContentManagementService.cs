@@ -321,7 +321,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             Title = title,
             Sport = new DocumentRef { Id = sportId },
             User = _user.Current.ToRefModel(),
-            MediaSources = new List<MediaSource>(assetId.Select(id => (MediaSource)(MediaSourceEx)new StreamMediaSource(new HyperAssetLookup()
+            MediaSources = new List<MediaSource>(assetId.Select(id => (MediaSource)new StreamMediaSource(new HyperAssetLookup()
             {
                 AssetID = id
             }))),
@@ -673,7 +673,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
         var assets = await DataProvider.Common.GetAssetsForGame(game.Iid).ConfigureAwait(false);
         // Each asset string keeps only its part before the first ';' as the asset id.
         assets.Select(asset => new StreamMediaSource(new HyperAssetLookup() { AssetID = asset.Split(';').FirstOrDefault() })).
-            ForEach(asset => newEdit.MediaSources.Add(new StreamMediaSource((MediaSource)(MediaSourceEx)asset)));
+            ForEach(asset => newEdit.MediaSources.Add(new StreamMediaSource((MediaSource)asset)));
 
         // Media sources are added before the edit is created, so they are saved with it.
         await CreateEdit(editState);
@@ -822,7 +822,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
         // completes when all saves have finished.
         Logger.Information($"{createdRowArguments.Count} Row(s) created in {nameof(ContentManagementService)}.");
 
-        ((Event<CreateContentRowEventArgs>)EventsManager.GetEvent<CreateContentRowEvent>())
+        EventsManager.GetEvent<CreateContentRowEvent>()
             .Publish(new CreateContentRowEventArgs(createdRowArguments.ToArray(), args.UsedTemplateId));
 
         return Task.WhenAll(tasks);
@@ -830,13 +830,13 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
 
     protected internal virtual Task CopyContentRowsHandler(CopyContentRowsRequestEventArgs args)
     {
-        EventsManager.Raise<CopyContentRowsEvent, CopyContentRowsEventArgs>((CopyContentRowsEventArgs)args);
+        EventsManager.Raise<CopyContentRowsEvent, CopyContentRowsEventArgs>(args);
         return Task.CompletedTask;
     }
 
     protected internal virtual Task AppendContentRowsToSequencerRowRequestHandler(AppendContentRowsToSequencerRowRequestEventArgs args)
     {
-        EventsManager.Raise<AppendContentRowsToSequencerRowEvent, AppendContentRowsToSequencerRowEventArgs>((AppendContentRowsToSequencerRowEventArgs)args);
+        EventsManager.Raise<AppendContentRowsToSequencerRowEvent, AppendContentRowsToSequencerRowEventArgs>(args);
         return Task.CompletedTask;
     }
 

@@ -32,7 +32,7 @@ internal class DataParserBasketball : DataParserBase
                             StartIn = GetStartTime(c),
                             StartOut = GetEndTime(c)
                         },
-                        Event = new SportEventRef(){Id = c.Id, Iid = (uint)c.Iid, Type = "PossessionEntity", Sport=playlist.Sport},
+                        Event = new SportEventRef(){Id = c.Id, Iid = c.Iid, Type = "PossessionEntity", Sport=playlist.Sport},
                         MediaSources = []
                     },
                     Angles = c.Angles,

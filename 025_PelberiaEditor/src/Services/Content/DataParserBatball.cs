@@ -31,7 +31,7 @@ internal class DataParserBatball : DataParserBase
                             StartIn = GetStartTime(c),
                             StartOut = GetEndTime(c)
                         },
-                        Event = new SportEventRef(){Id = c.Id, Iid = (uint)c.Iid, Type = "BatballEvent", Sport=playlist.Sport},
+                        Event = new SportEventRef(){Id = c.Id, Iid = c.Iid, Type = "BatballEvent", Sport=playlist.Sport},
                         MediaSources = GetMediaSources(c)
                     },
                     Tags = []

@@ -67,7 +67,7 @@ public sealed class SessionPlaybackRateToggleService : Interfaces.ISessionPlayba
     // The preferred rate is updated before publishing so clip transitions read the new value.
     _sessionPlaybackRatePreference.SetPreferredRate(newValue);
 
-    ((Event<MediaPlayerActionEventArgs>)_eventManager.GetEvent<MediaPlayerActionEvent>())
-      .Publish(new MediaPlayerRateActionEventArgs(newValue) { StartPlay = shouldAutoplay ? true : (bool?)null });
+    _eventManager.GetEvent<MediaPlayerActionEvent>()
+      .Publish(new MediaPlayerRateActionEventArgs(newValue) { StartPlay = shouldAutoplay ? true : null });
   }
 }

@@ -15,7 +15,7 @@ public class RemoteResourcePlaybackProvider : StaticMediaPlaybackProvider<UriPla
     {
         // A cast to IMediaSourceProvider that fails yields null, and calling GetMediaSource on it
         // throws rather than returning false.
-        var mediaSource = (content as IMediaSourceProvider<IResourceMediaSource>).GetMediaSource();
+        var mediaSource = content.GetMediaSource();
 
         // Relative or missing locations are rejected so that AbsoluteUri below cannot throw.
         if (!IsValidUri(mediaSource)) return Task.FromResult(new Tuple<bool, UriPlaylistItem>(false, null));

@@ -29,7 +29,7 @@ public class RemoteStreamMediaPlaybackProvider : StreamMediaPlaybackProvider
     {
         // The asset reference is resolved through the remote locator only, so a locally present
         // asset does not count here.
-        var mediaSource = (content as IMediaSourceProvider<IStreamMediaSource>).GetMediaSource();
+        var mediaSource = content.GetMediaSource();
         var map = await AssetLocator.RemoteLocator.ResolveOneAsync(mediaSource.AssetRef);
         if (map == null)
             return false;
