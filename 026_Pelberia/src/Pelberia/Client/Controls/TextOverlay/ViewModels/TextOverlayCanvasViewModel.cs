@@ -348,7 +348,7 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
             .Subscribe(_ => this.RaisePropertyChanged(nameof(IsShapeMenuSelected)))
             .DisposeWith(_disposables);
 
-        ((IWithShapeConfiguration)LastSelectedFormattingShape).Configuration.PropertyChanged += (_, _) =>
+        LastSelectedFormattingShape.Configuration.PropertyChanged += (_, _) =>
                                                                                                 {
                                                                                                     // While shapes are selected, edits belong to those
                                                                                                     // shapes rather than the tool. During
@@ -1300,9 +1300,9 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
         {
             if (NewShapeType != ShapeType.None)
             {
-                var defaultConfiguration = ShapeFactory.GetDefaultConfiguration((ShapeType)NewShapeType);
+                var defaultConfiguration = ShapeFactory.GetDefaultConfiguration(NewShapeType);
                 var newShapeType = defaultConfiguration.GetType();
-                if (selectedShapesList.Any(s => !newShapeType.IsInstanceOfType(((IWithShapeConfiguration)s).Configuration)))
+                if (selectedShapesList.Any(s => !newShapeType.IsInstanceOfType(s.Configuration)))
                 {
                     _lastUserSelectedNewShapeType = NewShapeType;
                     NewShapeType = ShapeType.None;

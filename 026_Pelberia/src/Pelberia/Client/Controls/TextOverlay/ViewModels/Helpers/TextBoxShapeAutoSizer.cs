@@ -20,7 +20,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers
 
             // Measurement is bounded by the room between the anchor and the canvas edges, so text
             // wraps instead of overflowing the canvas.
-            var newSize = ((IAutoSizingTextShape)shape).MeasureText(shape.Configuration.Text, anchorDetails.AvailableSize, true);
+            var newSize = shape.MeasureText(shape.Configuration.Text, anchorDetails.AvailableSize, true);
             // Adds 5 units of padding on each axis after measuring, so the padding is not included
             // in the available size.
             newSize += new SKSize(5, 5);

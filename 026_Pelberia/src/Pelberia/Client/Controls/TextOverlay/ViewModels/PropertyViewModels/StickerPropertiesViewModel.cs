@@ -48,8 +48,8 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
         /// </summary>
         private void SetStickerType(IShape shape, StickerTypes elementType)
         {
-            ((IStickerConfiguration)((IWithShapeConfiguration)shape).Configuration).StickerType = elementType;
-            ((IStickerConfiguration)((IWithShapeConfiguration)shape).Configuration).SvgPath = StickersRepository.StickerPaths[elementType].SvgPath;
+            ((IStickerConfiguration)shape.Configuration).StickerType = elementType;
+            ((IStickerConfiguration)shape.Configuration).SvgPath = StickersRepository.StickerPaths[elementType].SvgPath;
             // The colour is kept on the view model, not written to the shape, so it reflects the
             // most recently applied type.
             LastStickerColor = StickersRepository.StickerPaths[elementType].Color;

@@ -24,7 +24,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          // attached afterwards.
          RegenerateBitmap();
 
-         ((INotifyPropertyChanged)Configuration).PropertyChanged += Configuration_PropertyChanged;
+         Configuration.PropertyChanged += Configuration_PropertyChanged;
       }
 
       public SKSize GetBitmapSize()
@@ -47,13 +47,13 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          // Unbind
          if (oldConfiguration != null)
          {
-            ((INotifyPropertyChanged)oldConfiguration).PropertyChanged -= Configuration_PropertyChanged;
+            oldConfiguration.PropertyChanged -= Configuration_PropertyChanged;
          }
 
          // Bind
          if (newConfiguration != null)
          {
-            ((INotifyPropertyChanged)newConfiguration).PropertyChanged += Configuration_PropertyChanged;
+            newConfiguration.PropertyChanged += Configuration_PropertyChanged;
             RegenerateBitmap();
          }
       }
@@ -111,12 +111,12 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
             if (imageAspect > boundsAspect)
             {
                sourceRatio.Width = sourceRatio.Height * boundsAspect;
-               sourcePoint = new SKPoint(((float)_bitmap.Width - sourceRatio.Width) * 0.5f, 0);
+               sourcePoint = new SKPoint((_bitmap.Width - sourceRatio.Width) * 0.5f, 0);
             }
             else
             {
                sourceRatio.Height = sourceRatio.Width / boundsAspect;
-               sourcePoint = new SKPoint(0, ((float)_bitmap.Height - sourceRatio.Height) * 0.5f);
+               sourcePoint = new SKPoint(0, (_bitmap.Height - sourceRatio.Height) * 0.5f);
             }
 
             SKCanvasCompatibility.DrawBitmap(canvas,
