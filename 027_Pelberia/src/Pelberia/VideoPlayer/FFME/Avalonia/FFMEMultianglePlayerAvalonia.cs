@@ -47,7 +47,7 @@ public class FFMEMultianglePlayerAvalonia : FFMEMultianglePlayer<AvaloniaMediaEl
         for (int i = 0; i < Math.Max(1, controlsCount); i++)
         {
             Grid grid = new Grid();
-            grid.Children.Add(this.AnglePlayers[i].MediaElement as AvaloniaMediaElement);
+            grid.Children.Add(this.AnglePlayers[i].MediaElement);
             Controls.Add(grid);
         }
     }

@@ -46,6 +46,6 @@ public class FFMEVideoPlayerAvalonia : FFMEVideoPlayer<AvaloniaMediaElement>
             MediaEngine.UseSemaphoreWorkerThreadBlocking = true;
         }
 
-        this.Control = this.MediaElement as AvaloniaMediaElement;
+        this.Control = this.MediaElement;
     }
 }

@@ -46,7 +46,7 @@ public class MediaTimelineVideoPlayerAvalonia : MediaTimelineVideoPlayer<Avaloni
         for (int i = 0; i < Math.Max(1, controlsCount); i++)
         {
             Grid grid = new Grid() { };
-            grid.Children.Add(this.TrackPlayers[i].MediaElement as AvaloniaMediaElement);
+            grid.Children.Add(this.TrackPlayers[i].MediaElement);
             Controls.Add(grid);
         }
     }
