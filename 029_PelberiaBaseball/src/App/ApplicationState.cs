@@ -23,7 +23,7 @@ public record ApplicationState(
     /// reference.
     /// </summary>
     public static ApplicationState Empty =>
-        new((User?)null, OfflineSyncComplete: null, MainScreen: MainScreenViewType.None);
+        new(null, OfflineSyncComplete: null, MainScreen: MainScreenViewType.None);
 
     /// <summary>
     /// Needs both a signed-in user and not Offline, so a null user is never Online.
