@@ -154,7 +154,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
     {
         to.ImagePath = from.ImageData.ImageDataFileName;
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
@@ -175,7 +175,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
         to.FontSize = Convert.ToUInt16(AverageValue(from, x => x.RunFontSize));
         to.FamilyName = from.ElementFontName;
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
@@ -218,7 +218,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
             }
         }
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
@@ -227,7 +227,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
     {
         to.ArrowDirection = (Pelberia.Client.Skia.Shapes.Enums.ArrowDirection)from.ArrowElementType;
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
@@ -236,7 +236,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
     {
         to.DashType = (Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes)from.ElementStrokeType;
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
@@ -245,7 +245,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
     {
         to.DashType = (Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes)from.ElementStrokeType;
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
@@ -256,7 +256,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
         to.BeginArrowShape = (Pelberia.Client.Skia.Shapes.Abstraction.Line.LineArrowTypes)from.BeginArrowType;
         to.EndArrowShape = (Pelberia.Client.Skia.Shapes.Abstraction.Line.LineArrowTypes)from.EndArrowType;
 
-        CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
+        CopyProps(from, (ITextOverlayShapeConfiguration)to);
 
         return to;
     }
