@@ -62,7 +62,7 @@ public class ExpanderUnfocusOnHiddenBehavior : Behavior<Expander>
             var focusedElement = focusManager?.GetFocusedElement();
             if (focusedElement is not Control focusedControl) return;
             // Focus held outside the expander is left alone.
-            if (!((Visual)AssociatedObject).IsVisualAncestorOf(focusedControl)) return;
+            if (!AssociatedObject.IsVisualAncestorOf(focusedControl)) return;
             // Without a target the focus is cleared, so it is not left on the hidden control.
             if (TargetFocusControl is null) focusManager!.ClearFocus();
             else TargetFocusControl.Focus();

@@ -53,6 +53,6 @@ public class FlyoutOpenBehavior : Behavior<Button>
         if (flyout == null) return;
         // Skipping an already open flyout avoids re-showing it.
         if (flyout.IsOpen) return;
-        flyout.ShowAt(AssociatedObject as Control);
+        flyout.ShowAt(AssociatedObject);
     }
 }

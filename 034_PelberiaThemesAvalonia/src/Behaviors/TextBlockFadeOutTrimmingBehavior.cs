@@ -39,12 +39,12 @@ public class TextBlockFadeOutTrimmingBehavior : AvaloniaObject
         {
             // The handler is a static method, so removing it on false detaches the same delegate
             // that was added.
-            textBlock.LayoutUpdated += (EventHandler) OnTextBlockLayoutUpdated;
+            textBlock.LayoutUpdated += OnTextBlockLayoutUpdated;
             UpdateOpacityMask(textBlock);
         }
         else
         {
-            textBlock.LayoutUpdated -= (EventHandler) OnTextBlockLayoutUpdated;
+            textBlock.LayoutUpdated -= OnTextBlockLayoutUpdated;
             // A forced false clears the mask and tooltip at once, when layout is ready and the
             // text is a single line.
             UpdateOpacityMask(textBlock, false);

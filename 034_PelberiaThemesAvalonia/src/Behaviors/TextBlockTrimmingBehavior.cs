@@ -49,13 +49,13 @@ public class TextBlockTrimmingBehavior : AvaloniaObject
 
         if (args.NewValue.GetValueOrDefault())
         {
-            textBlock.LayoutUpdated += (EventHandler) OnTextBlockLayoutUpdated;
+            textBlock.LayoutUpdated += OnTextBlockLayoutUpdated;
             UpdateIsTrimmed(textBlock);
         }
         else
         {
             // IsTextTrimmed keeps its last value after tracking is turned off.
-            textBlock.LayoutUpdated -= (EventHandler) OnTextBlockLayoutUpdated;
+            textBlock.LayoutUpdated -= OnTextBlockLayoutUpdated;
         }
     }
 

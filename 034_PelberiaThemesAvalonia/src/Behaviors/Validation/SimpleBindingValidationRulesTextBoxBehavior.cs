@@ -139,7 +139,7 @@ internal class SimpleBindingValidationRulesTextBoxBehavior : Behavior<TextBox>
         // All rules run, even after one fails, so every message is shown together.
         foreach (var validationRule in ValidationRules)
         {
-            var validationResult = validationRule.Validate(AssociatedObject.Text, ((StyledElement)AssociatedObject).DataContext);
+            var validationResult = validationRule.Validate(AssociatedObject.Text, AssociatedObject.DataContext);
             if (!validationResult.IsValid)
             {
                 errors.Add(validationResult.Message);
