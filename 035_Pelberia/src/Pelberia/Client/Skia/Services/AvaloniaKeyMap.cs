@@ -155,7 +155,7 @@ public static class AvaloniaKeyMap
             // Every pressed key goes through ToKey too, so unmapped ones show up as Key.None and
             // Back appears as the coerced key.
             result = new HotKey(e.KeyModifiers.ToModifiers(), ToKey(e.Key), isUp, isRepeat,
-                allPressedKeys?.Select(avnKey => ToKey(avnKey)).ToList() as IList<Key>);
+                allPressedKeys?.Select(avnKey => ToKey(avnKey)).ToList());
         }
         catch (Exception ex)
         {

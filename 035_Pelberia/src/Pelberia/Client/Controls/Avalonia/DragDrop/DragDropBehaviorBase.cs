@@ -158,7 +158,7 @@ public abstract class DragDropBehaviorBase<TContainer, TDragData> : DragBehavior
             ? fileNames.Any()
                 ? new FileNamesListData(fileNames)
                 : null
-            : (FileNamesListData?)null;
+            : null;
     }
 
     protected virtual IDragDropTarget? GetDragSource(DragEventArgs e)
