@@ -144,9 +144,9 @@ namespace Pelberia.VideoExpress
             ServiceLocator.RegisterSingleton<DownloadFileServiceRepository>(
                 Locator.CurrentMutable,
                 factory: () => new DownloadFileServiceRepository(
-                    (IDownloadFileService)Locator.Current.GetService<DownloadHLSTransmuxService>(),
-                    (IDownloadFileService)Locator.Current.GetService<DownloadFileChunkService>(),
-                    (Services.IDownloadLocationService)Locator.Current.GetService<DownloadLocationService>()));
+                    Locator.Current.GetService<DownloadHLSTransmuxService>(),
+                    Locator.Current.GetService<DownloadFileChunkService>(),
+                    Locator.Current.GetService<DownloadLocationService>()));
             ServiceLocator.Register<IDownloadFileServiceRepository, DownloadFileServiceRepository>(Locator.CurrentMutable);
 
             ServiceLocator.RegisterSingleton<DownloadDataService>(Locator.CurrentMutable);
