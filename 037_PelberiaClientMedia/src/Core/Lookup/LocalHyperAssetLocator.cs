@@ -264,7 +264,7 @@ public class LocalHyperAssetLocator : HyperAssetLocatorBase<HyperAssetMapEx>
             if (newValue.HasInstance)
             {
                 // Item1 is a percentage from 0 to 100.
-                var videoPresenceResult = await new AssetDownloader(_localStoragePathBuilder.GetRootPath()).GetLocalAssetPresencePercent((string?)null, assetId, true, null, _desiredBandwidthFunc());
+                var videoPresenceResult = await new AssetDownloader(_localStoragePathBuilder.GetRootPath()).GetLocalAssetPresencePercent(null, assetId, true, null, _desiredBandwidthFunc());
                 newValue.Presence = videoPresenceResult.Item1;
                 // Exact comparison: 99.9 percent is neither full nor complete.
                 newValue.IsFullInstance = videoPresenceResult.Item1 == 100;
