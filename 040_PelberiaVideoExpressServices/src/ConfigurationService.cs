@@ -93,7 +93,7 @@ namespace Pelberia.VideoExpress.Services
         public TimeSpan UploadStatusUpdateInterval { get; }
         public StringBuilder Log { get; set; }
         public bool LogThreadId { get { return AppVersion == "Local" || AppVersion == "Dev"; } }
-        public LogEventLevel? LogstashLogEventLevel { get { return Enum.TryParse<LogEventLevel>(ConfigurationManager.AppSettings["LogstashLogEventLevel"], out var level) ? level : (LogEventLevel?)null; } }
+        public LogEventLevel? LogstashLogEventLevel { get { return Enum.TryParse<LogEventLevel>(ConfigurationManager.AppSettings["LogstashLogEventLevel"], out var level) ? level : null; } }
         public string LogPath { get { return Path.Combine(VideoExpressRootDirectory, $"log-{AppVersion}-{BuildVersion}.txt"); } }
         public string IdentityServerAuthorityUrl { get { return ConfigurationManager.AppSettings["IdentityServerAuthorityUrl"]; } }
         public string Logstash { get { return ConfigurationManager.AppSettings["Logstash"]; } }

@@ -278,7 +278,7 @@ namespace Pelberia.VideoExpress.Services
                 uint hash = 0;
                 // CRC-32C is folded over the file in chunks of the configured size, starting from
                 // 0.
-                foreach (var chunk in FileService.ReadChunks(file, (long)ConfigurationService.UploadChunkSize))
+                foreach (var chunk in FileService.ReadChunks(file, ConfigurationService.UploadChunkSize))
                     hash = Crc32CAlgorithm.Append(hash, chunk.Item1, 0, (int)chunk.Item2);
                 return (hash, true);
             }

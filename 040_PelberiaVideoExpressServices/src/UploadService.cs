@@ -740,7 +740,7 @@ namespace Pelberia.VideoExpress.Services
                                     {
                                         UploadJobID = job.UploadJobID,
                                         Complete = job.RipComplete,
-                                        Percent = (double)job.PercentRipped
+                                        Percent = job.PercentRipped
                                     });
                                 }
                                 catch
@@ -756,7 +756,7 @@ namespace Pelberia.VideoExpress.Services
                         {
                             UploadJobID = job.UploadJobID,
                             Complete = job.RipComplete,
-                            Percent = (double)job.PercentRipped
+                            Percent = job.PercentRipped
                         });
                     }
                     catch (Exception ex)
