@@ -47,7 +47,7 @@ internal sealed class PdfDrawingContextPageImpl : IPdfDrawingContextImpl
             (int)Math.Ceiling(size.Width),
             (int)Math.Ceiling(size.Height));
 
-        Canvas = document.BeginPage((float)pixelSize.Width, (float)pixelSize.Height);
+        Canvas = document.BeginPage(pixelSize.Width, pixelSize.Height);
 
         var d = DrawingContextHelper.WrapSkiaCanvas(Canvas, new Vector(dpi, dpi));
 
