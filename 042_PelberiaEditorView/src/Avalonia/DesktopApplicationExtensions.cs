@@ -81,7 +81,7 @@ public static class DesktopApplicationExtensions
 	public static IEnumerable<Window> Windows(this Application app)
 	{
 		// Null, not empty, when there is no desktop lifetime.
-		return app.AsDesktop()?.Windows as IEnumerable<Window>;
+		return app.AsDesktop()?.Windows;
 	}
 
 	public static void TrySetMainWindow(this Application app, Window window)

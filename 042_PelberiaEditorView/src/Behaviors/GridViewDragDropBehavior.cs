@@ -27,7 +27,7 @@ namespace Pelberia.Editor.View.Behaviors
     {
         protected override void OnMouseLeftButtonDown(object sender, PointerPressedEventArgs e)
         {
-            if (!(((RoutedEventArgs)e).Source is Visual source))
+            if (!(e.Source is Visual source))
             {
                 return;
             }
@@ -36,7 +36,7 @@ namespace Pelberia.Editor.View.Behaviors
             var dataGridCell = source.FindAncestorOfType<DataGridCell>();
             // A cell carrying the focus-within class is being edited, so the press is left to the
             // editor and no drag starts.
-            if (dataGridCell != null && ((AvaloniaList<string>)dataGridCell.Classes).Contains(":focus-within"))
+            if (dataGridCell != null && dataGridCell.Classes.Contains(":focus-within"))
             {
                 return;
             }
@@ -46,7 +46,7 @@ namespace Pelberia.Editor.View.Behaviors
 
         protected override Control? GetDragSource(PointerEventArgs e)
         {
-            if (((RoutedEventArgs)e).Source is Visual source)
+            if (e.Source is Visual source)
             {
                 return source.FindAncestorOfType<DataGridRow>();
             }
@@ -94,7 +94,7 @@ namespace Pelberia.Editor.View.Behaviors
                 return null;
             }
 
-            Control? draggedOverControl = (((RoutedEventArgs)e).Source as Visual)?.FindAncestorOfType<DataGridRow>();
+            Control? draggedOverControl = (e.Source as Visual)?.FindAncestorOfType<DataGridRow>();
 
             var currentDropPosition = GetDropPositionFromPoint(e, draggedOverControl);
 
@@ -106,7 +106,7 @@ namespace Pelberia.Editor.View.Behaviors
             {
                 // Over a group header, a subclass may name the item to drop against; without that
                 // the header is ignored.
-                var draggedOverGroupHeader = (((RoutedEventArgs)e).Source as Visual)?.FindAncestorOfType<DataGridRowGroupHeader>();
+                var draggedOverGroupHeader = (e.Source as Visual)?.FindAncestorOfType<DataGridRowGroupHeader>();
                 if (draggedOverGroupHeader != null)
                 {
                     draggedOverItem = ExtractGroupData(draggedOverGroupHeader, ref currentDropPosition);
@@ -142,7 +142,7 @@ namespace Pelberia.Editor.View.Behaviors
             if (!CanDrop(e, dropData))
             {
                 HideDropPositionFeedbackPresenter();
-                ((RoutedEventArgs)e).Handled = true;
+                e.Handled = true;
                 return null;
             }
 
@@ -162,7 +162,7 @@ namespace Pelberia.Editor.View.Behaviors
                     break;
             }
 
-            ((RoutedEventArgs)e).Handled = true;
+            e.Handled = true;
 
             return dropData;
         }

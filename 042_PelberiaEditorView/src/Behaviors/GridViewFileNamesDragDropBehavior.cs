@@ -46,7 +46,7 @@ namespace Pelberia.Editor.View.Behaviors
                 return null;
             }
 
-            var draggedOverControl = (((RoutedEventArgs)e).Source as Visual)?.FindAncestorOfType<DataGridRow>();
+            var draggedOverControl = (e.Source as Visual)?.FindAncestorOfType<DataGridRow>();
             var currentDropPosition = GetDropPositionFromPoint(e, draggedOverControl);
 
             if (draggedOverControl == null)
@@ -76,11 +76,11 @@ namespace Pelberia.Editor.View.Behaviors
             if (!CanDrop(e, dropData))
             {
                 HideDropPositionFeedbackPresenter();
-                ((RoutedEventArgs)e).Handled = true;
+                e.Handled = true;
                 return null;
             }
 
-            ((RoutedEventArgs)e).Handled = true;
+            e.Handled = true;
             return dropData;
         }
 
@@ -89,7 +89,7 @@ namespace Pelberia.Editor.View.Behaviors
         protected override bool CanDrop(DragEventArgs e, DropData dropData)
         {
             // The event source may be the grid itself or a visual inside it.
-            var targetGridView = ((RoutedEventArgs)e).Source as GridView ?? (((RoutedEventArgs)e).Source as Visual)?.FindAncestorOfType<GridView>();
+            var targetGridView = e.Source as GridView ?? (e.Source as Visual)?.FindAncestorOfType<GridView>();
 
             // A grid with AllowDrop false refuses every drop, whatever its view model says.
             if(targetGridView is null || !targetGridView.GetValue<bool>(global::Avalonia.Input.DragDrop.AllowDropProperty))
@@ -130,7 +130,7 @@ namespace Pelberia.Editor.View.Behaviors
             // throws.
             HideDropPositionFeedbackPresenter();
 
-            var targetGridView = ((RoutedEventArgs)e).Source as GridView ?? (((RoutedEventArgs)e).Source as Visual)?.FindAncestorOfType<GridView>();
+            var targetGridView = e.Source as GridView ?? (e.Source as Visual)?.FindAncestorOfType<GridView>();
 
             var draggedFileNames = GetDraggedFileNames(e);
             if (draggedFileNames != null)

@@ -27,18 +27,18 @@ namespace Pelberia.Editor.View.Behaviors
             var dropData = new DropData(DropPosition.After, false);
             if (!CanDrop(e, dropData))
             {
-                ((RoutedEventArgs)e).Handled = true;
+                e.Handled = true;
                 return null;
             }
 
-            if (((RoutedEventArgs)e).Source is Control source)
+            if (e.Source is Control source)
             {
                 // Marks the source as dragged over so styles can highlight it; cleared again on
                 // leave and on drop.
                 DraggedOverElement.SetIsDraggedOver(source, true);
             }
 
-            ((RoutedEventArgs)e).Handled = true;
+            e.Handled = true;
             return dropData;
         }
 
@@ -84,7 +84,7 @@ namespace Pelberia.Editor.View.Behaviors
         /// Default target is the event source only when it is a TView; subclasses can resolve
         /// another element.
         /// </summary>
-        protected virtual TView? ResolveTarget(DragEventArgs e) => ((RoutedEventArgs)e).Source as TView;
+        protected virtual TView? ResolveTarget(DragEventArgs e) => e.Source as TView;
 
         protected override void OnDragLeave(object? sender, EventArgs e)
         {
@@ -105,7 +105,7 @@ namespace Pelberia.Editor.View.Behaviors
         {
             // The highlight is cleared before the drop is handed on, so it goes even when the
             // target throws.
-            if (((RoutedEventArgs)e).Source is Control source)
+            if (e.Source is Control source)
             {
                 DraggedOverElement.SetIsDraggedOver(source, false);
             }

@@ -20,7 +20,7 @@ namespace Pelberia.Editor.View.Behaviors
         /// </summary>
         protected override void OnMouseLeftButtonDown(object? sender, PointerPressedEventArgs e)
         {
-            if (!(((RoutedEventArgs)e).Source is Visual source))
+            if (!(e.Source is Visual source))
             {
                 return;
             }
@@ -28,7 +28,7 @@ namespace Pelberia.Editor.View.Behaviors
             //if the click is occuring in a link don't let drag behavior through
             var dataGridCell = source.FindAncestorOfType<TextBlock>();
             // Text with the HyperLink class gets the click as a link instead of starting a drag.
-            if (dataGridCell != null && ((AvaloniaList<string>)dataGridCell.Classes).Contains("HyperLink"))
+            if (dataGridCell != null && dataGridCell.Classes.Contains("HyperLink"))
             {
                 return;
             }

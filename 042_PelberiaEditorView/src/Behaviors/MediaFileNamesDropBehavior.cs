@@ -27,10 +27,10 @@ namespace Pelberia.Editor.View.Behaviors
             {
                 // Clears any marker left from before, as this method never shows one.
                 HideDropPositionFeedbackPresenter();
-                ((RoutedEventArgs)e).Handled = true;
+                e.Handled = true;
                 return null;
             }
-            ((RoutedEventArgs)e).Handled = true;
+            e.Handled = true;
 
             return dropData;
 

@@ -272,7 +272,7 @@ public class PersistingColumnsPositionDataGridBehavior : PersistingColumnsDataGr
         // Duplicate stored headers keep the first entry's index. Keys are object-typed, but
         // lookups use the header string.
         var displayIndexByHeader = config.Columns.Where(c => c.Header is not null)
-                                         .GroupBy(c => (object)c.Header!)
+                                         .GroupBy(c => c.Header!)
                                          .ToDictionary(g => g.Key, g => g.First().DisplayIndex);
 
         var persistence = associatedObject.DataContext as IContextDependentGridColumnPositionPersistence;

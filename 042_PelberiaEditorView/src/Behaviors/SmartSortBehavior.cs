@@ -59,11 +59,11 @@ public class SmartSortBehavior : Behavior<GridView>
        
         base.OnAttached();
 
-        var grid = AssociatedObject as GridView;
+        var grid = AssociatedObject;
 
         if (grid != null)
         {
-            ((AvaloniaObject)grid).PropertyChanged += EditorGrid_PropertyChanged;
+            grid.PropertyChanged += EditorGrid_PropertyChanged;
         }
 
         AttachSort();
@@ -82,11 +82,11 @@ public class SmartSortBehavior : Behavior<GridView>
 
     protected override void OnDetaching()
     {
-        var grid = AssociatedObject as GridView;
+        var grid = AssociatedObject;
 
         if (grid != null)
         {
-            ((AvaloniaObject)grid).PropertyChanged -= EditorGrid_PropertyChanged;
+            grid.PropertyChanged -= EditorGrid_PropertyChanged;
         }
 
         DetachSort();

@@ -16,13 +16,13 @@ public class StringIdToBrushConverter : IValueConverter
             var hash = GetStableHash(id);
 
             // Clamp values to 40..215 to avoid very dark/light colors
-            byte r = (byte)(40 + hash % (uint)(256 - 80));
+            byte r = (byte)(40 + hash % (256 - 80));
             // Dividing by 176 moves to the next base-176 digit of the hash, so r, g and b draw on
             // different parts of it.
-            hash /= (uint)(256 - 80);
-            byte g = (byte)(40 + hash % (uint)(256 - 80));
-            hash /= (uint)(256 - 80);
-            byte b = (byte)(40 + hash % (uint)(256 - 80));
+            hash /= 256 - 80;
+            byte g = (byte)(40 + hash % (256 - 80));
+            hash /= 256 - 80;
+            byte b = (byte)(40 + hash % (256 - 80));
 
             // Alpha 220 keeps every generated brush slightly translucent.
             return new SolidColorBrush(Color.FromArgb(220, r, g, b));

@@ -29,7 +29,7 @@ public partial class CommonUndockedDialog : WindowBase
 
     protected override void OnClosed(EventArgs e)
     {
-        ((DialogViewModel)ViewModel).Close();
+        ViewModel.Close();
 
         //strange need for this
         this.FindDescendantOfType<IDisposable>()?.Dispose();

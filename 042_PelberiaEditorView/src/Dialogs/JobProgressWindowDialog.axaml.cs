@@ -24,7 +24,7 @@ public class JobProgressWindowDialog : WindowBase
     /// </summary>
     /// <param name="viewModel">The view model of the dialog.</param>
     public JobProgressWindowDialog(SaveAsCustomEditDialogViewModel viewModel)
-        : base((WindowViewModel)viewModel)
+        : base(viewModel)
     {
         // Resizing is turned off here as well as in the markup, so the window stays fixed at 500
         // wide and sized to its content.

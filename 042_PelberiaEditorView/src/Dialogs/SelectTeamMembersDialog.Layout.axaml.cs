@@ -46,7 +46,7 @@ public partial class SelectTeamMembersDialog : DialogBase
         rootInstance.CanResize = true;
         rootInstance.Bind(CustomWindow.IsInfoButtonVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
         {
-            Converter = (IValueConverter)InfoDialogKindDictionaryToBoolConverter.Instance,
+            Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
             ConverterParameter = InfoDialogKind.ShareEdit
         });
         rootInstance.Bind(CustomWindow.ShowInfoDialogCommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));

@@ -129,7 +129,7 @@ public partial class SelectTeamMembersDialog : DialogBase
             // A fully transparent white background rather than no background, so the whole border
             // area takes pointer input and clicking anywhere on the button selects it, not just
             // the drawn path.
-            border.SetValue(Border.BackgroundProperty, (IBrush)new ImmutableSolidColorBrush(0x00FFFFFFu), BindingPriority.Template);
+            border.SetValue(Border.BackgroundProperty, new ImmutableSolidColorBrush(0x00FFFFFFu), BindingPriority.Template);
 
             var image = new Path();
             border.Child = image;

@@ -183,7 +183,7 @@ namespace Pelberia.Editor.View.Media
             // tolerance, so rounding in the converter round trip does not reissue the same rate.
             if (!mappedRate.NearEquals(ViewModel.CurrentPlaybackRate))
             {
-                ((ICommand)ViewModel.SetPlaybackRateCommand).Execute(mappedRate);
+                ViewModel.SetPlaybackRateCommand.Execute(mappedRate);
             }
         }
 
@@ -200,7 +200,7 @@ namespace Pelberia.Editor.View.Media
                 ViewModel.CurrentPlaybackRate + delta,
                 ViewModel.CurrentPlaybackRate);
 
-            ((ICommand)ViewModel.SetPlaybackRateCommand).Execute(next);
+            ViewModel.SetPlaybackRateCommand.Execute(next);
         }
 
         private void StepDown_Click(object? sender, RoutedEventArgs e) => SetRateRelative(-0.25);

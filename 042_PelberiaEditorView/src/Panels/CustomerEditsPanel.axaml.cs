@@ -167,7 +167,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		// parameter has to match the command parameter above.
 		infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
 		{
-			Converter = (IValueConverter)InfoDialogKindDictionaryToBoolConverter.Instance,
+			Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
 			ConverterParameter = InfoDialogKind.CustomerEdits
 		});
 

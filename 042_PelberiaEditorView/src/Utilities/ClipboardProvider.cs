@@ -31,7 +31,7 @@ public class ClipboardProvider : IClipboardProvider
     /// </summary>
     private bool TryResolveClipboard(out IClipboard? resolvedClipboard)
     {
-        resolvedClipboard = _clipboard ?? (Application.Current as Application)?.MainWindow()?.Clipboard;
+        resolvedClipboard = _clipboard ?? Application.Current?.MainWindow()?.Clipboard;
         return resolvedClipboard != null;
     }
 

@@ -12,7 +12,7 @@ namespace Pelberia.Editor.View.ValueConverters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is int number ? (double)number : 0d;
+            return value is int number ? number : 0d;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -19,6 +19,6 @@ public partial class SacsGamesPanel : UserControl
     {
         // Throws InvalidCastException if DataContext is not a SacsGamesPanelViewModel, and
         // NullReferenceException when it is unset.
-        return ((PanelBaseViewModel)(SacsGamesPanelViewModel)DataContext).GetDescriptor();
+        return ((SacsGamesPanelViewModel)DataContext).GetDescriptor();
     }
 }
