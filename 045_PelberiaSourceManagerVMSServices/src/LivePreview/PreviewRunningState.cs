@@ -88,8 +88,8 @@ internal class PreviewRunningState : LivePreviewStateBase
                     VidSdkEncoder.StartLFVServer(
                         devices.Video,
                         devices.Audio,
-                        (string?)null,
-                        (string?)null,
+                        null,
+                        null,
                         context.VidSdkLogLevel));
             
                 // Waits until the preview reports its URLs. If the start fails, control passes to

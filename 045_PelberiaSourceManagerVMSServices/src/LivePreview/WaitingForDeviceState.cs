@@ -29,8 +29,8 @@ internal class WaitingForDeviceState : LivePreviewStateBase
                 VidSdkEncoder.StartLFVServer(
                     devices.Video,
                     devices.Audio,
-                    (string?)null,
-                    (string?)null,
+                    null,
+                    null,
                     context.VidSdkLogLevel));
             
             // If this throws, the context is left unchanged and the manager stays in this state.

@@ -47,7 +47,7 @@ namespace Pelberia.SourceManager.VMS.Services.Providers
                     {
                         return;
                     }
-                    asset.UploadProgress = (float)args.ProgressPercent;
+                    asset.UploadProgress = args.ProgressPercent;
                 });
             }
         }
