@@ -11,7 +11,7 @@ namespace Pelberia.Controls {
             if (IsChecked.HasValue && IsChecked.Value) {
                 // The cycle is true to null to true when three-state, otherwise true to false to
                 // true; null is never reached from false.
-                IsChecked = IsThreeState ? (bool?)null : (bool?)false;
+                IsChecked = IsThreeState ? null : false;
             } else {
                 IsChecked = true;
             }

@@ -51,7 +51,7 @@ namespace Pelberia.Controls
             BindSelectionToSelectableModelIsSelectedProperty.Changed.AddClassHandler<Control>((t, e) =>
             {
                 if (t is not (SelectingItemsControl or DataGrid)) throw new NotSupportedException("SelectingItemsControl or DataGrid only is supported!");
-                t.InvokeAfterLayoutUpdatedIfNeeded(() => BindSelectionToSelectableModelIsSelected(t, (BindingMode)((AvaloniaPropertyChangedEventArgs)e).NewValue));
+                t.InvokeAfterLayoutUpdatedIfNeeded(() => BindSelectionToSelectableModelIsSelected(t, (BindingMode)e.NewValue));
             });
 
             BindIsCheckedToContainerIsSelectedProperty.Changed.AddClassHandler<ToggleButton>((t, e) =>
@@ -61,7 +61,7 @@ namespace Pelberia.Controls
 
             IsSelectionEnabledProperty.Changed.AddClassHandler<DataGrid>((s, args) =>
             {
-                IsSelectionEnabled((DataGrid)s, (args.NewValue as bool?).GetValueOrDefault());
+                IsSelectionEnabled(s, (args.NewValue as bool?).GetValueOrDefault());
             });
         }
 
@@ -371,7 +371,7 @@ namespace Pelberia.Controls
 
                     var modifiers = e.KeyModifiers | KeyModifiers.Control; 
                     var root = (Visual)(s as Control).GetVisualRoot();
-                    var e1 = new PointerPressedEventArgs(e.Source, (IPointer)((PointerEventArgs)e).Pointer, root, e.GetPosition(root), e.Timestamp, p, modifiers, clickCount: 1);
+                    var e1 = new PointerPressedEventArgs(e.Source, e.Pointer, root, e.GetPosition(root), e.Timestamp, p, modifiers, clickCount: 1);
                     ((Interactive)e.Source).RaiseEvent(e1);
                 }
                 
