@@ -822,7 +822,7 @@ namespace CalsaNix
 		{
 			// List<T>.GetEnumerator returns a struct that already implements
 			// IEnumerator<MDataRow>, so the cast boxes it and succeeds.
-			return (IEnumerator<MDataRow>)items.GetEnumerator();
+			return items.GetEnumerator();
 		}
 
 		#endregion

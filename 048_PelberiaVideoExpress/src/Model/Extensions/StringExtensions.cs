@@ -92,7 +92,7 @@ namespace Pelberia.VideoExpress.Model.Extensions
         public static DateTime? TryParseDate(this string s, string format = null)
         {
             if (format != null)
-                return DateTime.TryParseExact(s, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var y) ? y : (DateTime?)null;
+                return DateTime.TryParseExact(s, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var y) ? y : null;
             if (!DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var x))
                 return null;
             else

@@ -161,7 +161,7 @@ namespace Pelberia.VideoExpress.Model.Models {
                 // Needs a full buffer of 5 samples. Example: 10,000,000 bytes over 4 s is 2.5
                 // MB/s, times 8 gives 20 Mbps.
                 get => this.n < 5
-                    ? (double?)null
+                    ? null
                     : Math.Round(8 * (this.TotalBytes / this.TotalSeconds / 1000000),
                         2,
                         MidpointRounding.AwayFromZero);

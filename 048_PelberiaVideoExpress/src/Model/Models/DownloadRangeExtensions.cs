@@ -49,13 +49,13 @@ namespace Pelberia.VideoExpress.Model.Models {
             }
 
             public async System.Threading.Tasks.Task Pause() {
-                await ((IDownloadRange)File).Pause();
+                await File.Pause();
             }
 
             /// <summary>
             /// Pause state is shared with the parent file.
             /// </summary>
-            public bool Paused => ((IDownloadRange)File).Paused;
+            public bool Paused => File.Paused;
 
             public long BytesLeft => this.RemoteBytes - this.LocalBytes;
 

@@ -24,7 +24,7 @@ namespace Pelberia.VideoExpress.Model.Models {
                 (char)20, (char)21, (char)22, (char)23, (char)24, (char)25, (char)26, (char)27, 
                 (char)28, (char)29, (char)30, (char)31, (char)58, (char)42, (char)63, (char)92, 
                 (char)47
-            }.Select(x => (char)x).ToArray();
+            }.Select(x => x).ToArray();
             var safeFileNames = new Dictionary<string, string>();
             var names = new HashSet<string>();
             foreach(var f in fileNames) {

@@ -79,7 +79,7 @@ namespace Pelberia.VideoExpress.Model.Models
         /// <summary>
         /// A zero file size reports 0 percent.
         /// </summary>
-        public int PercentUploaded  => BytesFileSize == 0 ? 0 : (int)((double)BytesUploadedTotal / (double)BytesFileSize * 100d);
+        public int PercentUploaded  => BytesFileSize == 0 ? 0 : (int)(BytesUploadedTotal / (double)BytesFileSize * 100d);
         public bool UploadComplete { get; set; }
         public string BaseURL { get; set; }
         public CancellationToken CancellationToken { get; set; }

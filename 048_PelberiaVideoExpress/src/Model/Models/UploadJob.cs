@@ -36,8 +36,8 @@ namespace Pelberia.VideoExpress.Model.Models
         /// <summary>
         /// Integer percent, truncated; with no files or zero size it is 0.
         /// </summary>
-        public int PercentRipped => BytesFileSize == 0 ? 0 : (int)((double)BytesRipped / (double)BytesFileSize * 100d);
-        public int PercentUploaded => BytesFileSize == 0 ? 0 : (int)((double)BytesUploadedTotal / (double)BytesFileSize * 100d);
+        public int PercentRipped => BytesFileSize == 0 ? 0 : (int)(BytesRipped / (double)BytesFileSize * 100d);
+        public int PercentUploaded => BytesFileSize == 0 ? 0 : (int)(BytesUploadedTotal / (double)BytesFileSize * 100d);
 
         public long BytesFileSize => FileJobs.Sum(j => j.BytesFileSize);
         public long BytesRipped => FileJobs.Sum(j => j.BytesRipped);
