@@ -360,7 +360,7 @@ namespace Pelberia.Media.Formats.HLS
 
 				// A file with only shared tags, such as version or start, has no type and no
 				// playlist object, so it fails here.
-				var result = (playlistType == HLSPlaylistType.Master ? (HLSPlaylist?)master : (HLSPlaylist?)media);
+				var result = (playlistType == HLSPlaylistType.Master ? master : (HLSPlaylist?)media);
 
 				if (result == null)
 				{
