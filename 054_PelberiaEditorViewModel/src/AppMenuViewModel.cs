@@ -340,7 +340,7 @@ namespace Pelberia.Editor.ViewModel
 
             // User context loads outside the UI thread, so property raises and command refresh are
             // marshalled through the dispatcher.
-            contextBroker.UserContext.Loaded += () => _dispatcher.BeginInvoke((Action)(() =>
+            contextBroker.UserContext.Loaded += () => _dispatcher.BeginInvoke(() =>
             {
                 this.RaisePropertyChanged(nameof(HasShowFullGameSettingsPermission));
                 this.RaisePropertyChanged(nameof(IsFileChangeSportVisible));
@@ -348,7 +348,7 @@ namespace Pelberia.Editor.ViewModel
                 this.RaisePropertyChanged(nameof(AboutMenuString));
 
                 InvalidateCommands();
-            }));
+            });
 
             _eventManager.GetEvent<ApplicationLoginEvent>().Subscribe(_ =>
             {

@@ -29,20 +29,20 @@ public static class LayoutOptionsViewModelExtensions
         where T : ReactiveViewModel
     {
         // The storage value is read once and pushed to the view model before subscribing.
-        var storagePropertyName = ((object)layoutOptions).ResolveProperty(storageProperty, out var storagePropertyInfo);
-        var storageValue = ((object)layoutOptions).GetValue<bool>(storagePropertyInfo, false);
+        var storagePropertyName = layoutOptions.ResolveProperty(storageProperty, out var storagePropertyInfo);
+        var storageValue = layoutOptions.GetValue<bool>(storagePropertyInfo, false);
 
         // Resolving a view-model expression against layoutOptions only works if only the property
         // name is used.
-        var viewModelPropertyName = ((object)layoutOptions).ResolveProperty(viewModelProperty, out var viewModelPropertyInfo);
-        ((object)viewModel).SetPropertyValue(viewModelPropertyName, storageValue);
+        var viewModelPropertyName = layoutOptions.ResolveProperty(viewModelProperty, out var viewModelPropertyInfo);
+        viewModel.SetPropertyValue(viewModelPropertyName, storageValue);
 
         return viewModel
             .WhenAnyValue(viewModelProperty)
             .Skip(1)
             .Subscribe((isPinned) =>
             {
-                ((object)layoutOptions).SetPropertyValue(storagePropertyName, isPinned);
+                layoutOptions.SetPropertyValue(storagePropertyName, isPinned);
                 // Every later change persists the whole settings object.
                 layoutOptions.SaveToSettings();
             });

@@ -78,7 +78,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
         public override async Task Initialize()
         {
-            ((ICommand)ShowErrorCommand).Execute(null);
+            ShowErrorCommand.Execute(null);
 
             // Initialize also runs on every retry, so state is reset before each attempt.
             Reset();
@@ -107,7 +107,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             }
             else
             {
-                ((ICommand)ShowErrorCommand).Execute(loginError);
+                ShowErrorCommand.Execute(loginError);
                 IsLoginInProgress = false;
             }
         }

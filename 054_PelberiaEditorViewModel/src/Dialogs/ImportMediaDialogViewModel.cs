@@ -133,9 +133,9 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
             CloudAssets = new ListViewModel<AssetInfoViewModel>(infrastructureBroker.EventManager, _dispatcher);
 
-            ((ListProxy)MyAssets.ItemsProxy).UpdateSorting(nameof(AssetInfoViewModel.LastModifiedDate), false);
+            MyAssets.ItemsProxy.UpdateSorting(nameof(AssetInfoViewModel.LastModifiedDate), false);
 
-            ((ListProxy)CloudAssets.ItemsProxy).UpdateSorting(nameof(AssetInfoViewModel.CreatedDate), false);
+            CloudAssets.ItemsProxy.UpdateSorting(nameof(AssetInfoViewModel.CreatedDate), false);
 
             MyAssets.SelectionChanged += () => this.InvalidateCommand(AcceptCommand);
 

@@ -343,7 +343,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 .Subscribe(value =>
                 {
                     // A null selection maps to 0, the same value as "Never".
-                    SelectedClearCacheValue = (int?)value?.Days ?? 0;
+                    SelectedClearCacheValue = value?.Days ?? 0;
                 })
                 .DisposeWith(Disposables);
 

@@ -72,7 +72,7 @@ public class NamedTeamMembersSelectionTabViewModel : TeamMembersSelectionTabView
                 AllAvailableItems.Items
                     .Where(member => member.Labels.Any(label => selectedLabelIds.Contains(label.Id)))
                     .Where(member => ResultItems.Items.All(x => x.User.Id != member.User.Id))
-                    .ForEach(member => ((System.Windows.Input.ICommand)TransferToResultCommand).Execute(member));
+                    .ForEach(member => TransferToResultCommand.Execute(member));
             }
         };
         teamMembersLabelService.TeamMemberLabelUpdated.Subscribe((userIds) =>
@@ -242,7 +242,7 @@ public class NamedTeamMembersSelectionTabViewModel : TeamMembersSelectionTabView
                     member,
                     currentPermission,
                     newPermission => SetMemberPermission(member, newPermission),
-                    () => ((System.Windows.Input.ICommand)RemoveFromResultCommand).Execute(member));
+                    () => RemoveFromResultCommand.Execute(member));
                 _entryViewModels[member.User.Id] = entryViewModel;
             }
             else

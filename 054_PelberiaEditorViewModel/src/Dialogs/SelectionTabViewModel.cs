@@ -267,7 +267,7 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
         get => _isIncludeArchivesEnabled;
         set {
             this.RaiseAndSetIfChanged(ref _isIncludeArchivesEnabled, value);
-            ((ICommand)AllAvailableItems.SearchCommand).Execute(null);
+            AllAvailableItems.SearchCommand.Execute(null);
         }
     }
 
@@ -760,7 +760,7 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
         await UpdateItems(itemsToArchive, newIsArchivedState: true, newLastDateUse: DateTime.UtcNow);
 
         // чтобы список перерисовался и наши пошли на архивное место
-        ((ICommand)AllAvailableItems.SearchCommand).Execute(null);
+        AllAvailableItems.SearchCommand.Execute(null);
     }
 
     private async Task<bool> ShowConfirmArchiveDialog(int itemsToArchiveCount) {

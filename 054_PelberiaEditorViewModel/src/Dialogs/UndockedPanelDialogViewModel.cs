@@ -62,7 +62,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             _paneService.PaneStateChanged -= OnPaneStateChanged;
             if (!_isDockingBack)
             {
-                ((ICommand)ViewModel.CloseCommand).Execute(null);
+                ViewModel.CloseCommand.Execute(null);
             }
             return base.Close();
         }

@@ -1673,7 +1673,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
                 case IPlaybackTimingsWithPlaybackMode mode:
                     return mode.MediaMode;
                 default:
-                    return Current?.Content == null ? (StreamPlaybackMode?)null : StreamPlaybackMode.Clip;
+                    return Current?.Content == null ? null : StreamPlaybackMode.Clip;
             }
         }
     }

@@ -38,7 +38,7 @@ public sealed class AssetInfo : IAssetInfo, IAssetLookup, IEquatable<IAssetLooku
 		{
 			return false;
 		}
-		if ((object)this == obj)
+		if (this == obj)
 		{
 			return true;
 		}

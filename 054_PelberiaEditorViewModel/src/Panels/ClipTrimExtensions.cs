@@ -119,7 +119,7 @@ internal static class ClipTrimExtensions
             if (ComputedTrimOutEnd() < ComputedTrimInStart() + MinimumCutLength)
             {
                 // Pushes the trim-out forward to keep the minimum length, never past the cut-out.
-                clip.TrimOutTime = (ulong)Math.Min(ComputedTrimInStart() + MinimumCutLength, ComputedCutOut());
+                clip.TrimOutTime = Math.Min(ComputedTrimInStart() + MinimumCutLength, ComputedCutOut());
             }
 
             return true;

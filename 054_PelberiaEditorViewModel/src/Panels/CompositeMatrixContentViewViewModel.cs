@@ -89,7 +89,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             {
                 Edit = _edit.Data,
                 EditTags = _clips.ToDictionary(c => c, c => c.Data.Tags.ToArray()),
-                SelectedTags = MatrixPanel.Bridge.GetSelectedItems().ToDictionary(c => (CustomerClipState)c.GetModel(), c => c.Tags.ToArray()),
+                SelectedTags = MatrixPanel.Bridge.GetSelectedItems().ToDictionary(c => c.GetModel(), c => c.Tags.ToArray()),
             };
         }
     }

@@ -55,7 +55,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
             rows.Select((clip, clipIndex) => new { ClipIndex = clipIndex, Clip = clip }).ToList().ForEach(row =>
             {
-                ((ModelState<EditorClip>)row.Clip.GetModel()).Data.CustomerClip.Edit = new DocumentRef
+                row.Clip.GetModel().Data.CustomerClip.Edit = new DocumentRef
                 {
                     Id = Edit.Data.Id,
                     Iid = Edit.Data.Iid
@@ -120,7 +120,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                     // Multiplying by 10 leaves room after each group. The group takes its order
                     // times 10, and its clips take that plus 1, so group 3 sorts at 30 with its
                     // clips at 31, ahead of group 4 at 40.
-                    parentOrder = (int)item.Order * 10;
+                    parentOrder = item.Order * 10;
                 }
                 else
                 {

@@ -499,7 +499,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
             // A row matches when any non-empty text column has a word starting with the search
             // text. Values that are not strings are skipped.
-            return PlaylistColumns.Select(x => (object?)x
+            return PlaylistColumns.Select(x => x
                     .GetConvertedValue(content, true, InfrastructureBroker.Container))
                 .OfType<string>()
                 .Where(s => !string.IsNullOrEmpty(s)).Any(s => s.AnyWordStartsWith(FilterText));

@@ -284,7 +284,7 @@ internal abstract partial class HierarchyTimelineBridgeAssistantBase
         CustomerClipRowBaseViewModel[] clipsWithMissingPlayer = clipsWithMissingTeam.Where(k => k.GetClipHasMissingPlayer(_playerHierarchies, _teamHierarchies)).ToArray();
 
         var sportTagsWithoutTeamWithoutPlayer = clipsWithMissingPlayer
-            .SelectMany(k => k.GetSportEventTags().Where(st => !st.GetHasPlayer(_playerHierarchies) && !st.GetHasTeam(_teamHierarchies) && tagsSelector((EventTag)st)));
+            .SelectMany(k => k.GetSportEventTags().Where(st => !st.GetHasPlayer(_playerHierarchies) && !st.GetHasTeam(_teamHierarchies) && tagsSelector(st)));
         var nonSportTagsWithoutTeamWithoutPlayer = clipsWithMissingPlayer
             .Where(k => !k.GetNonSportTagsHasPlayer(_playerHierarchies) && !k.GetNonSportTagsHasTeam(_teamHierarchies))
             .SelectMany(c => c.GetNonSportEventTags().Where(tagsSelector));

@@ -305,7 +305,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             return new PrintEditData()
             {
                 Edit = _edit.Data,
-                SelectedTags = MatrixPanel.Bridge.GetSelectedItems().ToDictionary(c => (CustomerClipState)c.GetModel(), c => c.Tags.ToArray()),
+                SelectedTags = MatrixPanel.Bridge.GetSelectedItems().ToDictionary(c => c.GetModel(), c => c.Tags.ToArray()),
             };
         }
     }

@@ -181,12 +181,12 @@ internal class MatrixCellViewModel<T> : Client.Controls.Timeline.MatrixCellViewM
     // matrix column width.
     if (columnTag is ICustomisableMatrixTagPerspectiveNode node)
     {
-      Duration = (double)node.ColumnWidth;
+      Duration = node.ColumnWidth;
       IsEnabled = node.IsEnabled;
       return;
     }
 
-    Duration = (double)Client.Controls.Timeline.Style.Sizing.Matrix.ColumnWidth;
+    Duration = Style.Sizing.Matrix.ColumnWidth;
   }
 
   static ToolTipBaseViewModel? CreateTooltip(IncidentViewModel incident)

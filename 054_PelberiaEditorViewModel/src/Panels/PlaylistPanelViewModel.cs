@@ -1100,7 +1100,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                 // ms left over starts at 5000 ms.
                 ulong? clipPosition = isForward ? durationFromPreviousClip : nextItem.Duration - durationFromPreviousClip;
 
-                PlayItem(checkForReplay: false, nextItem, playbackRateBehaviorMode, new SeekToTime(true, (double)clipPosition!.Value, false));
+                PlayItem(checkForReplay: false, nextItem, playbackRateBehaviorMode, new SeekToTime(true, clipPosition!.Value, false));
                 break;
             case MediaTransitionBehaviorMode.CueStartOfNextClipAndPause:
                 PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(false), autoPlay: false);
@@ -1538,7 +1538,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             {
                 taggableContent.ClearTags();
                 // The cast assumes every taggable row here is also sports context content.
-                await DataAggregator.EventTags.Clear([((ISportsContextContent)taggableContent).EventRef], eventTags);
+                await DataAggregator.EventTags.Clear([taggableContent.EventRef], eventTags);
             }
         }
     }

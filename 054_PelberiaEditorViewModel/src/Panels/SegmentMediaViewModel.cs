@@ -81,7 +81,7 @@ public sealed partial class SegmentMediaViewModel : MediaFileSegment, IMediaCont
 	/// <summary>
 	/// The length seen through IMediaContent ends at the trim-out point when one is set.
 	/// </summary>
-	ulong? IMediaContent.Duration => TrimOutTime ?? ((ulong)base.Duration);
+	ulong? IMediaContent.Duration => TrimOutTime ?? Duration;
 
 	public bool CanTrim => false;
 

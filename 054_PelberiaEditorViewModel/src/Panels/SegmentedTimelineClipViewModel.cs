@@ -77,7 +77,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 		{
 			// The cast to uint keeps only the low 32 bits of the start time before it widens to
 			// ulong.
-			return (uint)(this.SegmentVideo?.SequenceStartTime ?? 0);
+			return this.SegmentVideo?.SequenceStartTime ?? 0;
 		}
 
         public override ulong GetPlaybackRangeStartTime()

@@ -749,7 +749,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
         var perinf = periodInformations.First();
         // The first period entry's value serves as the fallback whenever no season-specific entry
         // applies.
-        defaultResult1 = (int) perinf.numperrp;
+        defaultResult1 = perinf.numperrp;
         if (periodInformations.Count == 1)
         {
             return defaultResult1;
@@ -763,7 +763,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
         }
 
         // try to find a period information with a matching season Id
-        var periodInformation = periodInformations.SingleOrDefault(p => p.season == (long) season.Iid);
+        var periodInformation = periodInformations.SingleOrDefault(p => p.season == season.Iid);
 
         return periodInformation?.numperrp ?? defaultResult1;
     }

@@ -51,7 +51,7 @@ namespace Pelberia.Editor.ViewModel.Panels
     /// </summary>
     public override ulong MinimumStartTime
     {
-      get => Math.Max((ulong)1, GetPlaybackRangeStartTimeFullMode());
+      get => Math.Max(1, GetPlaybackRangeStartTimeFullMode());
     }
 
     public StreamClipRowViewModel(

@@ -56,7 +56,7 @@ public class StreamMediaPlaybackSource : StreamMediaSource, IStreamMediaContent
     /// </summary>
     public override ulong? Duration => base.Duration is { } baseDuration
         ? baseDuration
-        : AssetRef is IAssetInfo assetInfo ? (ulong?)Convert.ToUInt64(assetInfo.Duration) : null;
+        : AssetRef is IAssetInfo assetInfo ? Convert.ToUInt64(assetInfo.Duration) : null;
 
     public bool CanTrim => false;
 

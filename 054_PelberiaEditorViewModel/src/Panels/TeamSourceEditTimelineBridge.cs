@@ -141,7 +141,7 @@ public class TeamSourceEditTimelineBridge : TeamSourceEditTimelineBridgeBase, IT
             // incidents at one rounded time leave a single marker.
             if (!Timeline.GameClockLine.Any(c => c.GameClock == clockInfo.TimeRounded && c.Period == clockInfo.Period))    // don't show times again between incidents
             {
-                Timeline.GameClockLine.Add(new ClockViewModel(clockInfo.Position, clockInfo.TimeRounded, (uint)clockInfo.Period, GetHeaderString(periodCount.Value, (uint)clockInfo.Period), $"-{clockInfo.TimeRounded.Minute}:{clockInfo.TimeRounded.Second:D2}"));
+                Timeline.GameClockLine.Add(new ClockViewModel(clockInfo.Position, clockInfo.TimeRounded, clockInfo.Period, GetHeaderString(periodCount.Value, clockInfo.Period), $"-{clockInfo.TimeRounded.Minute}:{clockInfo.TimeRounded.Second:D2}"));
             }
         }
     }

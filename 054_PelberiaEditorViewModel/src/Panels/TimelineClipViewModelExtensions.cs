@@ -11,13 +11,13 @@ namespace Pelberia.Editor.ViewModel.Panels
   {
     public static ulong GetPlaybackStartTimeInSegment(this ITimelineClipViewModel clip)
     {
-      return ((IPlaybackRange)clip).GetPlaybackStartTime() + clip.GetSegmentOffsetTime();
+      return clip.GetPlaybackStartTime() + clip.GetSegmentOffsetTime();
     }
 
     public static ulong GetPlaybackEndTimeInSegment(this ITimelineClipViewModel clip)
     {
       // The end version starts from GetPlaybackEndTime.
-      return ((IPlaybackRange)clip).GetPlaybackEndTime() + clip.GetSegmentOffsetTime();
+      return clip.GetPlaybackEndTime() + clip.GetSegmentOffsetTime();
     }
   }
 }

@@ -56,13 +56,13 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                     PlayNextClip(false, PlaybackRateBehaviorMode.AdaptToNewContent, true, shouldAutoPlay);
             // Several rows can share one customer clip, so the ids are deduplicated before the
             // store is asked to delete them.
-            List<string> clipIds = clipsToDelete.Select<CustomerClipRowBaseViewModel, string>(c => ((ModelState<EditorClip>)c.GetModel()).Data.CustomerClip.Id).Distinct<string>().ToList<string>();
+            List<string> clipIds = clipsToDelete.Select<CustomerClipRowBaseViewModel, string>(c => c.GetModel().Data.CustomerClip.Id).Distinct<string>().ToList<string>();
             storeTasks.Add(DataAggregator.Clips.Delete((IEnumerable<string>)clipIds));
             // The player is told to drop each deleted clip as content, even rows that share an id.
             foreach (CustomerClipRowBaseViewModel viewModel in (IEnumerable<CustomerClipRowBaseViewModel>)clipsToDelete)
                 EventManager.Raise<MediaPlayerUnloadContentEvent, MediaPlayerContentEventArgs>(new MediaPlayerContentEventArgs()
                 {
-                    Content = (IPlaybackContent)viewModel
+                    Content = viewModel
                 });
         }
         if (tagsToDelete.Any())
@@ -226,10 +226,10 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     {
         bool hasRows = this.Timeline.SelectedRows.Any<RowViewModel>();
         // Per-tag clip grouping is built only when whole rows are selected; otherwise it is null.
-        return new TimelineSelectionData<TData>(items.OfType<TData>().ToArray<TData>(), this.GetDescriptor(), hasRows, ((IEnumerable<RowViewModel>)this.Timeline.SelectedRows).ToArray<RowViewModel>(), hasRows ? this.GetSelectionClipsPerTag<TData>() : null, this.GetSelectionRows(), null);
+        return new TimelineSelectionData<TData>(items.OfType<TData>().ToArray<TData>(), this.GetDescriptor(), hasRows, this.Timeline.SelectedRows.ToArray<RowViewModel>(), hasRows ? this.GetSelectionClipsPerTag<TData>() : null, this.GetSelectionRows(), null);
     }
 
-    protected override IExportCollector GetExportCollector() => (IExportCollector)new TimelineExportCollector<CustomerClipRowBaseViewModel>(this._bridge, this.Edit.CanExportVideoSegments(true));
+    protected override IExportCollector GetExportCollector() => new TimelineExportCollector<CustomerClipRowBaseViewModel>(this._bridge, this.Edit.CanExportVideoSegments(true));
 
     private void OnMediaTransition(MediaTransitionEventArgs args)
     {
@@ -323,7 +323,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         // Seeks to a fixed offset before the end of the interval, which stays near live but not
         // past what is buffered. With seekToEnd false, it seeks to 0.
         double seekTime = seekToEnd ? interval.Duration - Pelberia.Editor.Model.Constants.Playback.JumpToLiveVideoBeforeEnd : 0.0;
-        IPlaybackContent playbackContent = this._bridge.GetPlaybackContent(new PositionInfo(0.0, false, (IncidentViewModel)null, interval, false));
+        IPlaybackContent playbackContent = this._bridge.GetPlaybackContent(new PositionInfo(0.0, false, null, interval, false));
         MediaPlayerLoadContentEventArgs args = new(StreamPlaybackMode.Clip, false)
         {
             Content = playbackContent,
@@ -361,7 +361,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         // A change in tag count changes which tag rows hold this clip. So the clip is taken off
         // the bridge before the update and added back after it, which regroups it under the new
         // tags.
-        bool tagCountChanged = ((ModelState<EditorClip>)existingRow.GetModel()).Data.Tags.Count != ((ModelState<EditorClip>)changedClip).Data.Tags.Count;
+        bool tagCountChanged = existingRow.GetModel().Data.Tags.Count != changedClip.Data.Tags.Count;
         bool placementChanged = TimelinePanelViewModel.HasTimelinePlacementChanged(existingRow, changedClip);
         // Whether the row was in the list is captured before the change, so filtering can compare
         // against it.
@@ -376,7 +376,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         }
         base.ApplyClipChanges(existingRow, changedClip);
         this.FillTagsInfo(new[] { existingRow });
-        if (((ModelState<EditorClip>)changedClip).Data?.CustomerClip?.IsGroup ?? false)
+        if (changedClip.Data?.CustomerClip?.IsGroup ?? false)
             this.RefreshGroupParentsIfNeeded();
         if (tagCountChanged)
         {
@@ -398,8 +398,8 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
       CustomerClipRowBaseViewModel existingRow,
       CustomerClipState changedClip)
     {
-        CustomerClip customerClip1 = ((ModelState<EditorClip>)existingRow.GetModel()).Data.CustomerClip;
-        CustomerClip customerClip2 = ((ModelState<EditorClip>)changedClip).Data.CustomerClip;
+        CustomerClip customerClip1 = existingRow.GetModel().Data.CustomerClip;
+        CustomerClip customerClip2 = changedClip.Data.CustomerClip;
         // Placement counts as changed when any of the four timings or the group duration differs.
         return customerClip1.Timings.StartIn != customerClip2.Timings.StartIn || customerClip1.Timings.StartOut != customerClip2.Timings.StartOut || customerClip1.Timings.TrimIn != customerClip2.Timings.TrimIn || customerClip1.Timings.TrimOut != customerClip2.Timings.TrimOut || customerClip1.GroupDuration != customerClip2.GroupDuration;
     }
@@ -407,5 +407,5 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     /// <summary>
     /// The row titles joined by commas, in their current order on the timeline.
     /// </summary>
-    private string GetTagOrder() => string.Join(",", ((IEnumerable<RowViewModel>)this.Timeline.Rows).Select<RowViewModel, string>(row => row.Title));
+    private string GetTagOrder() => string.Join(",", this.Timeline.Rows.Select<RowViewModel, string>(row => row.Title));
 }

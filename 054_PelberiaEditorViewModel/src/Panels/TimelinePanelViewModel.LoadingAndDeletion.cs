@@ -92,7 +92,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     private ISyncableContent[] GetItemsToSync()
     {
         // Compilation edits export their full content rather than only what is shown in the panel.
-        var source = Bridge?.GetExportContent(false, fullMedia: ((CustomerEdit)Edit.Data).EditType == EditType.Compilation);
+        var source = Bridge?.GetExportContent(false, fullMedia: Edit.Data.EditType == EditType.Compilation);
         var items = source?.OfType<ISyncableContent>().ToArray() ?? [];
 
         var rows = items.OfType<CustomerClipRowBaseViewModel>().ToArray();

@@ -197,7 +197,7 @@ public sealed partial class TimelinePanelViewModel
         );
 
         this.WhenAnyValue(x => x.Edit)
-            .Subscribe((Action<CustomerEditState?>)(edit =>
+            .Subscribe(edit =>
             {
                 // When the segment column cannot take the new edit, the segment filter is left as
                 // it was and nothing is refiltered.
@@ -217,7 +217,7 @@ public sealed partial class TimelinePanelViewModel
                 {
                     FilterApplied();
                 }
-            }))
+            })
             .DisposeWith(Disposables);
     }
 

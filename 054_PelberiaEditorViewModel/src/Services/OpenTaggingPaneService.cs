@@ -23,7 +23,7 @@ namespace Pelberia.Editor.ViewModel.Services
                 return;
             }
 
-            ((ICommand)vm.TagCommand).Execute(parameters);
+            vm.TagCommand.Execute(parameters);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Pelberia.Editor.ViewModel.Utilities
                                           .Select(components => components
                                                                    .Select(component => component.ValidationStatusChange.Select(_ => component))
                                                                    .Merge()
-                                                                   .StartWith((IValidationComponent)ValidationContext))
+                                                                   .StartWith(ValidationContext))
                                           .Switch()
                                           .Subscribe(OnValidationStatusChange);
       }

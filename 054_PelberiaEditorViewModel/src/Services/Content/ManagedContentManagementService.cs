@@ -450,7 +450,7 @@ public class ManagedContentManagementService : ContentManagementService
         if (item is CustomerClipRowBaseViewModel customerClip)
         {
             var editId = customerClip.EditId;
-            return (IExportContent)customerClip.Clone().ApplyStartLateAsPermanentTrim(editId,
+            return customerClip.Clone().ApplyStartLateAsPermanentTrim(editId,
                 _condensePlaybackHandler);
         }
 

@@ -112,11 +112,11 @@ public abstract class EditReportDataProviderBase : IReportDataProvider<PrintEdit
             // A team with no total stats produces no table at all.
             if (team.TotalStats.Stats.Length != 0)
             {
-                decimal totalCount = (decimal)team.TotalStats.Stats.Length;
+                decimal totalCount = team.TotalStats.Stats.Length;
                 // Splits the columns evenly rather than filling chunks to the maximum. For
                 // example, 23 stats with a maximum of 10 give 3 chunks of 8, 8 and 7 columns. With
                 // the default int.MaxValue there is always a single chunk.
-                decimal numberOfChunks = Math.Ceiling(totalCount / (decimal)maxNumberOfStatColumns);
+                decimal numberOfChunks = Math.Ceiling(totalCount / maxNumberOfStatColumns);
                 int chunkCount = numberOfChunks == 1 ? (int)totalCount : (int)Math.Ceiling(totalCount / numberOfChunks);
 
                 for (int i = 0; i < numberOfChunks; i++)

@@ -148,7 +148,6 @@ public class ShotChartReportDataProvider : IReportDataProvider<PrintCustomDrawin
         // requested.
         IEnumerable<Pelberia.Data.CustomerClipState>? clips = clipCount.HasValue
             ? (await _dataProvider.Clips.GetClips(editId, clipCount.Value, CancellationToken.None).ConfigureAwait(false)).Result
-                as IEnumerable<Pelberia.Data.CustomerClipState>
             : await ((IDataClipsProvider)_dataProvider.Clips).GetClips(editId, default).ConfigureAwait(false);
 
         // A null result is treated as no clips, so an empty court is still rendered.

@@ -104,7 +104,7 @@ namespace Pelberia.Editor.ViewModel.Services.Sacs
 
             var criteria = gameOccurrence switch
             {
-                GameOccurrence.UpcomingLive => (Criteria: "startRecording:asc", From: (DateTime?)dateTimeUtc, Until: null as DateTime?),
+                GameOccurrence.UpcomingLive => (Criteria: "startRecording:asc", From: (DateTime?)dateTimeUtc, Until: null),
                 GameOccurrence.Recent => (Criteria: "startRecording:desc", From: null as DateTime?, Until: (DateTime?)now),
                 _ => throw new ArgumentOutOfRangeException($"Unhandled {gameOccurrence}")
             };

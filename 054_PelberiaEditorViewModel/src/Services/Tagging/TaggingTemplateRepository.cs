@@ -283,7 +283,7 @@ public class TaggingTemplateRepository : ServiceBase, ITaggingTemplateRepository
         }
 
         var lookup = _taggingTemplates.Lookup(templateId);
-        return lookup.HasValue ? lookup.Value.IsSystem : (bool?)null;
+        return lookup.HasValue ? lookup.Value.IsSystem : null;
     }
 
     public void Clear() => _taggingTemplates.Clear();

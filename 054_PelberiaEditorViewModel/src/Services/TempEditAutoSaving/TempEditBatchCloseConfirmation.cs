@@ -49,7 +49,7 @@ namespace Pelberia.Editor.ViewModel.Services.TempEditAutoSaving
 				throw new ArgumentNullException(nameof(candidateEditIds));
 			}
 
-			IReadOnlyList<string> editTitles = ((IRegistryQuery)_autoSavedEditRegistry).GetDirtyEditTitles(candidateEditIds);
+			IReadOnlyList<string> editTitles = _autoSavedEditRegistry.GetDirtyEditTitles(candidateEditIds);
 			if (editTitles.Count == 0)
 			{
 				return true;

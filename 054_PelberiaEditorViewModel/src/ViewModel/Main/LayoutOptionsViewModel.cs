@@ -350,7 +350,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
         public Task<bool> GetClosingTask()
         {
             this.SaveToSettings();
-            return Task.FromResult(true) as Task<bool>;
+            return Task.FromResult(true);
         }
 
         /// <summary>

@@ -88,7 +88,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging
                 {
                     // Reference comparison with an existing entry's definition; a selectable tag
                     // under an unselectable parent gets no parent entry.
-                    var parent = tagDefinition.Model.Level == 0 ? null : allMenuItems.FirstOrDefault(mi => (object)tagDefinition.Parent == mi.TagDefinition);
+                    var parent = tagDefinition.Model.Level == 0 ? null : allMenuItems.FirstOrDefault(mi => tagDefinition.Parent == mi.TagDefinition);
                     allMenuItems.Add(new TaggingCanvasTagMenuItemViewModel(tagDefinition, parent));
                 }
 

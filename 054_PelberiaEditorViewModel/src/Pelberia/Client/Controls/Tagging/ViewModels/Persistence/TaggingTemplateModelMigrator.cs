@@ -78,12 +78,12 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels.Persistence
             {
                 if (shape.LeadTime == 0)
                 {
-                    shape.LeadTime = (ushort)10;
+                    shape.LeadTime = 10;
                 }
 
                 if (shape.LagTime == 0)
                 {
-                    shape.LagTime = (ushort)2;
+                    shape.LagTime = 2;
                 }
             }
             else
