@@ -20,7 +20,7 @@ public class EventTagComparer : GenericDataModelComparer, IEqualityComparer<Even
         else if (x is not null && y is not null)
         {
             // Identity match by Id or Iid short-circuits the field comparison.
-            if (Equals(x, (IDocument)y))
+            if (Equals((IDocument)x, (IDocument)y))
             {
                 return true;
             }
@@ -85,7 +85,7 @@ public class EventTagTextComparer : GenericDataModelComparer, IEqualityComparer<
         }
         else if (x is not null && y is not null)
         {
-            if (Equals(x, (IDocument)y))
+            if (Equals((IDocument)x, (IDocument)y))
             {
                 return true;
             }
@@ -123,7 +123,7 @@ public class EventTagPlayerTextComparer : GenericDataModelComparer, IEqualityCom
         }
         else if (x is not null && y is not null)
         {
-            if (Equals(x, (IDocument)y))
+            if (Equals((IDocument)x, (IDocument)y))
             {
                 return true;
             }
@@ -160,7 +160,7 @@ public class EventTagTeamTextComparer : GenericDataModelComparer, IEqualityCompa
         }
         else if (x is not null && y is not null)
         {
-            if (Equals(x, (IDocument)y))
+            if (Equals((IDocument)x, (IDocument)y))
             {
                 return true;
             }
