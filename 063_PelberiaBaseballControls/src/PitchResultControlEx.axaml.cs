@@ -309,7 +309,7 @@ public partial class PitchResultControlEx : UserControl
 
         // A plain Pitch is wrapped so that AtBatEventEx can read it. Any other event leaves the
         // overlay empty, because it was cleared above.
-        object source = PitchDisplayType == PitchDisplayType.BaseRunning ? (object)BaseRunning?.PitchEvent : Pitch;
+        object source = PitchDisplayType == PitchDisplayType.BaseRunning ? BaseRunning?.PitchEvent : Pitch;
         IMultiGameAtBatEvent pitch = source as IMultiGameAtBatEvent ??
             (source is Pitch p ? new MultiGameAtBatEventBaseWrapper(p) : null);
         if (pitch == null) return;
