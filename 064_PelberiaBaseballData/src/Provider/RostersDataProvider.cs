@@ -77,7 +77,7 @@ internal sealed class RostersDataProvider(
                 // Saved batches are estimated from saved records, rounded up. With 25,000 records
                 // saved and batch size 10,000, 25000/10000 = 2.5, reported as 3. A batch size of
                 // zero leaves the count at 0 to avoid dividing by zero.
-                savedBatches = (int)Math.Ceiling(((double)totalRecordsSavedToLocalDatabase) / (double)args.BatchSize);
+                savedBatches = (int)Math.Ceiling(totalRecordsSavedToLocalDatabase / (double)args.BatchSize);
             }
 
             progressReport?.Invoke((args.TotalBatches, args.DownloadedBatches, savedBatches));

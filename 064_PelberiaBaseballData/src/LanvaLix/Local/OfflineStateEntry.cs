@@ -26,7 +26,7 @@ namespace LanvaLix.Local
         {
             // Legacy records only had GameId. Reading it gives a value only for game entries, and
             // writing it marks the entry as a game.
-            get => EntityType == OfflineStateEntityType.Game ? EntityId : (string?) null;
+            get => EntityType == OfflineStateEntityType.Game ? EntityId : null;
             set
             {
                 EntityId = value;
