@@ -704,7 +704,7 @@ public sealed class Vmp4Context : IDisposable
             writer.WriteField8((byte) ((i >> 14) | 0x80));
             writer.WriteField8((byte) ((i >> 7) | 0x80));
             writer.WriteField8((byte) (i & 0x7F));
-            writer.WriteField16((ushort) 2); // ES_ID
+            writer.WriteField16(2); // ES_ID
             writer.WriteField8(0); // streamPriority=0|URL_Flag=0|OCRstreamFlag=0
 
             // DEC

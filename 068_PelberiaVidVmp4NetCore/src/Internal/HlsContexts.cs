@@ -95,7 +95,7 @@ namespace Pelberia.Vid.Vmp4Net.Core.Internal
             var request = new HttpRequestMessage(HttpMethod.Get, uri);
             if (position > 0 || length.HasValue)
             {
-                request.Headers.Range = new RangeHeaderValue(position, length.HasValue ? position + length.Value - 1 : (long?)null);
+                request.Headers.Range = new RangeHeaderValue(position, length.HasValue ? position + length.Value - 1 : null);
             }
 
             if (bearerToken != null)
