@@ -45,7 +45,7 @@ namespace Pelberia.Client.Controls.Slider.Operations;
       {
         // Threshold is checked against the press point on the x axis only, so small jitter on
         // click never starts a drag.
-        if ((double) Math.Abs(location.X - this._startLocation.X) <= (double) this._minDragThreshold)
+        if ((double) Math.Abs(location.X - this._startLocation.X) <= this._minDragThreshold)
           return;
         this._shape.IsDragging = true;
       }
