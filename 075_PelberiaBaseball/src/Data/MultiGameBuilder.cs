@@ -100,11 +100,11 @@ internal sealed class MultiGameBuilder : GameBuilderBase
     {
         // The inning and at-bat are looked up or created, so several rows of the same plate
         // appearance add to one at-bat.
-        var inning = _game.GetOrAddInning((int)dbEvent.Inning);
+        var inning = _game.GetOrAddInning(dbEvent.Inning);
 
-        var ab = ((bool)dbEvent.InningTop ? inning.Top : inning.Bottom).GetOrAddAtBat(
+        var ab = (dbEvent.InningTop ? inning.Top : inning.Bottom).GetOrAddAtBat(
             dbEvent.EventId,
-            (int)dbEvent.InningHalfPlateAppearanceNumber);
+            dbEvent.InningHalfPlateAppearanceNumber);
 
         // At-bat details and landing location are rebuilt for every row of the at-bat, not only
         // the first one.

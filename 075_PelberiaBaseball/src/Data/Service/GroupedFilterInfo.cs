@@ -24,7 +24,7 @@ namespace Pelberia.Baseball.Data.Service
             Filters = filters;
             // Every filter must be a CompositeDataFilter or the cast throws. Only server filters
             // go into an expression, and expressions stay in the same order as Filters.
-            Expressions = Filters.Select(v => ((CompositeDataFilter)v).Filters
+            Expressions = Filters.Select(v => v.Filters
                     .Where(ff => ff.IsServerFilter)
                     .GetStringExpression(isAdmin))
                 .ToList();

@@ -204,7 +204,7 @@ namespace Pelberia.Baseball.Model.MultiGame
         public int CompareTo(IMultiGameAtBatEvent other)
         {
             // Throws InvalidCastException when other does not also implement IReadOnlyPitch.
-            return this.DisplayIndex - ((IReadOnlyPitch)other).DisplayIndex;
+            return this.DisplayIndex - other.DisplayIndex;
         }
 
         public int CompareTo(IReadOnlyPitchEvent other)
@@ -217,7 +217,7 @@ namespace Pelberia.Baseball.Model.MultiGame
         public int CompareTo(IMultiGameEventBase other)
         {
             // Throws InvalidCastException when other is not an IReadOnlyAtBatEvent.
-            return AtBatEventBase.Comparer.Compare(this, (IReadOnlyAtBatEvent)other);
+            return AtBatEventBase.Comparer.Compare(this, other);
         }
 
         #endregion

@@ -163,7 +163,7 @@ namespace Pelberia.Baseball.Model.MultiGame
         /// </summary>
         public bool Equals(IMultiGameGame other)
         {
-            return this.Id == ((IReadOnlyGame)other).Id;
+            return this.Id == other.Id;
         }
 
         public override int GetHashCode() { return this.Id.GetHashCode(); }

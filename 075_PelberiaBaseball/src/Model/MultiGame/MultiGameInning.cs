@@ -65,7 +65,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 
         public int CompareTo(IMultiGameInning other)
         {
-            return DisplayIndex.CompareTo(((IReadOnlyInning)other).DisplayIndex);
+            return DisplayIndex.CompareTo(other.DisplayIndex);
         }
 
         public override string ToString()

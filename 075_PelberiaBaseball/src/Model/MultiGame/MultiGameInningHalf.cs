@@ -118,7 +118,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 
         public int CompareTo(IMultiGameInningHalf other)
         {
-            return InningHalf.Comparer.Compare(this, (IReadOnlyInningHalf)other);
+            return InningHalf.Comparer.Compare(this, other);
         }
 
         /// <summary>

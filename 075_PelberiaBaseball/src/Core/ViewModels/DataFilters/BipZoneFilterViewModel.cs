@@ -36,9 +36,9 @@ public sealed class BipZoneFilterViewModel : DataFilterViewModelBase, IFieldZone
     public bool AllOutfieldChoice { get => Choice(6); set => Choose(6, value); }
     public bool AllHomeRunsChoice { get => Choice(7); set => Choose(7, value); }
 
-    private bool Choice(int index) => Filter != null && ((ISelectableModel)BipZoneByOptionFacets[index]).IsSelected;
+    private bool Choice(int index) => Filter != null && BipZoneByOptionFacets[index].IsSelected;
 
-    private void Choose(int index, bool value) => ((ISelectableModel)BipZoneByOptionFacets[index]).IsSelected = value;
+    private void Choose(int index, bool value) => BipZoneByOptionFacets[index].IsSelected = value;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BipZone;
 }

@@ -223,7 +223,7 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
         // re-setting an equal asset does not re-run selection handling. A null asset hashes to -1.
         VideoPlayer.WhenAnyValue(_ => _.SelectedAsset)
             .DistinctUntilChanged(new FuncEqualityComparer<VideoAsset>(
-                (Func<VideoAsset, VideoAsset, bool>)VideoAssetEqualityComparers.Default,
+                VideoAssetEqualityComparers.Default,
                 asset => asset != null ? asset.GetHashCode() : -1))
             .Subscribe(OnVideoPlayerSelectedAssetChanged)
             .DisposeWith(this);
@@ -1829,7 +1829,7 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
 
         // Checked again against PlayList, which can be shorter than the asset array once pickoffs
         // are filtered out.
-        if (selectedPitchIndex > ((IReadOnlyCollection<VideoAsset>)PlayList).Count - 1)
+        if (selectedPitchIndex > PlayList.Count - 1)
         {
             selectedPitchIndex = 0;
         }

@@ -186,7 +186,7 @@ public sealed partial class PracticeSprayChartViewModel : ViewModelBase
 
                 // The back-reference lets an event reach its group when the selection is driven by
                 // a single pitch.
-                atBatEvent.Group = (Pelberia.Baseball.Core.UIModel.PracticePitchGroup)group;
+                atBatEvent.Group = group;
                 group.Pitches.Add(atBatEvent);
             }
         }

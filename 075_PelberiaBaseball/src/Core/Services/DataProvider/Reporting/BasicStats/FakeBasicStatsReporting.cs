@@ -77,7 +77,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
                 if (t.ReportCellType == ReportCellType.Percentage)
                 {
                     t.Count = 0;
-                    t.Percentage = (double)randm.Next(1, 100);
+                    t.Percentage = randm.Next(1, 100);
                 }
                 else
                 {
@@ -107,7 +107,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
             foreach (var t in pTypeResult.PitchResultRes)
             {
                 t.Count = randm.Next(0, 188);
-                t.Percentage = (double)randm.Next(1, 100);
+                t.Percentage = randm.Next(1, 100);
             }
 
             result.Results.Add(pTypeResult);
@@ -122,7 +122,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
             foreach (var t in pTypeResult.BipTypeRes)
             {
                 t.Count = randm.Next(0, 125);
-                t.Percentage = (double)randm.Next(1, 100);
+                t.Percentage = randm.Next(1, 100);
             }
 
             result.Results.Add(pTypeResult);
@@ -138,7 +138,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
             foreach (var t in pTypeResult.BuntBipTypeRes)
             {
                 t.Count = randm.Next(0, 125);
-                t.Percentage = (double)randm.Next(1, 100);
+                t.Percentage = randm.Next(1, 100);
             }
 
             result.Results.Add(pTypeResult);
@@ -153,7 +153,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
             foreach (var t in pTypeResult.BipResultRes)
             {
                 t.Count = randm.Next(0, 55);
-                t.Percentage = (double)randm.Next(1, 100);
+                t.Percentage = randm.Next(1, 100);
             }
 
             result.Results.Add(pTypeResult);
@@ -169,7 +169,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
             foreach (var t in pTypeResult.NonBipResultRes)
             {
                 t.Count = randm.Next(0, 80);
-                t.Percentage = (double)randm.Next(1, 100);
+                t.Percentage = randm.Next(1, 100);
             }
 
             result.Results.Add(pTypeResult);

@@ -137,7 +137,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         // Set Pitch Delivery report result
         var pitchDeliverySuperHeaderReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowPitchDeliveryIndex);
         pitchReportResult = new PitchReportResult(PitchDeliveryRow.PitchDelivery,
-            (object)pitchDeliverySuperHeaderReport?.Id);
+            pitchDeliverySuperHeaderReport?.Id);
         var pitchSuperHeaderReportResult =
             FillPitchReportResult(pitchReportResult, pitchDeliverySuperHeaderReport);
         model.Results.Add(pitchSuperHeaderReportResult);
@@ -151,7 +151,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
             // gives a row with a null Id and no counts.
             var pitchReport = reports.SingleOrDefault(x => x.Id.PitchDelivery == pitchDelivery);
             pitchReportResult = new PitchReportResult(PitchDeliveryRow.PitchDelivery, (PitchDelivery)pitchDelivery,
-                (object)pitchReport?.Id);
+                pitchReport?.Id);
             var pitchDeliveryReportResult =
                 FillPitchReportResult(pitchReportResult, pitchReport, false, pitchSuperHeaderReportResult);
             model.Results.Add(pitchDeliveryReportResult);
@@ -159,7 +159,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
 
         // Set Mound Position report result
         var moundSuperHeaderReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowMoundIndex);
-        pitchReportResult = new PitchReportResult(PitchDeliveryRow.MoundPosition, (object)moundSuperHeaderReport?.Id);
+        pitchReportResult = new PitchReportResult(PitchDeliveryRow.MoundPosition, moundSuperHeaderReport?.Id);
         var moundSuperHeaderReportResult =
             FillPitchReportResult(pitchReportResult, moundSuperHeaderReport);
         model.Results.Add(moundSuperHeaderReportResult);
@@ -169,7 +169,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         {
             var moundReport = reports.SingleOrDefault(x => x.Id.MoundPosition == moundPosition);
             pitchReportResult = new PitchReportResult(PitchDeliveryRow.MoundPosition, (MoundPosition)moundPosition,
-                (object)moundReport?.Id);
+                moundReport?.Id);
             var moundPositionReportResult =
                 FillPitchReportResult(pitchReportResult, moundReport, false, moundSuperHeaderReportResult);
             model.Results.Add(moundPositionReportResult);
@@ -177,7 +177,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
 
         // Set Leg Kick report result
         var legKickSuperHeaderReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowLegKickIndex);
-        pitchReportResult = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, (object)legKickSuperHeaderReport?.Id);
+        pitchReportResult = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, legKickSuperHeaderReport?.Id);
         var legKickSuperHeaderReportResult =
             FillPitchReportResult(pitchReportResult, legKickSuperHeaderReport);
         model.Results.Add(legKickSuperHeaderReportResult);
@@ -187,7 +187,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         {
             var legKickReport = reports.SingleOrDefault(x => x.Id.PitcherLegKick == pitcherLegKick);
             pitchReportResult = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, (PitcherLegKick)pitcherLegKick,
-                (object)legKickReport?.Id);
+                legKickReport?.Id);
             var legKickReportResult =
                 FillPitchReportResult(pitchReportResult, legKickReport, false, legKickSuperHeaderReportResult);
             model.Results.Add(legKickReportResult);
@@ -196,7 +196,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         // Set Arm Release Angle report result
         var armReleaseAngleSuperHeaderReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowArmReleaseAngleIndex);
         pitchReportResult = new PitchReportResult(PitchDeliveryRow.ArmReleaseAngle,
-            (object)armReleaseAngleSuperHeaderReport?.Id);
+            armReleaseAngleSuperHeaderReport?.Id);
         var armReleaseAngleSuperHeaderReportResult =
             FillPitchReportResult(pitchReportResult, armReleaseAngleSuperHeaderReport);
         model.Results.Add(armReleaseAngleSuperHeaderReportResult);
@@ -207,7 +207,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
             var armReleaseAngleReport =
                 reports.SingleOrDefault(x => x.Id.ArmReleaseAngle == armReleaseAngle);
             pitchReportResult = new PitchReportResult(PitchDeliveryRow.ArmReleaseAngle,
-                (ArmReleaseAngle)armReleaseAngle, (object)armReleaseAngleReport?.Id);
+                (ArmReleaseAngle)armReleaseAngle, armReleaseAngleReport?.Id);
             var armReleaseAngleReportResult = FillPitchReportResult(pitchReportResult,
                 armReleaseAngleReport, false, armReleaseAngleSuperHeaderReportResult);
             model.Results.Add(armReleaseAngleReportResult);

@@ -92,7 +92,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
             {
                 // Percentages are taken against a third of AllPitches, not the whole. With seed 0
                 // the counts sum to 1217, a third is 405.67, so Pitches (130) becomes 32.
-                baseRowValue.Percentage = Math.Round(100.0 * ((double)baseRowValue.Count / ((double)result.AllPitches.Count / 3)));
+                baseRowValue.Percentage = Math.Round(100.0 * (baseRowValue.Count / ((double)result.AllPitches.Count / 3)));
             }
 
             result.AllPitches.Percentage = 100;
@@ -130,7 +130,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
             {
                 // Uses the same one-third denominator as the overall row, so the figures are
                 // comparable between the two.
-                baseRowValue.Percentage = Math.Round(100.0 * ((double)baseRowValue.Count / ((double)normalRow.AllPitches.Count / 3)));
+                baseRowValue.Percentage = Math.Round(100.0 * (baseRowValue.Count / ((double)normalRow.AllPitches.Count / 3)));
             }
 
             normalRow.AllPitches.Percentage = 100;

@@ -705,7 +705,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             {
                 //Consolidated Object based on current ThrowType in loop for All Bips
                 var collectionThrowTypeRowAllbips = reportsThrowTypes
-                    .FirstOrDefault(w => (int)w.Id.ThrowType == item && w.Id.Trajectory == AnyTrajectory);
+                    .FirstOrDefault(w => w.Id.ThrowType == item && w.Id.Trajectory == AnyTrajectory);
 
                 AddRowThrowType(ThrowingRow.THROWTYPE,
                     (ThrowTypeRow)item,
@@ -714,7 +714,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
                 //Consolidated Object based on current expresion  in loop FlyBall
                 var collectionThrowTypeRowFlyBall = reportsThrowTypes
-                    .FirstOrDefault(w => (int)w.Id.ThrowType == item && w.Id.Trajectory == (int)BipType.GroundBall);
+                    .FirstOrDefault(w => w.Id.ThrowType == item && w.Id.Trajectory == (int)BipType.GroundBall);
 
                 AddSubRowBipTypeThrowType(ThrowingRow.THROWTYPE,
                    (ThrowTypeRow)item,
@@ -726,7 +726,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                 //Consolidated Object based on current ThrowType in loop for AllFliBall
                 var collectionThrowTypeRowAllFlyBall = reportsThrowTypes.SingleOrDefault
                     (w => w.Id.Idd == ThrowingRowIndexThrowTypeIndexFirst + 2 &&
-                     (int)w.Id.ThrowType == item &&
+                     w.Id.ThrowType == item &&
                      w.Id.Trajectory == AnyTrajectory);
 
                 // The throw type is passed in the throwingType slot (the last argument) so the
@@ -744,7 +744,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                 //Consolidated Object based on current ThrowType in loop for AllBunts 
                 var collectionThrowTypeRowAllBunts = reportsThrowTypes.SingleOrDefault
                     (w => w.Id.Idd == ThrowingRowIndexThrowTypeIndexLast &&
-                       (int)w.Id.ThrowType == item &&
+                       w.Id.ThrowType == item &&
                        w.Id.Trajectory == AnyTrajectory);
 
                 AddSubRowBipTypeAllBuntsThrowType(ThrowingRow.THROWTYPE,
@@ -780,7 +780,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             {
                 //Consolidated Object based on current ThrowTo in loop for All Bips
                 var collectionThrowToBasesAllBips = reportsThrowTo
-                    .FirstOrDefault(w => w.Id.ThrowToPosition == (int)item &&
+                    .FirstOrDefault(w => w.Id.ThrowToPosition == item &&
                     w.Id.Trajectory == AnyTrajectory);
 
                 AddRowPositionRow(ThrowingRow.THROWTOPOSITION,
@@ -790,7 +790,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
                 //Consolidated Object based on current ThrowTo in loop for FlyBalls
                 var collectionThrowToBasesFlyBalls = reportsThrowTo
-                   .FirstOrDefault(w => w.Id.ThrowToPosition == (int)item &&
+                   .FirstOrDefault(w => w.Id.ThrowToPosition == item &&
                    w.Id.Trajectory == (int)BipType.GroundBall);
 
                 AddSubRowBipTypePositionRow(ThrowingRow.THROWTOPOSITION,
@@ -802,7 +802,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                 //Consolidated Object based on current ThrowTo in loop for AllFliBall
                 var collectionThrowToBasesAllFlyBall = reportsThrowTo.SingleOrDefault
                     (w => w.Id.Idd == ThrowingRowIndexThrowToIndexFirst + 2 &&
-                     w.Id.ThrowToPosition == (int)item &&
+                     w.Id.ThrowToPosition == item &&
                      w.Id.Trajectory == AnyTrajectory);
 
                 // The position goes into the throwingTo slot (the second of the three trailing
@@ -820,7 +820,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                 //Consolidated Object based on current ThrowTo in loop for AllBunts 
                 var collectionThrowToBasesAllBunts = reportsThrowTo.SingleOrDefault
                     (w => w.Id.Idd == ThrowingRowIndexThrowToIndexLast &&
-                        w.Id.ThrowToPosition == (int)item &&
+                        w.Id.ThrowToPosition == item &&
                          w.Id.Trajectory == AnyTrajectory);
 
                 AddSubRowBipTypeAllBuntsPositionRow(ThrowingRow.THROWTOPOSITION,

@@ -116,7 +116,7 @@ public class FieldingDirectionReporting(
 
             FieldingReportResult desiFabResult =
                 FieldingReportBuilder.FillDesiFieldingReportResult(
-                    new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGDIRECTION,
+                    new FieldingReportResult(FieldingRow.FIELDINGDIRECTION,
                         (FieldingDirectionRow)subFieldingDirectionRow, fabResult?.Id), fabResult);
 
             report.Results.Add(desiFabResult);
@@ -129,7 +129,7 @@ public class FieldingDirectionReporting(
 
                 FieldingReportResult subDesiFabResult =
                     FieldingReportBuilder.FillDesiFieldingReportResult(
-                        new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGDIRECTION,
+                        new FieldingReportResult(FieldingRow.FIELDINGDIRECTION,
                             (FieldingDirectionRow)subFieldingDirectionRow, (BIPQuality)bipQuality, subFabResult?.Id),
                         subFabResult);
 

@@ -106,7 +106,7 @@ public class FieldingExtraEffortReporting(
 
             var desiFabResult =
                 FieldingReportBuilder.FillDesiFieldingReportResult(
-                    new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGEXTRAEFFORT, 
+                    new FieldingReportResult(FieldingRow.FIELDINGEXTRAEFFORT, 
                         (FieldingExtraEffortRow)subFieldingExtraEffortRow, fabResult?.Id), fabResult);
 
             report.Results.Add(desiFabResult);
@@ -119,7 +119,7 @@ public class FieldingExtraEffortReporting(
 
                 var subDesiFabResult =
                     FieldingReportBuilder.FillDesiFieldingReportResult(
-                        new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGEXTRAEFFORT,
+                        new FieldingReportResult(FieldingRow.FIELDINGEXTRAEFFORT,
                             (FieldingExtraEffortRow)subFieldingExtraEffortRow, (BIPQuality)bipQuality, subFabResult?.Id),
                         subFabResult);
 

@@ -95,7 +95,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding.Fieldi
             var reportModel = new FieldingReport(this.Filter);
 
             // AnyHardSoft and None are excluded, so only concrete fielding types produce rows.
-            foreach (var subFieldingTypeRow in ((int[])Enum.GetValues(typeof(FieldingRowGeneral.FieldingTypeRow))).Except([(int)AnyHardSoft, (int)FieldingRowGeneral.FieldingTypeRow.None]))
+            foreach (var subFieldingTypeRow in ((int[])Enum.GetValues(typeof(FieldingRowGeneral.FieldingTypeRow))).Except([AnyHardSoft, (int)FieldingRowGeneral.FieldingTypeRow.None]))
             {
                 // Rows from the type-only grouping are matched with HardSoft equal to AnyHardSoft
                 // (-1). SingleOrDefault throws if two results share the same type and hardsoft,
@@ -109,7 +109,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding.Fieldi
                 // Within each fielding type, there is one row per contact quality, excluding
                 // Unknown and the two excluded values. This gives the "all" row followed by its
                 // quality rows in enum order.
-                foreach (var bipQuality in ((int[])Enum.GetValues(typeof(FieldingRowGeneral.BIPQuality))).Except([(int)AnyHardSoft, (int)FieldingRowGeneral.FieldingTypeRow.None, (int)FieldingRowGeneral.BIPQuality.None]))
+                foreach (var bipQuality in ((int[])Enum.GetValues(typeof(FieldingRowGeneral.BIPQuality))).Except([AnyHardSoft, (int)FieldingRowGeneral.FieldingTypeRow.None, (int)FieldingRowGeneral.BIPQuality.None]))
                 {
                     var subReport = reports.SingleOrDefault(x => x.Id.FieldingType == subFieldingTypeRow && x.Id.HardSoft == bipQuality);
                     var subDesiResult1 = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRowGeneral.FieldingRow.FIELDINGTYPE, (FieldingRowGeneral.FieldingTypeRow)subFieldingTypeRow, (FieldingRowGeneral.BIPQuality)bipQuality, subReport?.Id), subReport);
