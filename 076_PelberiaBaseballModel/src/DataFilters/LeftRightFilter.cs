@@ -168,7 +168,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         if (selectionState == null)
           throw new ArgumentNullException("selectionState");
 
-        selectionState.HandPitcher = ((IEnumerable<Hand>)Selected).ToArray();
+        selectionState.HandPitcher = Selected.ToArray();
       }
 
       #endregion
@@ -231,7 +231,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         if (selectionState == null)
           throw new ArgumentNullException("selectionState");
 
-        selectionState.HandHitter = ((IEnumerable<Hand>)Selected).ToArray();
+        selectionState.HandHitter = Selected.ToArray();
       }
 
       #endregion
@@ -298,9 +298,9 @@ namespace Pelberia.Baseball.Model.DataFilters
     public override void BeginEdit()
     {
       base.BeginEdit();
-      ((EditableFilterFacetGroup<IMultiGameAtBatEvent>)Pitcher).BeginEdit();
-      ((EditableFilterFacetGroup<IMultiGameAtBatEvent>)Hitter).BeginEdit();
-      ((EditableFilterFacetGroup<IMultiGameAtBatEvent>)PitcherHitter).BeginEdit();
+      Pitcher.BeginEdit();
+      Hitter.BeginEdit();
+      PitcherHitter.BeginEdit();
     }
 
     public void Reset()

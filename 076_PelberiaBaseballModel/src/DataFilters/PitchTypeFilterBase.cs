@@ -175,7 +175,7 @@ public abstract class PitchTypeFilterBase<T> : CompositeEditableFilterFacetGroup
 		_facetGroups.Clear();
 		_facetGroups.AddRange(sortedGroups);
 		base.CreateFacets(items, preserveSelection);
-		((IReactiveCollection<IFilterFacetGroup<IMultiGameAtBatEvent>>)VisibleFacetGroups).Reset();
+		VisibleFacetGroups.Reset();
 	}
 
 	private static bool IsBaseball(IMultiGameAtBatEventBase? pitch) => pitch?.AtBat?.InningHalf?.Inning?.Game?.SportId != (EntityId)"5e1fac20b57e1521c892accb";
@@ -186,7 +186,7 @@ public abstract class PitchTypeFilterBase<T> : CompositeEditableFilterFacetGroup
 		// Counts change here, so the visible list is refreshed, but only while count-based
 		// visibility is active.
 		if (_hasCounts)
-			((IReactiveCollection<IFilterFacetGroup<IMultiGameAtBatEvent>>)VisibleFacetGroups).Reset();
+			VisibleFacetGroups.Reset();
 	}
 	#endregion
 }

@@ -20,15 +20,15 @@ internal class PitchTypeReleaseHeightFilterFacetGroup(
     protected override IEnumerable<IMultiGameAtBatEvent>? GetItemsForMinMax(IEnumerable<IMultiGameAtBatEvent>? items)
     {
         // Items is not null-checked here, so a null list throws.
-        return items.Where(p => ((IReadOnlyPitch)p).ReleasePositionInchesVertical.IsPositive());
+        return items.Where(p => p.ReleasePositionInchesVertical.IsPositive());
     }
 
     protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item)
     {
-        return ((IReadOnlyPitch)item).ReleasePositionInchesVertical.IsEffectivelyZero();
+        return item.ReleasePositionInchesVertical.IsEffectivelyZero();
     }
 
-    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => ((IReadOnlyPitch)atBatEvent).ReleasePositionInchesVertical;
+    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => atBatEvent.ReleasePositionInchesVertical;
 
     /// <summary>
     /// Minimum and maximum are rounded like the facets. For example, 5.25 and 5.34 both become 5.3,

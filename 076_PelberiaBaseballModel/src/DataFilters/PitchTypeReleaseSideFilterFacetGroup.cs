@@ -16,15 +16,15 @@ internal sealed class PitchTypeReleaseSideFilterFacetGroup(PitchTypeReleaseSideF
 
     protected override IEnumerable<IMultiGameAtBatEvent>? GetItemsForMinMax(IEnumerable<IMultiGameAtBatEvent>? items)
     {
-        return items?.Where(p => ((IReadOnlyPitch)p).ReleasePositionInchesHorizontal.IsSet());
+        return items?.Where(p => p.ReleasePositionInchesHorizontal.IsSet());
     }
 
     protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item)
     {
-        return ((IReadOnlyPitch)item).ReleasePositionInchesHorizontal.IsEffectivelyZero();
+        return item.ReleasePositionInchesHorizontal.IsEffectivelyZero();
     }
 
-    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => ((IReadOnlyPitch)atBatEvent).ReleasePositionInchesHorizontal;
+    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => atBatEvent.ReleasePositionInchesHorizontal;
 
     /// <summary>
     /// A plain arithmetic mean, so negative and positive sides can cancel. Average throws on an

@@ -17,13 +17,13 @@ internal sealed class PitchTypeSpinAxisFilterFacetGroup(PitchTypeSpinAxisFilter 
     protected override IEnumerable<IMultiGameAtBatEvent>? GetItemsForMinMax(IEnumerable<IMultiGameAtBatEvent>? items)
     {
         // Items is not null-checked, so a null list throws.
-        return items.Where(p => ((IReadOnlyPitch)p).SpinAxis.IsPositive());
+        return items.Where(p => p.SpinAxis.IsPositive());
     }
 
     protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item)
     {
-        return ((IReadOnlyPitch)item).SpinAxis.IsEffectivelyZero();
+        return item.SpinAxis.IsEffectivelyZero();
     }
 
-    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => ((IReadOnlyPitch)atBatEvent).SpinAxis;
+    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => atBatEvent.SpinAxis;
 }

@@ -17,15 +17,15 @@ internal sealed class PitchTypeSpinRateFilterFacetGroup(
 {
     protected override IEnumerable<IMultiGameAtBatEvent>? GetItemsForMinMax(IEnumerable<IMultiGameAtBatEvent>? items)
     {
-        return items.Where(p => ((IReadOnlyPitch)p).SpinRate > 0);
+        return items.Where(p => p.SpinRate > 0);
     }
 
     protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item)
     {
-        return ((IReadOnlyPitch)item).SpinRate <= 0;
+        return item.SpinRate <= 0;
     }
 
-    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => ((IReadOnlyPitch)atBatEvent).SpinRate;
+    internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => atBatEvent.SpinRate;
 
     /// <summary>
     /// Average throws on an empty sequence.

@@ -18,19 +18,19 @@ internal sealed class PitchTypeTiltFilterFacetGroup(
 {
     protected override IEnumerable<IMultiGameAtBatEvent>? GetItemsForMinMax(IEnumerable<IMultiGameAtBatEvent>? items)
     {
-        return items.Where(p => ((IReadOnlyPitch)p).Tilt > TimeSpan.Zero);
+        return items.Where(p => p.Tilt > TimeSpan.Zero);
     }
 
     protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item)
     {
-        return !(((IReadOnlyPitch)item).Tilt > TimeSpan.Zero);
+        return !(item.Tilt > TimeSpan.Zero);
     }
 
     /// <summary>
     /// A null tilt becomes minus one second. This stays below every positive tilt, so it never
     /// falls inside a range built from real values.
     /// </summary>
-    internal override TimeSpan SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => ((IReadOnlyPitch)atBatEvent).Tilt ?? new TimeSpan(0, 0, 1).Negate();
+    internal override TimeSpan SelectPitchValue(IMultiGameAtBatEvent atBatEvent) => atBatEvent.Tilt ?? new TimeSpan(0, 0, 1).Negate();
 
     /// <summary>
     /// Only positive ticks are averaged. If there are none, DefaultIfEmpty gives 0 instead of

@@ -35,11 +35,11 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
         AddGroups(Tie, Withins, Ups, Downs, Ranges);
 
-        ((IReactiveNotifyCollectionChanged<int>)Withins.Selected).Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
-        ((IReactiveNotifyCollectionChanged<int>)Ups.Selected).Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
-        ((IReactiveNotifyCollectionChanged<int>)Downs.Selected).Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
-        ((ReactiveObject)Tie).Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
-        ((ReactiveObject)Ranges).Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
+        Withins.Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
+        Ups.Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
+        Downs.Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
+        Tie.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
+        Ranges.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
 
     }
     public ScoreFilter.TieFilter Tie { get; }

@@ -68,7 +68,7 @@ public sealed class MultiGameGameWrapper : IMultiGameGame
     /// <summary>
     /// Equality goes by game id only, so two wrappers over the same game compare equal.
     /// </summary>
-    public bool Equals(IMultiGameGame? other) => other is not null && Id == ((IReadOnlyGame)other).Id;
+    public bool Equals(IMultiGameGame? other) => other is not null && Id == other.Id;
 
     /// <summary>
     /// Non-practice games report the default session type.

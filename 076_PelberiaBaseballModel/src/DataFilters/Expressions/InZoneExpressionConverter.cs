@@ -27,16 +27,16 @@ internal sealed class InZoneExpressionConverter : IDataFilterExpressionConverter
                     .ToArray()
                 orderby x
                 select x).ToArray()
-            select (int)x).ToArray();
+            select x).ToArray();
         return (DataFilterStringExpression)DataFilterStringExpression.Build<int>("zone", zoneIds);
     }
 
     private PitchZone[] GetZones(InZoneByIdFilter filter)
     {
-        return ((IEnumerable<PitchZone>)filter.AllFacets
+        return filter.AllFacets
             .Where((IFilterFacet<IMultiGameAtBatEvent> f) => f.IsSelected)
             .Cast<ISelectableModel<PitchZone>>()
-            .Select(f => InZoneFilter.MapZones(f.Model))).ToArray();
+            .Select(f => InZoneFilter.MapZones(f.Model)).ToArray();
     }
 
     /// <summary>
@@ -45,9 +45,9 @@ internal sealed class InZoneExpressionConverter : IDataFilterExpressionConverter
     /// </summary>
     private PitchZone[] GetZones(InZoneByOptionFilter filter)
     {
-        return ((IEnumerable<PitchZone>)filter.AllFacets
+        return filter.AllFacets
             .Where((IFilterFacet<IMultiGameAtBatEvent> f) => f.IsSelected)
             .Cast<ISelectableModel<InZoneOption>>()
-            .SelectMany(f => InZoneFilter.ZoneOptionMap[f.Model])).ToArray();
+            .SelectMany(f => InZoneFilter.ZoneOptionMap[f.Model]).ToArray();
     }
 }

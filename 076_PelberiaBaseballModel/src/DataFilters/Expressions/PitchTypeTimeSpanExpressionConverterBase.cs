@@ -18,7 +18,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
 
             // Only selected, non-empty groups count; each becomes one OR branch, so no selected
             // groups gives an empty OR.
-            return DataFilterStringExpression.Or(((IEnumerable)filter.FacetGroups)
+            return DataFilterStringExpression.Or(filter.FacetGroups
                 .Cast<PitchTypeFilterFacetGroup<TimeSpan>>()
                 .Where(g => g.IsSelected && !g.IsEmpty)
                 .Select(GetExpression), false);
@@ -42,13 +42,13 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
             }
 
             //No min/max -> Pitch Type Only
-            if (!((IEnumerable)group.AllFacets).Cast<RangeFilterFacet<TimeSpan>>().Where(r => !r.IsEmpty).Any())
+            if (!group.AllFacets.Cast<RangeFilterFacet<TimeSpan>>().Where(r => !r.IsEmpty).Any())
             {
                 return GetPitchTypeExp(group, pitchTypesExp);
             }
 
             return DataFilterStringExpression.Or(
-                ((IEnumerable)group.AllFacets).Cast<RangeFilterFacet<TimeSpan>>()
+                group.AllFacets.Cast<RangeFilterFacet<TimeSpan>>()
                 .Where(r => !r.IsEmpty)
                 .Select(f =>
                 {

@@ -47,8 +47,8 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
             // When the games filter has no selection, the visible games are used; otherwise only
             // the selected ones.
             var gameFacets = (filter.DataFilter.GamesFilter.IsEmpty
-                            ? ((IEnumerable<IFilterFacet<IMultiGameAtBatEvent>>)filter.DataFilter.GamesFilter.VisibleFacets)
-                            : ((IEnumerable<IFilterFacet<IMultiGameAtBatEvent>>)filter.DataFilter.GamesFilter.AllFacets)
+                            ? filter.DataFilter.GamesFilter.VisibleFacets
+                            : filter.DataFilter.GamesFilter.AllFacets
                             .Where(f => f.IsSelected));
             
             // If nothing is visible either, all games are used so the lookup still has games to

@@ -26,8 +26,8 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
             //Get selected games
             var games = filter.DataFilter.GamesFilter;
             var gameIds = (filter.DataFilter.GamesFilter.IsEmpty
-                            ? ((IEnumerable<IFilterFacet<IMultiGameAtBatEvent>>)filter.DataFilter.GamesFilter.VisibleFacets)
-                            : ((IEnumerable<IFilterFacet<IMultiGameAtBatEvent>>)filter.DataFilter.GamesFilter.AllFacets)
+                            ? filter.DataFilter.GamesFilter.VisibleFacets
+                            : filter.DataFilter.GamesFilter.AllFacets
                             .Where(f => f.IsSelected));
 
             // If the games filter is empty and nothing is visible, all games are used.

@@ -221,8 +221,8 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             /// <summary>
             /// Taken from BipResult so a BipResult value cast to this enum keeps its meaning.
             /// </summary>
-            SacrificeBunt               = (int)BipResult.SacrificeBunt,
-            SacrificeBuntDoublePlay     = (int)BipResult.SacrificeBuntDoublePlay,
+            SacrificeBunt               = BipResult.SacrificeBunt,
+            SacrificeBuntDoublePlay     = BipResult.SacrificeBuntDoublePlay,
 
             // Custom values
             BuntSacrifice = 10000,
@@ -254,15 +254,15 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             /// These values equal the BipResult ones, so the two enums can be cast into each other
             /// for these members.
             /// </summary>
-            BatterInterference  = (int)BipResult.BatterInterference,
-            CatcherInterference = (int)BipResult.CatcherInterference,
-            FanInterference     = (int)BipResult.FanInterference,
+            BatterInterference  = BipResult.BatterInterference,
+            CatcherInterference = BipResult.CatcherInterference,
+            FanInterference     = BipResult.FanInterference,
 
-            Strikeout = (int)BipResult.Strikeout,
-            Walk = (int)BipResult.Walk,
-            IntentionalWalk = (int)BipResult.IntentionalWalk,
-            HitByPitch = (int)BipResult.HitByPitch,
-            StrikeoutDoublePlay = (int)BipResult.StrikeoutDoublePlay,
+            Strikeout = BipResult.Strikeout,
+            Walk = BipResult.Walk,
+            IntentionalWalk = BipResult.IntentionalWalk,
+            HitByPitch = BipResult.HitByPitch,
+            StrikeoutDoublePlay = BipResult.StrikeoutDoublePlay,
             /// <summary>
             /// BatterOutOfBox has no BipResult counterpart; 50 is above every BipResult number
             /// (BuntLinedIntoDoublePlay is 41).

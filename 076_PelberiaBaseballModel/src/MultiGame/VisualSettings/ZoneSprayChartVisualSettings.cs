@@ -126,7 +126,7 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualSettings
                 SavedAreaSelectionsZone = SavedAreaSelectionsZone,
                 SavedAreaSelectionsSpray = SavedAreaSelectionsSpray,
                 SavedAreaSelectionsInfieldSpray = SavedAreaSelectionsInfieldSpray,
-                SelectedPitchesById = SelectedPitches?.Select(s => ((IDatabaseIdEvent)s.AtBatEvent).Id.Id).ToArray()
+                SelectedPitchesById = SelectedPitches?.Select(s => s.AtBatEvent.Id.Id).ToArray()
             };
 
             return state;
