@@ -224,12 +224,12 @@ namespace Pelberia.Baseball.DataBuilders
             var contact = dbEvent.Contact;
             if (contact != null)
             {
-                ((Pelberia.Baseball.Model.Games.AtBatEventBase)target).AtBat.HitTrajectoryAuto = (Pelberia.Baseball.Model.Games.HitTrajectory)contact.ContactTypeAuto;
+                target.AtBat.HitTrajectoryAuto = (Pelberia.Baseball.Model.Games.HitTrajectory)contact.ContactTypeAuto;
                 // A zero or negative exit speed is treated as not measured, and any earlier
                 // AtBat.ExitVelocity is then kept. Valid speeds are rounded to a whole number with
                 // banker's rounding, so 92.5 becomes 92 and 93.5 becomes 94.
                 if (contact.ExitSpeedMph > 0)
-                    ((Pelberia.Baseball.Model.Games.AtBatEventBase)target).AtBat.ExitVelocity = System.Math.Round(contact.ExitSpeedMph); // populate AtBat.ExitVelocity only if ExitSpeedMph is valid
+                    target.AtBat.ExitVelocity = System.Math.Round(contact.ExitSpeedMph); // populate AtBat.ExitVelocity only if ExitSpeedMph is valid
                 target.PositionAt110X = contact.PositionAt110X;
                 target.PositionAt110Y = contact.PositionAt110Y;
                 target.PositionAt110Z = contact.PositionAt110Z;

@@ -748,7 +748,7 @@ namespace Pelberia.Baseball.DataBuilders
                         // 2.
                         if (DataSource == DataSourceType.Pelberia
                             && lastPitchEvent != null
-                            && ((IReadOnlyAtBatEvent)pitchEvent).AtBatEventType.IsPickOffEvent())
+                            && pitchEvent.AtBatEventType.IsPickOffEvent())
                         {
                             int outsCountAfter = lastPitchEvent.OutsCountBefore + lastPitchEvent.BaseRunnings.Count(r => r.IsOut);
                             lastPitchEvent.OutsCountAfter = outsCountAfter;
@@ -805,7 +805,7 @@ namespace Pelberia.Baseball.DataBuilders
                     }
 
                     // A Pelberia OtherEvent with no change in outs is counted as one out.
-                    if (DataSource == DataSourceType.Pelberia && ((IReadOnlyAtBatEvent)pitchEvent).AtBatEventType == AtBatEventType.Other && pitchEvent.OutsCountBefore == pitchEvent.OutsCountAfter)
+                    if (DataSource == DataSourceType.Pelberia && pitchEvent.AtBatEventType == AtBatEventType.Other && pitchEvent.OutsCountBefore == pitchEvent.OutsCountAfter)
                     {
                         pitchEvent.OutsCountAfter++;
                     }
@@ -1012,7 +1012,7 @@ namespace Pelberia.Baseball.DataBuilders
                 {
                     replay.PitchHand = result.PitchHand;
                     replay.BatHand = result.BatHand;
-                    ((AtBatEventBase)replay).AdvancedTags.CopyFrom(result.AdvancedTags);
+                    replay.AdvancedTags.CopyFrom(result.AdvancedTags);
                 }
             }
             
@@ -1157,7 +1157,7 @@ namespace Pelberia.Baseball.DataBuilders
                     ab.HitTrajectory = (HitTrajectory)dbPitch.Contact.ContactType;
                 }
 
-                ((PitchEventBase)pitch).FieldZone = (Model.Games.FieldZone)dbPitch.Contact.FieldZone;
+                pitch.FieldZone = (Model.Games.FieldZone)dbPitch.Contact.FieldZone;
                 pitch.ZoneTime = TimeSpan.FromMilliseconds(dbPitch.Contact.ZoneTimeMillis);
                 pitch.GroundBallTime = TimeSpan.FromMilliseconds(dbPitch.Contact.GroundBallTimeMillis);
             }
@@ -1323,7 +1323,7 @@ namespace Pelberia.Baseball.DataBuilders
 
             target.ArmReleaseAngle = (Model.Games.ArmReleaseAngle)source.ArmAngle;
             target.MoundPosition = (Model.Games.MoundPosition)source.MoundPosition;
-            target.PitchDelivery = source.Delivery == LanvaLix.Baseball.PitchDelivery.None ? (PitchDelivery?)null : (PitchDelivery)source.Delivery;
+            target.PitchDelivery = source.Delivery == LanvaLix.Baseball.PitchDelivery.None ? null : (PitchDelivery)source.Delivery;
             target.PitcherLegKick = (Model.Games.PitcherLegKick)source.Step;
         }
 
@@ -1394,7 +1394,7 @@ namespace Pelberia.Baseball.DataBuilders
         /// </summary>
         private static int? FindSubstitutionBatOrderFromActionEventSubstitutionProperty(GameTeam team, LineupEntry player)
         {
-            return player == null ? (int?)null : player.BattingOrder > 0 ? player.BattingOrder : team.LastLineup.FindGamePlayerShift(player.Id)?.BatOrder;
+            return player == null ? null : player.BattingOrder > 0 ? player.BattingOrder : team.LastLineup.FindGamePlayerShift(player.Id)?.BatOrder;
         }
 
         /// <summary>
