@@ -287,7 +287,7 @@ namespace Pelberia.Asset.DownloadClient
                                 using (var contentStream = await finalResponse.Content.ReadAsStreamAsync())
                                 {
                                     var totalBytesDownloaded = 0L;
-                                    var toalFilesize = (long?)finalResponse.Content.Headers.ContentLength;
+                                    var toalFilesize = finalResponse.Content.Headers.ContentLength;
                                     // Chunk size for each read; MinChunkSizeInBytes is not used
                                     // here, so the 40960-byte buffer is the real read size.
                                     var buf = new byte[40960];
