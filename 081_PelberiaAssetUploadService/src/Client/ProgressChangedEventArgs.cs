@@ -13,7 +13,7 @@ namespace Pelberia.Asset.UploadService.Client
         /// <summary>
         /// A TotalBytes of zero yields NaN or infinity.
         /// </summary>
-        public double Progress => (double)BytesUploaded / (double)TotalBytes;
+        public double Progress => BytesUploaded / (double)TotalBytes;
         /// <summary>
         /// Rounds down: 999 of 1000 bytes gives 99.
         /// </summary>
