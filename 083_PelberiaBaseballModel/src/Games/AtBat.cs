@@ -941,7 +941,7 @@ namespace Pelberia.Baseball.Model.Games
         {
             var isLineupChange = false;
 
-            if (((IReadOnlyAtBatEvent)eventToRemove).AtBatEventType == AtBatEventType.LineupChange)
+            if (eventToRemove.AtBatEventType == AtBatEventType.LineupChange)
             {
                 isLineupChange = true;
 
@@ -980,7 +980,7 @@ namespace Pelberia.Baseball.Model.Games
 
             // After the Remove, the events that followed now start at the removed event's old
             // index, so skipping that many yields exactly those events.
-            foreach (AtBatEventBase e in _events.Skip(((IReadOnlyAtBatEvent)eventToRemove).AtBatEventIndex))
+            foreach (AtBatEventBase e in _events.Skip(eventToRemove.AtBatEventIndex))
             {
                 e.AtBatEventIndex--;
             }
@@ -1001,7 +1001,7 @@ namespace Pelberia.Baseball.Model.Games
             IReadOnlyAtBatCount countBefore = removedEventPitch.CountBefore;
 
 
-            foreach (var e in _events.Skip(((IReadOnlyAtBatEvent)eventToRemove).AtBatEventIndex).OfType<PitchEventBase>())
+            foreach (var e in _events.Skip(eventToRemove.AtBatEventIndex).OfType<PitchEventBase>())
             {
                 e.NumberInAtBat--;
                 e.PitchEventNumberInGame--;
@@ -1456,8 +1456,8 @@ namespace Pelberia.Baseball.Model.Games
 
             // Removed and reinserted at the same index, so no other event's AtBatEventIndex
             // changes.
-            _events.RemoveAt(((IReadOnlyAtBatEvent)eventToReplace).AtBatEventIndex);
-            _events.Insert(((IReadOnlyAtBatEvent)eventToReplace).AtBatEventIndex, newEvent);
+            _events.RemoveAt(eventToReplace.AtBatEventIndex);
+            _events.Insert(eventToReplace.AtBatEventIndex, newEvent);
 
             // Update video asset index
             var oldVideoEvent = eventToReplace as IVideoEvent;

@@ -314,7 +314,7 @@ namespace Pelberia.Baseball.Model.Games
 			if (toEvent != null)
 			{
 				// TakeWhile relies on pitch events being in game order.
-				pitchEvents = pitchEvents.TakeWhile(pe => ((IComparable<IAtBatEvent>)pe).CompareTo(toEvent) < 0);
+				pitchEvents = pitchEvents.TakeWhile(pe => pe.CompareTo(toEvent) < 0);
 			}
 
 			var repl = 0;

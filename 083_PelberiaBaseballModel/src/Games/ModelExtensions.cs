@@ -155,9 +155,9 @@ public static class ModelExtensions
     /// </summary>
     public static void CopyFrom(this IAdvancedTags target, IAdvancedTags source)
     {
-        target.Pitcher.CopyFrom((IReadOnlyPitcherAdvancedTags)source.Pitcher);
-        target.Batter.CopyFrom((IReadOnlyBatterAdvancedTags)source.Batter);
-        target.Catcher.CopyFrom((IReadOnlyCatcherAdvancedTags)source.Catcher);
+        target.Pitcher.CopyFrom(source.Pitcher);
+        target.Batter.CopyFrom(source.Batter);
+        target.Catcher.CopyFrom(source.Catcher);
     }
 
     /// <summary>

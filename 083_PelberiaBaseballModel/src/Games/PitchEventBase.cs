@@ -331,7 +331,7 @@ namespace Pelberia.Baseball.Model.Games
 			// this event. With inclusive false, this event itself is skipped.
 			foreach (var pitchInGame in pitcher.PitchesAsPitcher.Reverse())
 			{
-				var comparisonResult = ((PitchEventBase)pitchInGame).CompareTo(this);
+				var comparisonResult = pitchInGame.CompareTo(this);
 				if (comparisonResult <= 0)
 				{
 					if (inclusive || comparisonResult != 0)

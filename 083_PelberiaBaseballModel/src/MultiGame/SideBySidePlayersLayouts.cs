@@ -13,7 +13,7 @@ namespace Pelberia.Baseball.Model.MultiGame
         /// Filters down to Two only; the result is fixed when the class first loads.
         /// </summary>
         public static IEnumerable<PlayersLayout> AvailableValues { get; } =
-            Enum.GetValues(typeof(PlayersLayout)).Cast<PlayersLayout>().Where<PlayersLayout>((Func<PlayersLayout, bool>)
-                (l => l == PlayersLayout.Two)).ToArray();
+            Enum.GetValues(typeof(PlayersLayout)).Cast<PlayersLayout>().Where<PlayersLayout>(
+                l => l == PlayersLayout.Two).ToArray();
     }
 }
