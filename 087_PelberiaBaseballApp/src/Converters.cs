@@ -625,7 +625,7 @@ public static partial class Converters
 	public static IValueConverter HitTrajectoryName2 { get; } = new FuncValueConverter<HitTrajectory, string>(t => Localization.Localize(t));
 
 	public static IValueConverter HitTrajectoryShortName { get; } = new FuncValueConverter<HitTrajectory, string>(t => Localization.LocalizeShort(t));
-	public static IValueConverter BoolToGamesFilterOptions { get; } = new FuncValueConverter<bool, GamesFilterOptions>(t => (bool)t ? GamesFilterOptions.ShowMyTeam : GamesFilterOptions.ShowOtherTeam);
+	public static IValueConverter BoolToGamesFilterOptions { get; } = new FuncValueConverter<bool, GamesFilterOptions>(t => t ? GamesFilterOptions.ShowMyTeam : GamesFilterOptions.ShowOtherTeam);
 	public static IValueConverter GameFilterOptionsToString { get; } = new FuncValueConverter<Model.DataFilters.GameFilterOptions, string>(t => t.LocalizeByTemplate());
 
 	public static IValueConverter FieldPositionToString { get; } = new FuncValueConverter<FieldPosition, string>(t => t.LocalizeByTemplate());
@@ -888,7 +888,7 @@ public static partial class Converters
 			PitchResult.Walk => "W",
 			PitchResult.Other => "Other",
 			PitchResult.Unknown => "Unknown",
-			_ => ((PitchResult)pr).LocalizeByTemplate()
+			_ => pr.LocalizeByTemplate()
 		};
 	}
 
@@ -1163,7 +1163,7 @@ public static partial class Converters
 																		   int index = (int)l[1];
 
 																		   return tsr?.Count > index
-																			   ? (object)tsr[index].TotalSeconds.ToString()
+																			   ? tsr[index].TotalSeconds.ToString()
 																			   : new global::Avalonia.Data.BindingNotification(new NotImplementedException(), global::Avalonia.Data.BindingErrorType.Error);
 																	   });
 
@@ -1814,9 +1814,9 @@ public static partial class Converters
 
 		// ArrayList.Add returns the new index, so the separator is placed right after the first
 		// element.
-		var fst = result.Add(r.First() == 0.0 ? EmDash : (object)Math.Round(r.First(), 0));
+		var fst = result.Add(r.First() == 0.0 ? EmDash : Math.Round(r.First(), 0));
 		result.Insert(fst + 1, SummaryColumnSeparator);
-		result.Add(r.Last() == 0.0 ? string.Empty : (object)Math.Round(r.Last(), 0));
+		result.Add(r.Last() == 0.0 ? string.Empty : Math.Round(r.Last(), 0));
 
 		return result;
 	}

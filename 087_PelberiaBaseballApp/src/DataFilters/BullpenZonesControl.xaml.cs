@@ -14,7 +14,7 @@ namespace Pelberia.Baseball.App.DataFilters
         /// right.
         /// </summary>
         public static IValueConverter BullpenInvertZones { get; } =
-            new FuncValueConverter<PitchViewPoint, double>(value => (double) (value == PitchViewPoint.Away ? 1 : -1));
+            new FuncValueConverter<PitchViewPoint, double>(value => value == PitchViewPoint.Away ? 1 : -1);
 
         public BullpenZonesControl()
         {

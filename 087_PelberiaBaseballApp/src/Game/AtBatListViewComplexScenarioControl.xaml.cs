@@ -53,7 +53,7 @@ public partial class AtBatListViewComplexScenarioControl : UserControl
         // batter.
         if (br is null || br.PitchEvent is not Pitch || !PitchResultMapper.IsHit(((Pitch)br.PitchEvent).Result) || br.Player != br.PitchEvent.BatterShift.GamePlayer)
             return null;
-        return [new Avalonia.Point(((IAtBatEvent)br.PitchEvent).AtBat.HitFallPositionX, ((IAtBatEvent)br.PitchEvent).AtBat.HitFallPositionY)];
+        return [new Avalonia.Point(br.PitchEvent.AtBat.HitFallPositionX, br.PitchEvent.AtBat.HitFallPositionY)];
     });
     public static IValueConverter PlayersToBool { get; } = new FuncValueConverter<RunnersOnBasesCollection, bool>(players => players is not null && players.HasRunnersOrBatter);
 }

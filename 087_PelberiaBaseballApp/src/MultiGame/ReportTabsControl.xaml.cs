@@ -452,7 +452,7 @@ public sealed partial class ReportTabsControl : UserControl
     private void InitRenameTextBoxBehavior(ListBoxItem container)
     {
         var subs = new CompositeDisposable();
-        var i = ((ContentControl)container).Presenter.Child;
+        var i = container.Presenter.Child;
         var txtTabName = i.FindVisualDescendant<TextBox>("txtTabName");
         var vmTab = (ReportTabViewModel)txtTabName.DataContext!;
 

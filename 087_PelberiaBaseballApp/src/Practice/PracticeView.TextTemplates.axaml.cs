@@ -36,7 +36,7 @@ namespace Pelberia.Baseball.App.Practice
                     var textBlock = new TextBlock()
                     {
                         [!TextBlock.FontFamilyProperty] = new DynamicResourceExtension("DefaultFontFamily"),
-                        FontSize = (double)14,
+                        FontSize = 14,
                         HorizontalAlignment = HorizontalAlignment.Left,
                         [!TextBlock.TextProperty] = new Binding()
                         {

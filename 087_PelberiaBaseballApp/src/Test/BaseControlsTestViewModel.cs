@@ -640,11 +640,11 @@ namespace Pelberia.Baseball.App.Test
             // The setter ORs the flag in or masks it out through State, which raises State's
             // change.
             return new EnumFlagsBoolWrapper<PitchResultBaseState>(
-                () => (Enum)_state,
+                () => _state,
                 (s, val) => State = val 
                     ? State | s
                     : State & ~s,
-                (Enum)v);
+                v);
         }
     
     }

@@ -24,7 +24,7 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats
             {
                 // Path "Model.BipTypeRes.Total" gives "Total" at index 2, so the parameter is
                 // BipTypeTotal; Enum.Parse throws if no such member exists.
-                var fieldNameParts = ((global::Avalonia.Data.IBinding) column.Binding).GetBindingPath().Split('.').ToArray();
+                var fieldNameParts = column.Binding.GetBindingPath().Split('.').ToArray();
                 column.CellCommandBinding = new global::Avalonia.Data.Binding("VideoCommand");
                 column.CellCommandParameterBinding = Enum.Parse(typeof(Model.DataPanel.BasicStatsReportColumn),
                     "BipType" + fieldNameParts[2]);

@@ -31,7 +31,7 @@ public sealed partial class BuntingSacrificeView : ReportViewControl<BuntAttempt
 		// Only number columns after the frozen name and outs columns have binding paths.
 		foreach (var col in dataBuntingSacrifice.Columns.Skip(dataBuntingSacrifice.FrozenColumnCount))
 		{
-			var pathParts = ((IBinding)col.Binding).GetBindingPath().Split('.').ToArray();
+			var pathParts = col.Binding.GetBindingPath().Split('.').ToArray();
 
 			col.CellCommandBinding = new Binding("VideoCommand");
 			// A path like "Model.SacrificeBuntAttemptAll.Attempt" gives
