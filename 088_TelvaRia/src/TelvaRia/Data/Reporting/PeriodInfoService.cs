@@ -55,7 +55,7 @@ namespace TelvaRia.Data.Reporting {
 			var result = new List<PeriodDefinition>();
 			// Period settings specific to the season win; otherwise the entry with Season 0 acts
 			// as the league default. None at all gives an empty result.
-			var periodInfo = league?.LeaguePeriods?.FirstOrDefault(pi => (long)season.Id.Iid == pi.Season) ?? league?.LeaguePeriods?.FirstOrDefault(pi => pi.Season == 0);
+			var periodInfo = league?.LeaguePeriods?.FirstOrDefault(pi => season.Id.Iid == pi.Season) ?? league?.LeaguePeriods?.FirstOrDefault(pi => pi.Season == 0);
 			if (periodInfo is null) {
 				return result;
 			}
