@@ -848,7 +848,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
 
     private void DoSwapCurrentShape(ITaggableTextBoxConfiguration other)
     {
-        var selected = (ITaggableTextBoxConfiguration)((IWithShapeConfiguration)SelectedShapes.First()).Configuration;
+        var selected = (ITaggableTextBoxConfiguration)SelectedShapes.First().Configuration;
         // A swap is its own inverse, so undo and redo both repeat the same swap. The casts require
         // the single selected shape to carry an ITaggableTextBoxConfiguration; otherwise they
         // throw InvalidCastException.

@@ -89,7 +89,7 @@ public class ConfigPropertyViewModel<T> : BaseConfigPropertyViewModel, INotifyDa
             if (!string.IsNullOrWhiteSpace(_shapeConfigPropertyChangedName))
             {
                 _selectionSnapshot.ForEach(k =>
-                    ((INotifyPropertyChanged)k.Configuration).PropertyChanged -= Configuration_PropertyChanged);
+                    k.Configuration.PropertyChanged -= Configuration_PropertyChanged);
             }
 
             if (!string.IsNullOrWhiteSpace(_shapePropertyChangedName))
@@ -106,7 +106,7 @@ public class ConfigPropertyViewModel<T> : BaseConfigPropertyViewModel, INotifyDa
             if (!string.IsNullOrWhiteSpace(_shapeConfigPropertyChangedName))
             {
                 _selectionSnapshot.ForEach(k =>
-                    ((INotifyPropertyChanged)k.Configuration).PropertyChanged += Configuration_PropertyChanged);
+                    k.Configuration.PropertyChanged += Configuration_PropertyChanged);
             }
 
             if (!string.IsNullOrWhiteSpace(_shapePropertyChangedName))
@@ -398,9 +398,9 @@ public class ConfigPropertyViewModel<T> : BaseConfigPropertyViewModel, INotifyDa
     public void Dispose()
     {
         _selectionSnapshot.ForEach(k =>
-            ((INotifyPropertyChanged)k.Configuration).PropertyChanged -= Configuration_PropertyChanged);
+            k.Configuration.PropertyChanged -= Configuration_PropertyChanged);
         _selectionSnapshot.ForEach(k =>
-            ((INotifyPropertyChanged)k).PropertyChanged -= Shape_PropertyChanged);
+            k.PropertyChanged -= Shape_PropertyChanged);
 
         Disposables.Dispose();
     }
