@@ -266,7 +266,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 	{
 		Borders = BorderSides.Left | BorderSides.Top | BorderSides.Right | BorderSides.Bottom;
 		LinesBrush = new ColorBrush(TimelineStyles.GridLinesColor);
-		RowSpacing = (float)Style.Sizing.Content.RowSpacing;
+		RowSpacing = Style.Sizing.Content.RowSpacing;
 
 		// The grid row count equals the visible rows while the rows list is not empty; with no
 		// rows a single star row fills the band.

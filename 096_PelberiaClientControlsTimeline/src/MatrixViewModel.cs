@@ -135,7 +135,7 @@ namespace Pelberia.Client.Controls.Timeline
             // Starts the header at its initial height by storing the extra above the minimum.
             HeaderExtraVerticalSpace = Convert.ToUInt16(Sizing.Composition.MatrixHeaderInitialHeight - Sizing.Composition.MatrixHeaderMinHeight);
 
-            ((INotifyCollectionChanged)Columns).CollectionChanged += OnColumnsCollectionChanged;
+            Columns.CollectionChanged += OnColumnsCollectionChanged;
 
             // Recomputes whenever the header size or the canvas scale changes; disposed with the
             // view model.
@@ -192,7 +192,7 @@ namespace Pelberia.Client.Controls.Timeline
 
             if (isDisposing)
             {
-                ((INotifyCollectionChanged)Columns).CollectionChanged -= OnColumnsCollectionChanged;
+                Columns.CollectionChanged -= OnColumnsCollectionChanged;
             }
         }
     }

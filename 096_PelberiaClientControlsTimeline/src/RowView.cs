@@ -98,7 +98,7 @@ internal class RowView : Grid, IVScrollable
 
 		RowDefinitions =
 		[
-			Definition.Points((int)Style.Sizing.Content.RowHeight)
+			Definition.Points(Style.Sizing.Content.RowHeight)
 		];
 
 		ColumnDefinitions = [.. GetColumnDefinitions()];
@@ -332,25 +332,25 @@ internal class RowView : Grid, IVScrollable
 		if (_context.ShowRowNumberColumn)
 		{
 			yield return Definition.Points(
-					(int)Style.Sizing.Composition.NumberColumnWidth,
+					Style.Sizing.Composition.NumberColumnWidth,
 					RowNumberColumnName
 				);
 		}
 
 		yield return Definition.Points(
-				(int)Style.Sizing.Composition.NameColumnMinWidth + _context.HeaderExtraHorizontalSpace,
+				Style.Sizing.Composition.NameColumnMinWidth + _context.HeaderExtraHorizontalSpace,
 				NameColumnName
 			);
 
 		yield return Definition.Points(
-				(int)Style.Sizing.Composition.SplitterColumnWidth,
+				Style.Sizing.Composition.SplitterColumnWidth,
 				SplitterColumnName
 			);
 
 		if (_context.ShowClipsCountColumn)
 		{
 			yield return Definition.Points(
-					(int)Style.Sizing.Composition.CountColumnWidth,
+					Style.Sizing.Composition.CountColumnWidth,
 					ClipsCountColumnName
 				);
 		}

@@ -97,7 +97,7 @@ namespace Pelberia.Client.Controls.Timeline {
 			if (UseAutoClock) {
 				// One clock mark every 6000 ms, so for example a 60000 ms game gets 10 marks.
 				var clockLimit = Convert.ToInt32(duration / 6_000);
-				var currentCount = ((ICollection<ClockViewModel>)GameClockLine).Count;
+				var currentCount = GameClockLine.Count;
 				if (currentCount < clockLimit) {
 					// Only the missing marks are appended. Existing marks keep their offsets
 					// because each mark depends only on its index.

@@ -91,11 +91,11 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
                 switch (arg.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        ((IEnumerable)arg.NewItems).OfType<IntervallineViewModel>().ForEach(SubscribeToInterval);
+                        arg.NewItems.OfType<IntervallineViewModel>().ForEach(SubscribeToInterval);
                         break;
 
                     case NotifyCollectionChangedAction.Remove:
-                        ((IEnumerable)arg.OldItems).OfType<IntervallineViewModel>().ForEach(UnsubscribeToInterval);
+                        arg.OldItems.OfType<IntervallineViewModel>().ForEach(UnsubscribeToInterval);
                         break;
 
                     case NotifyCollectionChangedAction.Reset:
@@ -106,7 +106,7 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
 
                         if (arg is NotifyCollectionChangedEventArgsWithReset resetArgs)
                         {
-                            ((IEnumerable)resetArgs.ResetItems).OfType<IntervallineViewModel>().ForEach(SubscribeToInterval);
+                            resetArgs.ResetItems.OfType<IntervallineViewModel>().ForEach(SubscribeToInterval);
                         }
                         break;
                 }

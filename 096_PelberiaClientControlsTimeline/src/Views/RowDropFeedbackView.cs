@@ -48,7 +48,7 @@ internal class RowDropFeedbackView:ContentFillViewBase
         var textRect = default(SKRect);
         SkiaTextUtils.MeasureTextSafe(infoTextPaint,_dragData.OriginatorInfo,ref textRect);
         var boxWidth = textRect.Width+12;
-        var canvasRect = SKRect.Create(location,new SKSize(boxWidth,(float)Style.Sizing.Content.RowHeight));
+        var canvasRect = SKRect.Create(location,new SKSize(boxWidth,Style.Sizing.Content.RowHeight));
        using var borderPaint = new SKPaint() { Color=SKColors.LightBlue};
        canvas.DrawRect(canvasRect,borderPaint);
         // The 1-pixel shrink leaves a light blue border; the later 5 pads the text.

@@ -34,7 +34,7 @@ public class MediaBufferBand
     {
         _dataContext = dataContext;
 
-        ((INotifyCollectionChanged)_dataContext.IntervalsLine).CollectionChanged += OnIntervalChanged;
+        _dataContext.IntervalsLine.CollectionChanged += OnIntervalChanged;
         DefineViews();
     }
 
@@ -197,7 +197,7 @@ public class MediaBufferBand
 
         if (disposing)
         {
-            ((INotifyCollectionChanged)_dataContext.IntervalsLine).CollectionChanged -= OnIntervalChanged;
+            _dataContext.IntervalsLine.CollectionChanged -= OnIntervalChanged;
             // A copy is walked so disposing cannot change the collection mid-loop.
             _sets.Values.ToList().ForEach(a => a.Dispose());
         }

@@ -49,11 +49,11 @@ public class Matrix : BaseTimeline<MatrixViewModel>
         Observable.Merge(
                 Observable.Merge(
                         Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
-                                handler => ((INotifyCollectionChanged)DataContext.Rows).CollectionChanged += handler,
-                                handler => ((INotifyCollectionChanged)DataContext.Rows).CollectionChanged -= handler),
+                                handler => DataContext.Rows.CollectionChanged += handler,
+                                handler => DataContext.Rows.CollectionChanged -= handler),
                         Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
-                                handler => ((INotifyCollectionChanged)DataContext.Columns).CollectionChanged += handler,
-                                handler => ((INotifyCollectionChanged)DataContext.Columns).CollectionChanged -= handler))
+                                handler => DataContext.Columns.CollectionChanged += handler,
+                                handler => DataContext.Columns.CollectionChanged -= handler))
                     .Select(_ => true)
                     .Throttle(TimeSpan.FromMilliseconds(200)),
                 DataContext.WhenAnyValue(x => x.IsLoading).Select(_ => true))

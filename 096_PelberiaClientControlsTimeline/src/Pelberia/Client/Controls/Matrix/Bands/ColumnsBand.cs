@@ -104,7 +104,7 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
     {
         Borders = BorderSides.None;
         LinesBrush = new ColorBrush(TimelineStyles.GridLinesColor);
-        RowSpacing = (float)Sizing.Content.RowSpacing;
+        RowSpacing = Sizing.Content.RowSpacing;
         RowDefinitions =
         [
             Definition.Points((float)_dataContext.HeaderHeight - SplitterColumnWidth - RowSpacing),
