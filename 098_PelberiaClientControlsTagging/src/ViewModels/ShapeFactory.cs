@@ -78,7 +78,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 // The configuration is copied into a new view model and gets a new id, so editing
                 // the clone leaves the source unchanged. Only links carry over visibility; the
                 // other branches do not copy it.
-                var cloned = new LinkShape<LinkShapeConfigurationViewModel>( new LinkShapeConfigurationViewModel(((IWithShapeConfiguration)other).Configuration as LinkShapeConfigurationViewModel), Guid.NewGuid() );
+                var cloned = new LinkShape<LinkShapeConfigurationViewModel>( new LinkShapeConfigurationViewModel(other.Configuration as LinkShapeConfigurationViewModel), Guid.NewGuid() );
                 cloned.IsVisible = other.IsVisible;
                 return cloned;
             }
@@ -96,7 +96,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             // Any shape that reaches this point and is not a button is rebuilt as a shell.
             if ( other is not ButtonShape buttonShape )
             {
-                return new ShellShape( new ExtendedShapeConfigurationViewModel(((IWithShapeConfiguration)other).Configuration as ExtendedShapeConfigurationViewModel), Guid.NewGuid()  );
+                return new ShellShape( new ExtendedShapeConfigurationViewModel(other.Configuration as ExtendedShapeConfigurationViewModel), Guid.NewGuid()  );
             }
 
             // Manual clips keep their own configuration type. Other buttons keep their ShapeType

@@ -39,7 +39,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             // having output, so only those two kinds can be flagged.
             if (shape is not IActionableShape actionable 
                 || actionable.ShapeType != ShapeType.Button && actionable.ShapeType != ShapeType.Checkbox
-                || ((IWithShapeConfiguration)shape).Configuration as IShapeActionConfiguration is not { } actionConfig)
+                || shape.Configuration as IShapeActionConfiguration is not { } actionConfig)
                 return true;
 
             // Sustained shapes always count as having output; only non-sustained ones need a link

@@ -309,7 +309,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         // reset hotkeys that already exist on canvas to avoid shortcut conflicts
         foreach (var config in shapeConfigurations.Where(config => existingHotKeys!.Contains(config!.Hotkey)))
         {
-            ((IShapeActionConfiguration)config!).Hotkey = HotKey.None;
+            config!.Hotkey = HotKey.None;
         }
     }
 

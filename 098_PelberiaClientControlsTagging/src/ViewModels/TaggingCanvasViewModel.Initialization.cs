@@ -339,7 +339,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
         {
             // The casts assume the source shape has an IExclusiveLinkableShapeConfiguration. Any
             // other shape throws InvalidCastException here instead of being skipped.
-            foreach (var linkedShapeId in ((IExclusiveLinkableShapeConfiguration)((IWithShapeConfiguration)args.FromShape).Configuration).ExclusiveLinkIds)
+            foreach (var linkedShapeId in ((IExclusiveLinkableShapeConfiguration)args.FromShape.Configuration).ExclusiveLinkIds)
             {
                 // Ensure we aren't running anything accidentally
                 if (Shapes.OfType<IActionableShape>().OfType<IAnimatableShape>().FirstOrDefault(k => k.Id.ToString() == linkedShapeId) is IAnimatableShape toShape)

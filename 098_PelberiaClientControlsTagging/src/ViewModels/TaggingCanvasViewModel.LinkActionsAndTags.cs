@@ -37,7 +37,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
 
     private void DoDeactivateLinkAction(ExecuteLinkCommandArgs args)
     {
-        foreach (string linkedShapeId in ((IDeactivationSourceLinkableShapeConfiguration)((IWithShapeConfiguration)args.FromShape).Configuration).DeactivationLinkIds)
+        foreach (string linkedShapeId in ((IDeactivationSourceLinkableShapeConfiguration)args.FromShape.Configuration).DeactivationLinkIds)
         {
             // Link targets are matched by the string form of the shape Id; an id with no matching
             // shape is skipped, and duplicate ids repeat the action.
@@ -61,7 +61,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         // Activation and deactivation links are read from different configuration interfaces, so a
         // shape can turn others on through one list and off through another; each cast throws if
         // the source shape lacks that configuration.
-        foreach (string linkedShapeId in ((IActivationLinkableShapeConfiguration)((IWithShapeConfiguration)args.FromShape).Configuration).ActivationLinkIds)
+        foreach (string linkedShapeId in ((IActivationLinkableShapeConfiguration)args.FromShape.Configuration).ActivationLinkIds)
         {
             IActionableShape? linkedShape = this.Shapes.OfType<IActionableShape>().FirstOrDefault(k => k.Id.ToString() == linkedShapeId);
 
@@ -268,7 +268,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         // shapes are removed by output equality.
         IEnumerable<TagDefinitionViewModel>? tags = this.Shapes
             .Where(s => !onlySelectedShapes || s.IsSelected)
-            .SelectMany(s => ((IWithShapeConfiguration)s).Configuration is IShapeTagConfiguration configuration
+            .SelectMany(s => s.Configuration is IShapeTagConfiguration configuration
                 ? configuration.Tags ?? Enumerable.Empty<TagDefinitionViewModel>()
                 : Enumerable.Empty<TagDefinitionViewModel>())
             .Distinct(TagDefinitionOutputEqualityComparer.Instance);
@@ -283,7 +283,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
     public override IEnumerable<IShape> ShapesInDrawOrder =>
         Shapes.Where(shape => shape?.IsVisible ?? false)
             .OrderBy(GetShapeOrder)
-            .ThenBy(x => ((IWithShapeConfiguration)x).Configuration.OrderId);
+            .ThenBy(x => x.Configuration.OrderId);
 
     private static int GetShapeOrder(IShape shape)
     {
@@ -299,7 +299,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
     {
         var button = CreateNewShape(shapeType);
 
-        if (((IWithShapeConfiguration)button).Configuration is IShapeTagConfiguration tagConfiguration)
+        if (button.Configuration is IShapeTagConfiguration tagConfiguration)
         {
             // Distinct uses default equality here, unlike the output comparer used elsewhere.
             tagConfiguration.Tags = buttonTags.Distinct().ToArray();

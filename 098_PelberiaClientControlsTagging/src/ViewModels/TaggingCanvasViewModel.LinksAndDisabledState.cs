@@ -324,7 +324,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                     {
                         foreach (IShape shape in Shapes.Where(s => s.Configuration is IActionableShapeConfiguration))
                         {
-                            ((IShapeActionConfiguration)((IActionableShapeConfiguration)shape.Configuration)).EnforceDisabled = !IsSustainedLabelShape(shape);
+                            ((IActionableShapeConfiguration)shape.Configuration).EnforceDisabled = !IsSustainedLabelShape(shape);
                         }
 
                         break;
@@ -350,7 +350,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                         foreach (IShape label in Shapes.Where(s => s.Configuration is IActionableShapeConfiguration))
                         {
                             var enforceDisabled = !GetLabelHasOutput(label);
-                            ((IShapeActionConfiguration)((IActionableShapeConfiguration)label.Configuration))
+                            ((IActionableShapeConfiguration)label.Configuration)
                                 .EnforceDisabled = enforceDisabled;
                         }
 

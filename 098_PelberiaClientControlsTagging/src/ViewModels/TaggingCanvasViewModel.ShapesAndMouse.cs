@@ -69,7 +69,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             {
                 bs.Configuration.ShowHotkey = IsDisplayHotkeyEnabled;
             }
-            var shapeConfiguration = ((IWithShapeConfiguration)shape).Configuration;
+            var shapeConfiguration = shape.Configuration;
             if (shapeConfiguration is IShapeImageBackgroundConfiguration imageShapeConfiguration
               && !string.IsNullOrEmpty(imageShapeConfiguration.ImagePath))
             {
