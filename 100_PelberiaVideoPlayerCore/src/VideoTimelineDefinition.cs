@@ -189,7 +189,7 @@ namespace Pelberia.VideoPlayer.Core
                         // Linear interpolation done in doubles over ticks, then truncated.
                         // Timeline 10–20 s mapped to media 100–120 s turns 15 s into 110 s. The
                         // timeline length must be nonzero.
-                        TimeSpan mediaPosition = new TimeSpan((long)((double)(timelinePosition - segment.TimelineStartPosition).Ticks / (double)(segment.TimelineEndPosition - segment.TimelineStartPosition).Ticks * (segment.MediaEndPosition - segment.MediaStartPosition).Ticks) + segment.MediaStartPosition.Ticks);
+                        TimeSpan mediaPosition = new TimeSpan((long)((timelinePosition - segment.TimelineStartPosition).Ticks / (double)(segment.TimelineEndPosition - segment.TimelineStartPosition).Ticks * (segment.MediaEndPosition - segment.MediaStartPosition).Ticks) + segment.MediaStartPosition.Ticks);
                         // Measured from the earliest media start among the element's segments, not
                         // from this segment's start.
                         TimeSpan elementPosition = mediaPosition - element.GetMediaStart();
@@ -429,7 +429,7 @@ namespace Pelberia.VideoPlayer.Core
                 {
                     // Media 100–120 s on timeline 10–20 s turns 110 s into 15 s. The media length
                     // must be nonzero.
-                    return new TimeSpan((long)((double)(mediaPosition - segment.MediaStartPosition).Ticks / (double)(segment.MediaEndPosition - segment.MediaStartPosition).Ticks * (segment.TimelineEndPosition - segment.TimelineStartPosition).Ticks) + segment.TimelineStartPosition.Ticks);
+                    return new TimeSpan((long)((mediaPosition - segment.MediaStartPosition).Ticks / (double)(segment.MediaEndPosition - segment.MediaStartPosition).Ticks * (segment.TimelineEndPosition - segment.TimelineStartPosition).Ticks) + segment.TimelineStartPosition.Ticks);
                 }
             }
 
