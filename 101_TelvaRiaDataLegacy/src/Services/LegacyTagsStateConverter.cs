@@ -95,7 +95,7 @@ public class LegacyTagsStateConverter : ILegacyTagsStateConverter
             filterEntity,
             teamFilter
         );
-        ((TagFilterState<DataFiltersSelectionState>)tagFilterState).Filter = filter;
+        tagFilterState.Filter = filter;
         tagFilterState.FilterKey = filterKey;
         return tagFilterState;
     }
