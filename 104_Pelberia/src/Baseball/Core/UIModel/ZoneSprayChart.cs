@@ -112,7 +112,7 @@ namespace Pelberia.Baseball.Core.UIModel
         {
             ClearReportData();
 
-            ((ICollection<IAtBatEventEx>)Pitches.Source).Clear();
+            Pitches.Source.Clear();
             Storage.Clear();
         }
         #endregion
@@ -138,7 +138,7 @@ namespace Pelberia.Baseball.Core.UIModel
             {
                 // Assumes DataFilter is a CompositeDataFilter; any other filter type throws an
                 // InvalidCastException here.
-                pitch.IsVisible = !((CompositeDataFilter)DataFilter).FilterPredicate.IsFiltered(pitch.AtBatEvent);
+                pitch.IsVisible = !DataFilter.FilterPredicate.IsFiltered(pitch.AtBatEvent);
             }
 
             // Visibility is set on every pitch before the base pass so it sees the new state.

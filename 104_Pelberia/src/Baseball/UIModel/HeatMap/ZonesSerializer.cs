@@ -113,7 +113,7 @@ namespace Pelberia.Baseball.UIModel.HeatMap
                 // still handles any HMGridInputSettings value that is met.
                 ser.TypeNameHandling = TypeNameHandling.Objects;
                 ser.Converters.Add(new InputSettingsJsonConverter());
-                container = (T)ser.Deserialize<T>(reader);
+                container = ser.Deserialize<T>(reader);
             }
 
             return container;
