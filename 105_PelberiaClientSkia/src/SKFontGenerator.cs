@@ -34,7 +34,7 @@ public static class SKFontGenerator
         return new SKPaint
         {
             Color = configuration.Color,
-            TextSize = (float)configuration.FontSize,
+            TextSize = configuration.FontSize,
             Typeface = typeface,
             TextAlign = configuration.HorizontalAlignment,
             SubpixelText = true

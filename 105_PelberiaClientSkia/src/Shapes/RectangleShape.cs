@@ -17,7 +17,7 @@ public abstract class RectangleShape<TConfiguration> : ShapeWithBounds<TConfigur
 
     #region Content
 
-    public virtual Thickness Padding => new((ushort)7);
+    public virtual Thickness Padding => new(7);
     public virtual float BorderRounding => 0f;
 
     /* Marker positions (clockwise):

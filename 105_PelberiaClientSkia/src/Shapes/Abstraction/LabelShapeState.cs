@@ -28,7 +28,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction
         }
 
         public override float BorderRounding => 4;
-        public override Thickness Padding => new((ushort)7);
+        public override Thickness Padding => new(7);
         public override bool IsEnabled => !Configuration.EnforceDisabled;
 
         public IActionableShapeConfiguration Configuration => (IActionableShapeConfiguration)Shape.Configuration;
