@@ -386,7 +386,7 @@ namespace Pelberia
 
         public static void SynchronizeWith<TKey, TValue>(this IDictionary<TKey, TValue> @this, IDictionary<TKey, TValue> source)
         {
-            @this.SynchronizeWith(source, item => @this[item.Key] = item.Value, item => ((ICollection<KeyValuePair<TKey, TValue>>) @this).Remove(item));
+            @this.SynchronizeWith(source, item => @this[item.Key] = item.Value, item => @this.Remove(item));
         }
 
         public static bool IsEquivalentTo<T>(this IEnumerable<T> @this, IEnumerable<T> other, IEqualityComparer<T>? itemComparer = default)

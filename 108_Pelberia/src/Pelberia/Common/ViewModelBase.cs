@@ -340,7 +340,7 @@ namespace Pelberia.Common
         {
             // Inside a unit test runner, everything runs inline and every thread counts as the UI
             // thread.
-            _invoker = !InUnitTestRunner() ? new RxAppUIInvoker() : (IUIInvoker)new DelegateUIInvoker(a => { a.Invoke(); return Task.CompletedTask; }, () => true);
+            _invoker = !InUnitTestRunner() ? new RxAppUIInvoker() : new DelegateUIInvoker(a => { a.Invoke(); return Task.CompletedTask; }, () => true);
         }
     }
 }

@@ -137,7 +137,7 @@ namespace Pelberia.Filtering
             // Counts have changed, so the derived list must re-apply its filter and order.
             if (VisibleFacets != null && !ReferenceEquals(VisibleFacets, _allFacets))
             {
-                ((IReactiveCollection<IFilterFacet<T>>)VisibleFacets).Reset();
+                VisibleFacets.Reset();
             }
         }
 
