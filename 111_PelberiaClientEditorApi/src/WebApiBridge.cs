@@ -281,8 +281,8 @@ namespace Pelberia.Client.Editor.Api
             // An encoding system id of 0 selects Flash, and any other value selects Silverlight.
             // The lower-cased type name becomes the file extension.
             var sourceType = possession.iEncodingSystemID == 0 ? MediaSourceType.Flash : MediaSourceType.Silverlight;
-            var startTime = (ulong)Convert.ToUInt64(possession.iStartTime);
-            var endTime = (ulong)Convert.ToUInt64(possession.iEndTime);
+            var startTime = Convert.ToUInt64(possession.iStartTime);
+            var endTime = Convert.ToUInt64(possession.iEndTime);
             var staticTiming = new EventTiming
             {
                 EventTimingType = LanvaLix.Sport.EventAssetType.EventOnly,
@@ -356,14 +356,14 @@ namespace Pelberia.Client.Editor.Api
                         Quality = new VideoQuality { Quality = segment.iProfile * 100 },
                         EventTiming = new EventTiming
                         {
-                            StartTime = TimeSpan.FromMilliseconds((double)Convert.ToUInt64(segment.iStartTime)),
-                            EndTime = TimeSpan.FromMilliseconds((double)Convert.ToUInt64(segment.iEndTime))
+                            StartTime = TimeSpan.FromMilliseconds(Convert.ToUInt64(segment.iStartTime)),
+                            EndTime = TimeSpan.FromMilliseconds(Convert.ToUInt64(segment.iEndTime))
                         }
                     });
                 }
                 else
                 {
-                    rv.Add(new DynamicCutMediaFile(possession.strClipHyperMedia, (ulong)Convert.ToUInt64(segment.iStartTime), (ulong)Convert.ToUInt64(segment.iEndTime), segment.strUrl));
+                    rv.Add(new DynamicCutMediaFile(possession.strClipHyperMedia, Convert.ToUInt64(segment.iStartTime), Convert.ToUInt64(segment.iEndTime), segment.strUrl));
                 }
             }
 

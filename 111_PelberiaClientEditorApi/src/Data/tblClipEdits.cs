@@ -693,7 +693,7 @@ namespace Pelberia.Client.Editor.Api.Data
             Collection<tblClipEdits> newTbl = new Collection<tblClipEdits>();
             foreach (T edit in tblClipEdits)
             {
-                tblClipEdits tbl = (tblClipEdits)edit;
+                tblClipEdits tbl = edit;
                 // A tblPossessions item is replaced by a plain tblClipEdits copy, so only the
                 // tblClipEdits fields are written for it.
                 if (tbl is tblPossessions)

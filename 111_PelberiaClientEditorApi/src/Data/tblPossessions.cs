@@ -26,8 +26,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// asset IDs, the team IDs and iLeagueID. Bindings to these properties do not refresh on
 		/// assignment.
 		/// </summary>
-		[DataMember(Order = (int)1)]
-		[XmlElement(Order = (int)1)]
+		[DataMember(Order = 1)]
+		[XmlElement(Order = 1)]
 		public string iGameID
 		{
 			get
@@ -50,9 +50,9 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// <summary>
 		/// A new instance starts at 1, not 0.
 		/// </summary>
-		private Byte _iEncodingSystemID = (Byte)1;
-		[DataMember(Order = (int)2)]
-		[XmlElement(Order = (int)2)]
+		private Byte _iEncodingSystemID = 1;
+		[DataMember(Order = 2)]
+		[XmlElement(Order = 2)]
 		public Byte iEncodingSystemID
 		{
 			get
@@ -73,8 +73,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strHomeName
 
 		private string _strHomeName = string.Empty;
-		[DataMember(Order = (int)3)]
-		[XmlElement(Order = (int)3)]
+		[DataMember(Order = 3)]
+		[XmlElement(Order = 3)]
 		public string strHomeName
 		{
 			get
@@ -96,8 +96,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strHomeShort
 
 		private string _strHomeShort = string.Empty;
-		[DataMember(Order = (int)4)]
-		[XmlElement(Order = (int)4)]
+		[DataMember(Order = 4)]
+		[XmlElement(Order = 4)]
 		public string strHomeShort
 		{
 			get
@@ -119,8 +119,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strHomeAbbr
 
 		private string _strHomeAbbr = string.Empty;
-		[DataMember(Order = (int)5)]
-		[XmlElement(Order = (int)5)]
+		[DataMember(Order = 5)]
+		[XmlElement(Order = 5)]
 		public string strHomeAbbr
 		{
 			get
@@ -142,8 +142,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strAwayName
 
 		private string _strAwayName = string.Empty;
-		[DataMember(Order = (int)6)]
-		[XmlElement(Order = (int)6)]
+		[DataMember(Order = 6)]
+		[XmlElement(Order = 6)]
 		public string strAwayName
 		{
 			get
@@ -165,8 +165,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strAwayShort
 
 		private string _strAwayShort = string.Empty;
-		[DataMember(Order = (int)7)]
-		[XmlElement(Order = (int)7)]
+		[DataMember(Order = 7)]
+		[XmlElement(Order = 7)]
 		public string strAwayShort
 		{
 			get
@@ -188,8 +188,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strAwayAbbr
 
 		private string _strAwayAbbr = string.Empty;
-		[DataMember(Order = (int)8)]
-		[XmlElement(Order = (int)8)]
+		[DataMember(Order = 8)]
+		[XmlElement(Order = 8)]
 		public string strAwayAbbr
 		{
 			get
@@ -211,8 +211,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strPlayString
 
 		private string _strPlayString = string.Empty;
-		[DataMember(Order = (int)9)]
-		[XmlElement(Order = (int)9)]
+		[DataMember(Order = 9)]
+		[XmlElement(Order = 9)]
 		public string strPlayString
 		{
 			get
@@ -234,8 +234,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region arrPlayString
 
 		private string _arrPlayString = string.Empty;
-		[DataMember(Order = (int)10)]
-		[XmlElement(Order = (int)10)]
+		[DataMember(Order = 10)]
+		[XmlElement(Order = 10)]
 		public string arrPlayString
 		{
 			get
@@ -261,8 +261,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// hours.
 		/// </summary>
 		private DateTime _dtGameDate = DateTime.MaxValue;
-		[DataMember(Order = (int)11)]
-		[XmlElement(Order = (int)11)]
+		[DataMember(Order = 11)]
+		[XmlElement(Order = 11)]
 		public DateTime dtGameDate
 		{
 			get
@@ -291,8 +291,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strGameName
 
 		private string _strGameName = string.Empty;
-		[DataMember(Order = (int)12)]
-		[XmlElement(Order = (int)12)]
+		[DataMember(Order = 12)]
+		[XmlElement(Order = 12)]
 		public string strGameName
 		{
 			get
@@ -314,8 +314,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strAbbrGameName
 
 		private string _strAbbrGameName = string.Empty;
-		[DataMember(Order = (int)13)]
-		[XmlElement(Order = (int)13)]
+		[DataMember(Order = 13)]
+		[XmlElement(Order = 13)]
 		public string strAbbrGameName
 		{
 			get
@@ -341,8 +341,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// its getter returns the stored value unchanged.
 		/// </summary>
 		private DateTime _dtClipAdded = DateTime.MaxValue;
-		[DataMember(Order = (int)14)]
-		[XmlElement(Order = (int)14)]
+		[DataMember(Order = 14)]
+		[XmlElement(Order = 14)]
 		public DateTime dtClipAdded
 		{
 			get
@@ -364,8 +364,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region dtClipLastUpdated
 
 		private DateTime _dtClipLastUpdated = DateTime.MaxValue;
-		[DataMember(Order = (int)15)]
-		[XmlElement(Order = (int)15)]
+		[DataMember(Order = 15)]
+		[XmlElement(Order = 15)]
 		public DateTime dtClipLastUpdated
 		{
 			get
@@ -387,8 +387,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iEncoderSegmentNo
 
 		private string _iEncoderSegmentNo = string.Empty;
-		[DataMember(Order = (int)16)]
-		[XmlElement(Order = (int)16)]
+		[DataMember(Order = 16)]
+		[XmlElement(Order = 16)]
 		public string iEncoderSegmentNo
 		{
 			get
@@ -410,8 +410,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iSegmentEventID
 
 		private string _iSegmentEventID = string.Empty;
-		[DataMember(Order = (int)17)]
-		[XmlElement(Order = (int)17)]
+		[DataMember(Order = 17)]
+		[XmlElement(Order = 17)]
 		public string iSegmentEventID
 		{
 			get
@@ -432,8 +432,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iSegmentEventNo
 
 		private string _iSegmentEventNo = string.Empty;
-		[DataMember(Order = (int)18)]
-		[XmlElement(Order = (int)18)]
+		[DataMember(Order = 18)]
+		[XmlElement(Order = 18)]
 		public string iSegmentEventNo
 		{
 			get
@@ -455,8 +455,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iPIIAwareAssetID
 
 		private string _iPIIAwareAssetID = string.Empty;
-		[DataMember(Order = (int)19)]
-		[XmlElement(Order = (int)19)]
+		[DataMember(Order = 19)]
+		[XmlElement(Order = 19)]
 		public string iPIIAwareAssetID
 		{
 			get
@@ -477,8 +477,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iPSmoothAwareAssetID
 
 		private string _iPSmoothAwareAssetID = string.Empty;
-		[DataMember(Order = (int)20)]
-		[XmlElement(Order = (int)20)]
+		[DataMember(Order = 20)]
+		[XmlElement(Order = 20)]
 		public string iPSmoothAwareAssetID
 		{
 			get
@@ -499,8 +499,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iPTSAssetID
 
 		private string _iPTSAssetID = string.Empty;
-		[DataMember(Order = (int)21)]
-		[XmlElement(Order = (int)21)]
+		[DataMember(Order = 21)]
+		[XmlElement(Order = 21)]
 		public string iPTSAssetID
 		{
 			get
@@ -524,8 +524,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// A new instance counts as a home event until told otherwise.
 		/// </summary>
 		private bool _bHomeEvent = true;
-		[DataMember(Order = (int)22)]
-		[XmlElement(Order = (int)22)]
+		[DataMember(Order = 22)]
+		[XmlElement(Order = 22)]
 		public bool bHomeEvent
 		{
 			get
@@ -547,8 +547,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iTeamIDA
 
 		private string _iTeamIDA = string.Empty;
-		[DataMember(Order = (int)23)]
-		[XmlElement(Order = (int)23)]
+		[DataMember(Order = 23)]
+		[XmlElement(Order = 23)]
 		public string iTeamIDA
 		{
 			get
@@ -569,8 +569,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iTeamIDB
 
 		private string _iTeamIDB = string.Empty;
-		[DataMember(Order = (int)24)]
-		[XmlElement(Order = (int)24)]
+		[DataMember(Order = 24)]
+		[XmlElement(Order = 24)]
 		public string iTeamIDB
 		{
 			get
@@ -591,8 +591,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iSeasonTagID
 
 		private int _iSeasonTagID = 0;
-		[DataMember(Order = (int)25)]
-		[XmlElement(Order = (int)25)]
+		[DataMember(Order = 25)]
+		[XmlElement(Order = 25)]
 		public int iSeasonTagID
 		{
 			get
@@ -614,8 +614,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iLeagueID
 
 		private int _iLeagueID = 0;
-		[DataMember(Order = (int)26)]
-		[XmlElement(Order = (int)26)]
+		[DataMember(Order = 26)]
+		[XmlElement(Order = 26)]
 		public int iLeagueID
 		{
 			get
@@ -636,8 +636,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iGameQuarter
 
 		private int _iGameQuarter = 0;
-		[DataMember(Order = (int)27)]
-		[XmlElement(Order = (int)27)]
+		[DataMember(Order = 27)]
+		[XmlElement(Order = 27)]
 		public int iGameQuarter
 		{
 			get
@@ -659,8 +659,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strClock
 
 		private DateTime _strClock = DateTime.MaxValue;
-		[DataMember(Order = (int)28)]
-		[XmlElement(Order = (int)28)]
+		[DataMember(Order = 28)]
+		[XmlElement(Order = 28)]
 		public DateTime strClock
 		{
 			get
@@ -682,8 +682,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strShotClock
 
 		private string _strShotClock = string.Empty;
-		[DataMember(Order = (int)29)]
-		[XmlElement(Order = (int)29)]
+		[DataMember(Order = 29)]
+		[XmlElement(Order = 29)]
 		public string strShotClock
 		{
 			get
@@ -705,8 +705,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iHomeScore
 
 		private int _iHomeScore = 0;
-		[DataMember(Order = (int)30)]
-		[XmlElement(Order = (int)30)]
+		[DataMember(Order = 30)]
+		[XmlElement(Order = 30)]
 		public int iHomeScore
 		{
 			get
@@ -728,8 +728,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iAwayScore
 
 		private int _iAwayScore = 0;
-		[DataMember(Order = (int)31)]
-		[XmlElement(Order = (int)31)]
+		[DataMember(Order = 31)]
+		[XmlElement(Order = 31)]
 		public int iAwayScore
 		{
 			get
@@ -751,8 +751,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iPosX
 
 		private int _iPosX = 0;
-		[DataMember(Order = (int)32)]
-		[XmlElement(Order = (int)32)]
+		[DataMember(Order = 32)]
+		[XmlElement(Order = 32)]
 		public int iPosX
 		{
 			get
@@ -774,8 +774,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iPosY
 
 		private int _iPosY = 0;
-		[DataMember(Order = (int)33)]
-		[XmlElement(Order = (int)33)]
+		[DataMember(Order = 33)]
+		[XmlElement(Order = 33)]
 		public int iPosY
 		{
 			get
@@ -797,8 +797,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strPlayerLName
 
 		private string _strPlayerLName = string.Empty;
-		[DataMember(Order = (int)34)]
-		[XmlElement(Order = (int)34)]
+		[DataMember(Order = 34)]
+		[XmlElement(Order = 34)]
 		public string strPlayerLName
 		{
 			get
@@ -820,8 +820,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region strPlayerFName
 
 		private string _strPlayerFName = string.Empty;
-		[DataMember(Order = (int)35)]
-		[XmlElement(Order = (int)35)]
+		[DataMember(Order = 35)]
+		[XmlElement(Order = 35)]
 		public string strPlayerFName
 		{
 			get
@@ -843,8 +843,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region iPlayerNumber
 
 		private int _iPlayerNumber = 0;
-		[DataMember(Order = (int)36)]
-		[XmlElement(Order = (int)36)]
+		[DataMember(Order = 36)]
+		[XmlElement(Order = 36)]
 		public int iPlayerNumber
 		{
 			get
@@ -869,8 +869,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// No initializer, so this starts false, as IsEnabled does.
 		/// </summary>
 		private bool _bEnabled;
-		[DataMember(Order = (int)37)]
-		[XmlElement(Order = (int)37)]
+		[DataMember(Order = 37)]
+		[XmlElement(Order = 37)]
 		public bool bEnabled
 		{
 			get
@@ -896,8 +896,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// items without touching the source.
 		/// </summary>
 		private ObservableCollection<tblPlayByPlay> _PbPData = new ObservableCollection<tblPlayByPlay>();
-		[DataMember(Order = (int)38)]
-		[XmlArray(Order = (int)38)]
+		[DataMember(Order = 38)]
+		[XmlArray(Order = 38)]
 		public ObservableCollection<tblPlayByPlay> PbPData
 		{
 			get
@@ -923,8 +923,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region IsEnabled
 
 		private bool _IsEnabled = false;
-		[DataMember(Order = (int)39)]
-		[XmlElement(Order = (int)39)]
+		[DataMember(Order = 39)]
+		[XmlElement(Order = 39)]
 		public bool IsEnabled
 		{
 			get
@@ -972,8 +972,8 @@ namespace Pelberia.Client.Editor.Api.Data
 		/// No initializer, so this is null rather than empty until assigned.
 		/// </summary>
 		private string _strUrl;
-        [DataMember(Order = (int)40)]
-        [XmlElement(Order = (int)40)]
+        [DataMember(Order = 40)]
+        [XmlElement(Order = 40)]
         public string strUrl
         {
             get => _strUrl;
@@ -986,9 +986,9 @@ namespace Pelberia.Client.Editor.Api.Data
         #endregion
 
         #region iEncodingVersion
-        private Byte _iEncodingVersion = (Byte)0;
-        [DataMember(Order = (int)41)]
-        [XmlElement(Order = (int)41)]
+        private Byte _iEncodingVersion = 0;
+        [DataMember(Order = 41)]
+        [XmlElement(Order = 41)]
         public Byte iEncodingVersion
         {
             get => _iEncodingVersion;
