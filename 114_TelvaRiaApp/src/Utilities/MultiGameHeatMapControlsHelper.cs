@@ -26,7 +26,7 @@ namespace TelvaRia.App.Utilities
         {
             // The root's DataContext must be a MultigameViewModel whose MGViewModel is an
             // MGViewModel, or the cast throws.
-            var vm = (MultigameViewModel)((StyledElement)visualRoot).DataContext!;
+            var vm = (MultigameViewModel)visualRoot.DataContext!;
             return ((MGViewModel)vm.MGViewModel).ViewType;
         }
 
@@ -40,7 +40,7 @@ namespace TelvaRia.App.Utilities
 
         public static void SetMultiGameViewType(Visual visualRoot, MGViewType viewType)
         {
-            var mgViewModel = (MultigameViewModel)((StyledElement)visualRoot).DataContext!;
+            var mgViewModel = (MultigameViewModel)visualRoot.DataContext!;
             ((MGViewModel)mgViewModel.MGViewModel).ViewType = viewType;
         }
 
