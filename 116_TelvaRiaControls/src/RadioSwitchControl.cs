@@ -166,7 +166,7 @@ public sealed class RadioSwitchControl : TemplatedControl
             }
 
             // IsChecked is non-null here, so the false button always gets its inverse.
-            _falseButton.IsChecked = IsChecked is null ? (bool?)null : !IsChecked;
+            _falseButton.IsChecked = IsChecked is null ? null : !IsChecked;
             _trueButton.IsChecked = IsChecked;
         }
         finally

@@ -311,7 +311,7 @@ public class LegendLayer : HeatMapLayerControl
         // The attempts combo and the zone text colour follow the objects layer's visibility.
         cboAttempts.IsEnabled = zonesVisible;
 
-        zonesView.Foreground = (IBrush)GetHostResource<Brush>(zonesVisible ? "HMForegroundBrush" : "HMDisabledForegroundBrush");
+        zonesView.Foreground = GetHostResource<Brush>(zonesVisible ? "HMForegroundBrush" : "HMDisabledForegroundBrush");
 
         // Exactly one of the zones combo and the shapes view is visible, depending on whether the
         // show type is Shooting.

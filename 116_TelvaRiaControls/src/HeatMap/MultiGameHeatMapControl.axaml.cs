@@ -84,7 +84,7 @@ namespace TelvaRia.Controls.HeatMap
 
             var detailsTimeSpanPanel = this.Get<Panel>("detailsTimeSpanPanel");
             var rootViewBox = this.Get<Viewbox>("rootViewBox");
-            var vbc = (Control)rootViewBox.Child;
+            var vbc = rootViewBox.Child;
 
             var value = rootViewBox
                 .GetObservable(BoundsProperty)

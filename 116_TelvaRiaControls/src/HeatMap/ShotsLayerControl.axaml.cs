@@ -195,7 +195,7 @@ namespace TelvaRia.Controls.HeatMap
         {
             // Only list items owned by this layer or by the zero container count as hover targets,
             // so nested lists elsewhere are ignored.
-            return ((Visual)eventSource).GetSelfAndVisualAncestors().OfType<ListBoxItem>().FirstOrDefault(x => x.Parent == this || x.Parent == _zeroContainer);
+            return eventSource.GetSelfAndVisualAncestors().OfType<ListBoxItem>().FirstOrDefault(x => x.Parent == this || x.Parent == _zeroContainer);
         }
 
         protected override bool CellFindFilterPredicate(HeatMapPossitionGridCell cell, object dataItem, IHeatMapLayerItem layerItem)

@@ -81,7 +81,7 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
         return heatMapLayerItem.GetObservable(IsVisibleProperty)
                                 .Subscribe((isVisible) =>
                                 {
-                                    ((HeatMapZone)((ContentControl)heatMapLayerItem).Content).IsZoneVisible = isVisible;
+                                    ((HeatMapZone)heatMapLayerItem.Content).IsZoneVisible = isVisible;
                                 }
                                 );
     }
@@ -125,15 +125,15 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
             // to 0.2. Fully outside: left at full opacity, no figures.
             if (isInZoomedRect)
             {
-                ((Visual)container).Opacity = 1.0;
+                container.Opacity = 1.0;
                 container.FGAVisible = showFGA;
             }
             else
             {
                 if(isInPartialRect)
-                    ((Visual)container).Opacity = 0.2;
+                    container.Opacity = 0.2;
                 else
-                    ((Visual)container).Opacity = 1.0;
+                    container.Opacity = 1.0;
 
                 container.FGAVisible = false;
             }
