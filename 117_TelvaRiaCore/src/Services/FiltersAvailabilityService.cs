@@ -19,7 +19,7 @@ public class FiltersAvailabilityService(
 	/// InvalidCastException.
 	/// </summary>
 	public void UpdateFilterAvailability(IDataFilter dataFilter) {
-		((IComponentAwareFilter)dataFilter).RefreshFilter(GetFilterContext());
+		dataFilter.RefreshFilter(GetFilterContext());
 		EmitFiltersRefreshedSignal();
 	}
 
@@ -29,7 +29,7 @@ public class FiltersAvailabilityService(
 	/// </summary>
 	public void UpdateFiltersAvailability(IReadOnlyCollection<IDataFilter> dataFilters) {
 		var filterContext = GetFilterContext();
-		dataFilters.DoNow(dataFilter => ((IComponentAwareFilter)dataFilter).RefreshFilter(filterContext));
+		dataFilters.DoNow(dataFilter => dataFilter.RefreshFilter(filterContext));
 		EmitFiltersRefreshedSignal();
 	}
 

@@ -400,19 +400,19 @@ public static class MeterExtensions
     private static IEnumerable<(string, object?)> HeatMapSettingsToTelemetryTags(
         HeatMapSettings settings)
     {
-        yield return ("ui.view", (object)settings.ShowType);
+        yield return ("ui.view", settings.ShowType);
         
         if (settings.ShowType is not MultiGameShowType.HeatMap
             && (settings.ShowType is not MultiGameShowType.Zones || settings.ZoneItemsState is not HeatMapZoneItemsState.None))
         {
-            yield return ("ui.attemptsoption", (object)settings.AttemptsOptionKey);
-            yield return ("ui.displaynumbers", (object)settings.DisplayNumbers);
-            yield return ("ui.shape", (object)settings.ShapeType);
+            yield return ("ui.attemptsoption", settings.AttemptsOptionKey);
+            yield return ("ui.displaynumbers", settings.DisplayNumbers);
+            yield return ("ui.shape", settings.ShapeType);
         }
 
         if (settings.ShowType is MultiGameShowType.Zones)
         {
-            yield return ("ui.displaypercentages", (object)settings.DisplayPercentages);
+            yield return ("ui.displaypercentages", settings.DisplayPercentages);
             // Unknown zone layouts are tagged as an empty string, not omitted.
             yield return ("ui.zonesdefinitions", settings.HeatMapShowType switch
             {
@@ -435,7 +435,7 @@ public static class MeterExtensions
                     : "Off");
         }
         
-        yield return ("ui.efficiencycolorscheme", (object)settings.BrushSetKey);
+        yield return ("ui.efficiencycolorscheme", settings.BrushSetKey);
     }
     
     private static IEnumerable<(string, object?)> MgscFiltersToTelemetryTags(
@@ -512,8 +512,8 @@ public static class MeterExtensions
     public static IEnumerable<(string, object?)> ZoomChangedParamsToTelemetryTags(
         IList<ZoomChangedParams> zoomChangedParamsList)
     {
-        yield return ("zoom.levelchanged", (object)zoomChangedParamsList.Any(x => x.ZoomLevelChanged));
-        yield return ("zoom.offsetchanged", (object)zoomChangedParamsList.Any(x => x.OffsetChanged));
+        yield return ("zoom.levelchanged", zoomChangedParamsList.Any(x => x.ZoomLevelChanged));
+        yield return ("zoom.offsetchanged", zoomChangedParamsList.Any(x => x.OffsetChanged));
     }
     
      /// <summary>

@@ -58,7 +58,7 @@ public class PlayTypesOverallPlaceholderFactory : IPlayTypesOverallPlaceholderFa
         TFilter filter = await _facetServiceFactory.GetFilter<TFilter>();
         filter.IsOverallSelected = true;
 
-        return _placeholderFactory.GetTagPlaceholder(placeholderName, (IFilter)filter);
+        return _placeholderFactory.GetTagPlaceholder(placeholderName, filter);
     }
 
     /// <summary>
@@ -72,6 +72,6 @@ public class PlayTypesOverallPlaceholderFactory : IPlayTypesOverallPlaceholderFa
         TFilter filter = await _facetServiceFactory.GetFilter<TFilter>();
         filter.IsOverallSelected = true;
 
-        return _placeholderFactory.GetTagPlaceholder(placeholderName, (IFilter)filter);
+        return _placeholderFactory.GetTagPlaceholder(placeholderName, filter);
     }
 }

@@ -343,13 +343,13 @@ public class GamesComparisonFilterViewModel : ModalViewModelBase<GamesComparison
 
 		// Each switch is tri-state: false when the first game type is selected, true when only the
 		// second is, and null when neither is.
-		AwaySelected = homeSelected ? false : awaySelected ? true : (bool?)null;
-		LoosesSelected = winsSelected ? false : lossesSelected ? true : (bool?)null;
+		AwaySelected = homeSelected ? false : awaySelected ? true : null;
+		LoosesSelected = winsSelected ? false : lossesSelected ? true : null;
 		// The conference switch is left untouched for leagues without conference and
 		// non-conference games, so it keeps its last value.
 		if (IsConferenceSwitchAvailable)
 		{
-			NonConferenceSelected = conferenceSelected ? false : nonConferenceSelected ? true : (bool?)null;
+			NonConferenceSelected = conferenceSelected ? false : nonConferenceSelected ? true : null;
 		}
 	}
 
@@ -372,7 +372,7 @@ public class GamesComparisonFilterViewModel : ModalViewModelBase<GamesComparison
 	private void UpdateConferenceSwitchAvailability()
 	{
 		// With no team context the league id falls back to 0 before the conference check.
-		IsConferenceSwitchAvailable = ((uint)(Model.TeamContext?.LeagueId.Iid ?? 0)).HasConferenceNonConferenceGames();
+		IsConferenceSwitchAvailable = (Model.TeamContext?.LeagueId.Iid ?? 0).HasConferenceNonConferenceGames();
 	}
 
 	private void UpdateGamesSelectionInfo()

@@ -289,12 +289,12 @@ public class GamesFilterViewModel : TeamSourcedFilterViewModelBase<GamesFilter>
         // Each switch is tri-state, true for the side SelectFacetsByCategory takes it for. For
         // example, Home selected gives false, Away selected gives true, and neither gives null.
         // Home is tested first, so when both are selected the result is false.
-        AwaySelected = home ? false : away ? true : (bool?)null;
-        LoosesSelected = wins ? false : looses ? true : (bool?)null;
+        AwaySelected = home ? false : away ? true : null;
+        LoosesSelected = wins ? false : looses ? true : null;
         // The conference switch is left untouched in leagues without conference games, so it keeps
         // its last value there.
         if (IsConferenceSwitchAvailable)
-            NonConferenceSelected = conference ? false : nonConference ? true : (bool?)null;
+            NonConferenceSelected = conference ? false : nonConference ? true : null;
     }
 
     private void SyncSubGroupsToFacetsSelection(bool? awaySelected, bool? loosesSelected, bool? nonConferenceSelected)
