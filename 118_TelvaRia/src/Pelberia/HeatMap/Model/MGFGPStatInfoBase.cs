@@ -105,19 +105,19 @@ namespace Pelberia.HeatMap.Model
                 FGA2 = Shots.Where(s => s.iFGAttempt == 2).Count();
                 FGM2 = Shots.Where(s => s.iFGAttempt == 2 && s.bShotMade).Count();
                 FGmiss2 = FGA2 - FGM2;
-                FGP2 = FGA2 > 0 ? RoundPercent((double)FGM2 / (double)FGA2 * 100.0) : 0;
+                FGP2 = FGA2 > 0 ? RoundPercent(FGM2 / (double)FGA2 * 100.0) : 0;
 
                 FGA3 = Shots.Where(s => s.iFGAttempt == 3).Count();
                 FGM3 = Shots.Where(s => s.iFGAttempt == 3 && s.bShotMade).Count();
                 FGmiss3 = FGA3 - FGM3;
-                FGP3 = FGA3 > 0 ? RoundPercent((double)FGM3 / (double)FGA3 * 100.0) : 0;
+                FGP3 = FGA3 > 0 ? RoundPercent(FGM3 / (double)FGA3 * 100.0) : 0;
 
                 // All four rates are zero when there are no attempts, or for the assist rate, no
                 // makes. The assist rate is divided by makes rather than attempts.
-                SFP = (ShotsCount > 0 && FGA > 0) ? RoundPercent((double)Shots.Where(s => s.IsShoutingFoul).Count() / (double)ShotsCount * 100.0) : 0;
-                AND1P = (ShotsCount > 0 && FGA > 0) ? RoundPercent((double)Shots.Where(s => s.IsAndOneShot).Count() / (double)FGA * 100.0) : 0;
-                BLKP = (ShotsCount > 0 && FGA > 0) ? RoundPercent((double)Shots.Where(s => s.IsBlockedShot).Count() / (double)FGA * 100.0) : 0;
-                FASTP = (ShotsCount > 0 && FGM > 0) ? RoundPercent((double)Shots.Where(s => s.IsFromAssist).Count() / (double)FGM * 100.0) : 0;
+                SFP = (ShotsCount > 0 && FGA > 0) ? RoundPercent(Shots.Where(s => s.IsShoutingFoul).Count() / (double)ShotsCount * 100.0) : 0;
+                AND1P = (ShotsCount > 0 && FGA > 0) ? RoundPercent(Shots.Where(s => s.IsAndOneShot).Count() / (double)FGA * 100.0) : 0;
+                BLKP = (ShotsCount > 0 && FGA > 0) ? RoundPercent(Shots.Where(s => s.IsBlockedShot).Count() / (double)FGA * 100.0) : 0;
+                FASTP = (ShotsCount > 0 && FGM > 0) ? RoundPercent(Shots.Where(s => s.IsFromAssist).Count() / (double)FGM * 100.0) : 0;
 
                 // The preset is applied only after the computed values, and only when the group
                 // has shots. An empty group always reports zeros.

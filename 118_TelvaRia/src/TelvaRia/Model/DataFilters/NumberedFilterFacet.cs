@@ -11,7 +11,7 @@ public class NumberedFilterFacet<TValue>(
     IDataFilter parent,
     TValue model,
     IValueFilterPredicate<HeatMapShot, TValue> predicate)
-    : ValueFilterFacet<HeatMapShot, TValue>((IFilterFacetGroup<HeatMapShot>)parent, model, predicate, false)
+    : ValueFilterFacet<HeatMapShot, TValue>(parent, model, predicate, false)
 {
     /// <summary>
     /// Defaults to 0 until it is assigned.

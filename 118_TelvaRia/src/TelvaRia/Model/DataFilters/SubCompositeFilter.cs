@@ -115,7 +115,7 @@ public abstract class SubCompositeFilter : CompositeFilterFacetGroup<HeatMapShot
 
     foreach (var filter in DataFilters)
     {
-      ((IComponentAwareFilter)filter).RefreshFilter(context);
+      filter.RefreshFilter(context);
     }
 
     // The children may have rebuilt their facets, so the combined flag, summary and emptiness are

@@ -23,7 +23,7 @@ public abstract class TeamDependentFilter<TFilter,TValue> : DataFilterValueFacet
     // The clone gets its own copy of the team context, so changing one filter's team leaves the
     // other alone. A null context stays null.
     var result = (base.CloneFilter() as ITeamDependentDataFilter)!;
-    result.TeamContext = (TeamContext == null ? (ITeamSelection)null : TeamContext.Clone())!;
+    result.TeamContext = (TeamContext == null ? null : TeamContext.Clone())!;
     return (TFilter)result;
   }
 }

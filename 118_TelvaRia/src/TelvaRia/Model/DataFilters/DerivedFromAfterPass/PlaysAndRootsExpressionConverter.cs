@@ -27,7 +27,7 @@ namespace TelvaRia.Model.DataFilters.DerivedFromAfterPass
             
             return DataFilterStringExpression.Or(filter
                 .GetSelectedAndVisibleValues()
-                .Select(value => string.Format(ExpressionTemplate, (int)value))
+                .Select(value => string.Format(ExpressionTemplate, value))
                 .ToArray(), true);
         }
     }

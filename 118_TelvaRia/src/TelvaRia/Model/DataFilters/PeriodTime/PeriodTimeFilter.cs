@@ -24,7 +24,7 @@ namespace TelvaRia.Model.DataFilters.PeriodTime
 
             // Live view of the selected definitions, so edits to bounds reach IsChanged without
             // reselecting.
-            var selected = AllFacets.CreateDerivedCollection(p => ((ISelectableModel<PeriodDefinition>)p).Model, p => ((ISelectableModel)p).IsSelected);
+            var selected = AllFacets.CreateDerivedCollection(p => ((ISelectableModel<PeriodDefinition>)p).Model, p => p.IsSelected);
             selected.ChangeTrackingEnabled = true;
             // Only bound edits matter here; selection changes themselves are assumed to be handled
             // by the base class.

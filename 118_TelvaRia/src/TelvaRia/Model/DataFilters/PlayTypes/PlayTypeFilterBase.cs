@@ -116,7 +116,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
 
 		IPlayTypeFilter IPlayTypeFilter.CloneFilter()
 		{
-			return (IPlayTypeFilter)CloneFilter();
+			return CloneFilter();
 		}
 
 		public override TFilter CloneFilter()
@@ -128,10 +128,10 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
 			(newFilter).IsAvailable = IsAvailable;
 			TFilter filter = newFilter;
 			DisplayFiltrationPlayType[][] facetGroups = FacetsGroups.Select((IReadOnlyCollection<PlayTypeFilterFacet> facetGroup) => facetGroup.Select((PlayTypeFilterFacet f) => f.Model).ToArray()).ToArray();
-			((IPlayTypeFilter)filter).PopulateFilter(OverallPlayType, facetGroups);
+			filter.PopulateFilter(OverallPlayType, facetGroups);
 			// ToDictionary throws on a duplicate Model, so two facets must never share one model.
 			Dictionary<DisplayFiltrationPlayType, ISelectableModel<DisplayFiltrationPlayType>> modelToSourceFacetMap = base.AllFacets.OfType<ISelectableModel<DisplayFiltrationPlayType>>().ToDictionary((ISelectableModel<DisplayFiltrationPlayType> facet) => facet.Model, (ISelectableModel<DisplayFiltrationPlayType> facet) => facet);
-			foreach (ISelectableModel<DisplayFiltrationPlayType> targetFacet in ((FilterFacetGroup<HeatMapShot>)filter).AllFacets.OfType<ISelectableModel<DisplayFiltrationPlayType>>().Select((ISelectableModel<DisplayFiltrationPlayType> facet) => facet))
+			foreach (ISelectableModel<DisplayFiltrationPlayType> targetFacet in filter.AllFacets.OfType<ISelectableModel<DisplayFiltrationPlayType>>().Select((ISelectableModel<DisplayFiltrationPlayType> facet) => facet))
 			{
 				// The indexer assumes the clone holds a facet for every model of this filter,
 				// which holds because the clone was populated from the same groups.
@@ -263,7 +263,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
 		private IEnumerable<PlayTypeFilterFacet> GetSelectedChildren(PlayTypeFilterFacet facet)
 		{
 			// The facet itself is excluded so it is never reported as its own child.
-			IEnumerable<PlayTypeFilterFacet> unselectedFacets = Helpers.Except(((FilterFacetGroup<HeatMapShot>)this).AllFacets.OfType<PlayTypeFilterFacet>(), new PlayTypeFilterFacet[] { facet }).Where((PlayTypeFilterFacet f) => f.IsSelected);
+			IEnumerable<PlayTypeFilterFacet> unselectedFacets = Helpers.Except(this.AllFacets.OfType<PlayTypeFilterFacet>(), new PlayTypeFilterFacet[] { facet }).Where((PlayTypeFilterFacet f) => f.IsSelected);
 			using IEnumerator<PlayTypeFilterFacet> enumerator = unselectedFacets.GetEnumerator();
 			while (enumerator.MoveNext())
 			{

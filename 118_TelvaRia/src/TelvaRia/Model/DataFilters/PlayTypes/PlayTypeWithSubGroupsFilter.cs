@@ -137,7 +137,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
                 return new[] {OverallPlayType};
             }
 
-            return SelectedFilter == null ? Array.Empty< FiltrationPlayType >() : ( (IPlayTypeFilterBase) SelectedFilter ).GetSelectedPlayTypes();
+            return SelectedFilter == null ? Array.Empty< FiltrationPlayType >() : SelectedFilter.GetSelectedPlayTypes();
         }
 
         /// <summary>

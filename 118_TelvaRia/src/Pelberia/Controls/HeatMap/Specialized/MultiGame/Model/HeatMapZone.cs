@@ -201,7 +201,7 @@ namespace Pelberia.Controls.HeatMap.Specialized.MultiGame.Model
 				// attempts gives 0.
 				FGA = Shots.Where(s => s.iFGAttempt != 0).Count();
 				FGM = Shots.Where(s => s.iFGAttempt > 0 && s.bShotMade).Count();
-				FGP = FGA != 0 ? Math.Round((((double) FGM/(double) FGA)*100), 1): 0;
+				FGP = FGA != 0 ? Math.Round(((FGM/(double) FGA)*100), 1): 0;
 				ShotsCount = Shots.Count();
 			}
 			else
