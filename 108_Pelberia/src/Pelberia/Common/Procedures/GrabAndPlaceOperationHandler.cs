@@ -548,8 +548,8 @@ namespace Pelberia.Common.Procedures
                 // release-anywhere, which keeps the pose.
                 bool useZeroDefault = hasNewParent && !(Operation.ReleaseAnywhere ?? false);
 
-                position = Operation.Position ?? (useZeroDefault ? Vector3.zero : (Vector3?)null);
-                eulerRotation = Operation.Rotation ?? (useZeroDefault ? Vector3.zero : (Vector3?)null);
+                position = Operation.Position ?? (useZeroDefault ? Vector3.zero : null);
+                eulerRotation = Operation.Rotation ?? (useZeroDefault ? Vector3.zero : null);
             }
 
             return true;

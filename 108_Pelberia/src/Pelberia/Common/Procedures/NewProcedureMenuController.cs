@@ -464,7 +464,7 @@ namespace Pelberia.Common.Procedures
         {
             string result = null;
             _useTemplate = _isAdvancedExpanded && _useTemplateCheckbox.isOn;
-            ((Component) this).gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
 
             try
             {
@@ -479,7 +479,7 @@ namespace Pelberia.Common.Procedures
             if (!string.IsNullOrEmpty(result))
             {
                 // Activate again so we can see a failure
-                ((Component) this).gameObject.SetActive(true);
+                this.gameObject.SetActive(true);
 
                 // Broadcast error message
                 ShowValidationErrorPopup(result);
@@ -503,7 +503,7 @@ namespace Pelberia.Common.Procedures
                 _workFolderPath == null)
             {
                 // Re-show the menu and error out
-                ((Component) this).gameObject.SetActive(true);
+                this.gameObject.SetActive(true);
                 return null;
             }
 
@@ -513,7 +513,7 @@ namespace Pelberia.Common.Procedures
                 if (!_templateUseBackend && !ValidateLocalTemplateProcedure(_fromLocalInput.text))
                 {
                     // Re-show the menu and error out
-                    ((Component)this).gameObject.SetActive(true);
+                    this.gameObject.SetActive(true);
                     return null;
                 }
                 else if (_templateUseBackend && (string.IsNullOrEmpty(_fromBackendDropdown.captionText.text) || _fromBackendDropdown.captionText.text.Length <= 1))
@@ -540,7 +540,7 @@ namespace Pelberia.Common.Procedures
                         $"NewProcedureMenuController.OnCreateButtonClicked: Couldn't find the selected space '{_setEnvironmentDropdown.captionText.text}' in the space list",
                         this);
                     // Re-show the menu and error out
-                    ((Component) this).gameObject.SetActive(true);
+                    this.gameObject.SetActive(true);
 
                     return $"Couldn't find the selected space '{_setEnvironmentDropdown.captionText.text}'";
                 }

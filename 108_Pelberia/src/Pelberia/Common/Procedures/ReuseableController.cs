@@ -18,7 +18,7 @@ namespace Pelberia.Common.Procedures
             var components = go.GetComponents<T>();
             foreach (var component in components)
             {
-                if (component != null && component.enabled && !((ReuseableController)component).HasBeenDestroyed)
+                if (component != null && component.enabled && !component.HasBeenDestroyed)
                 {
                     return component;
                 }

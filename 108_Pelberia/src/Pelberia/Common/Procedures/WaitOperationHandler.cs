@@ -101,7 +101,7 @@ namespace Pelberia.Common.Procedures
             {
                 // Duration is in seconds; 2.5 gives 2500 ms, a missing Duration gives 1000 ms, and
                 // anything under 1 ms is raised to 1.
-                int delay = (int)Math.Min((double)int.MaxValue, (double)Mathf.Max(
+                int delay = (int)Math.Min(int.MaxValue, (double)Mathf.Max(
                     1f,
                     1000*(Operation.Duration??1f)
                 ));

@@ -700,7 +700,7 @@ namespace Pelberia.Common.Setup
             Debug.Log("OnPenGrabEvent " + ((data == null) ? "NULL" : data.GetType().ToString()));
             // The color index comes from the event and must be within PenColors, or the lookup
             // throws.
-            Color drawingColor = ToolManager.StaticReference.PenColors[(int)color];
+            Color drawingColor = ToolManager.StaticReference.PenColors[color];
             var handEvent = data as HandTrackingInputEventData;
             if (handEvent != null)
             {

@@ -135,7 +135,7 @@ namespace Pelberia.Common.UserMenu
             // Every state ordered at or above LoggedIn counts, so the toggle follows the backend
             // setting whenever a user is signed in. The toggle shows participation, so it is the
             // inverse of the opted-out flag.
-            if (_userState.UserLoginState.Value >= (SynergyUserState.LoginState) SynergyUserState.LoginState.LoggedIn)
+            if (_userState.UserLoginState.Value >= SynergyUserState.LoginState.LoggedIn)
             {
                 _optOutAnalyticsToggle.isOn = !_backendSettings.OptedOutOfUnityAnalytics.Value;
             }
