@@ -29,14 +29,14 @@ namespace Pelberia.Client.Web.Scraped
         protected override string UrlPath => settings.ScrapedBaseAddress + "/agents";
 
         /// <summary>
-        /// Searches under the sport base address, not UrlPath, and takes no cancellation token.
+        /// Searches under UrlPath, and takes no cancellation token.
         /// </summary>
         public Task<PagedResponse<Agent>> Search(string sportId = null, int? skip = default, int? take = default)
         {
             // When a sport id is given it is added as the path segments "sportId/{id}" after
             // "search", not as a query parameter.
-            var url = string.IsNullOrEmpty(sportId) ? uriBuilder.Create(settings.SportBaseAddress, new[] { "search" }, skip, take) :
-                                                      uriBuilder.Create(settings.SportBaseAddress, new[] { "search", "sportId", sportId }, skip, take);
+            var url = string.IsNullOrEmpty(sportId) ? uriBuilder.Create(UrlPath, new[] { "search" }, skip, take) :
+                                                      uriBuilder.Create(UrlPath, new[] { "search", "sportId", sportId }, skip, take);
 
             return webApiClient.Get<PagedResponse<Agent>>(url, CancellationToken.None);
         }

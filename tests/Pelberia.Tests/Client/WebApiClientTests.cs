@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http;
 using Pelberia.Client;
 using Pelberia.Client.Web;
+using Pelberia.Client.Web.Scraped;
 using Pelberia.Client.Web.Sport;
 using Pelberia.Client.Web.Transport;
 using WebClient = Pelberia.Client.Web.Transport.WebClient;
@@ -96,5 +97,17 @@ public class WebApiClientTests
         await commands.UploadImage<global::LanvaLix.Sport.Team>("t1", new TrickleStream(image));
 
         Assert.Contains(Convert.ToBase64String(image), server.Body);
+    }
+
+    [Fact]
+    public async Task Agent_search_goes_to_the_agents_path()
+    {
+        var server = new Server(HttpStatusCode.OK, "{}");
+        var settings = WebClientSettings.GetDefaultSettings("http://api.test");
+        var commands = new ScrapingAgentCommands(Client(server), settings, new AbsoluteUriBuilder());
+
+        await commands.Search("s1");
+
+        Assert.StartsWith(settings.ScrapedBaseAddress + "/agents/search/sportId/s1", server.Request.RequestUri.ToString());
     }
 }
