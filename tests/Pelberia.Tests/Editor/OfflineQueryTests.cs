@@ -1,6 +1,13 @@
 using System.Linq.Expressions;
 using System.Reflection;
+using Pelberia.Client.Data.Composition.WebCommandsDecorators;
+using Pelberia.Data;
+using Pelberia.Data.Commands;
+using Pelberia.Data.Entities;
 using Pelberia.Data.Local.Sqlite;
+using Pelberia.Data.OfflineSupport;
+using LanvaLix.Editor;
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
 
 namespace Pelberia.Tests.Editor;
 
@@ -43,5 +50,25 @@ public class OfflineQueryTests
         {
             Directory.Delete(dir, true);
         }
+    }
+
+    // A clip that was added offline and not yet sent is not updated on the service before its Add.
+    [Fact]
+    public async Task An_update_of_a_clip_whose_add_is_pending_is_held_back()
+    {
+        var pendingAdd = new[] { new Change<EditorClipEntity> { Type = ChangeType.Add, ChangedEntityId = "c1" } };
+        var clipChanges = Fake<IChangesStore<EditorClipEntity>>(out _, (m, _) =>
+            m.Name == "GetByEntityId" ? Task.FromResult<IEnumerable<Change<EditorClipEntity>>>(pendingAdd) : null);
+        var editChanges = Fake<IChangesStore<CustomerEdit>>(out _, (m, _) =>
+            m.Name == "GetByEntityId" ? Task.FromResult(Enumerable.Empty<Change<CustomerEdit>>()) : null);
+        var stores = Fake<IChangesStoreFactory>(out _, (m, _) => m.Name == "CreateEditorClipChangeStore" ? clipChanges : editChanges);
+        var web = Fake<IDataClipsCommands>(out var calls);
+        var type = typeof(IDataClipsCommands).Assembly.GetType("Pelberia.Client.Data.Composition.WebCommandsDecorators.ClipsWebCommandsDecorator")!;
+        var clips = (IDataClipsCommands)Activator.CreateInstance(type, web, stores)!;
+        var clip = new CustomerClipState(new EditorClip { CustomerClip = new CustomerClip { Id = "c1" } });
+
+        await Assert.ThrowsAsync<AddBeforeUpdateException>(() => clips.Update([clip]));
+        await Assert.ThrowsAsync<AddBeforeUpdateException>(() => clips.SetIsFlagged([clip], true));
+        Assert.Empty(calls);
     }
 }

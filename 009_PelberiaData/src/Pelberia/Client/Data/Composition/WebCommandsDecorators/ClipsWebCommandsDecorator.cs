@@ -1,6 +1,7 @@
 using System.IO;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
+using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Editor;
 
@@ -14,10 +15,9 @@ internal class ClipsWebCommandsDecorator(
     private readonly IDataClipsCommands _decoratedCommands = decoratedCommands;
     private readonly IChangesStore<CustomerEdit> _editsChangesStore = changesStoreFactory.CreateCustomerEditChangeStore();
     /// <summary>
-    /// This is built by the same factory call as the edits store. Clip ids are looked up in a store
-    /// of CustomerEdit changes.
+    /// Clip ids are looked up in the store of clip changes.
     /// </summary>
-    private readonly IChangesStore<CustomerEdit> _clipsChangesStore = changesStoreFactory.CreateCustomerEditChangeStore();
+    private readonly IChangesStore<EditorClipEntity> _clipsChangesStore = changesStoreFactory.CreateEditorClipChangeStore();
     
     /// <summary>
     /// A clip is blocked when its parent edit is still pending an offline Add, not the clip itself.
