@@ -1,7 +1,9 @@
 using Pelberia.Editor;
+using Pelberia.Editor.Data.Model;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Playback;
+using LanvaLix;
 
 namespace Pelberia.Tests.Editor;
 
@@ -44,5 +46,15 @@ public class EditModelTests
         Assert.Equal("hockey", new TeamSourceEditReference { SportId = "hockey", PlaylistType = soccerPlaylist }.TryGetSportId());
         Assert.Equal("soccer", new CustomEditReference { SportId = "hockey", PlaylistType = soccerPlaylist }.TryGetSportId());
         Assert.Null(new CustomEditReference { PlaylistType = new PlaylistType() }.TryGetSportId());
+    }
+
+    // An inline reference (Id alone) and a linked one (Id and Iid) to the same document are one item.
+    [Fact]
+    public void Documents_of_one_id_are_one_item_in_a_set_whatever_their_iids()
+    {
+        var comparer = GenericDataModelComparer.Instance;
+
+        Assert.Single(new HashSet<DocumentRef>([new DocumentRef("e1"), new DocumentRef("e1") { Iid = 5 }], comparer));
+        Assert.Single(new HashSet<IDocument>([new ApiEntity { Id = "e1", Iid = 5 }, new ApiEntity { Id = "e1", Iid = 7 }], comparer));
     }
 }

@@ -240,9 +240,9 @@ public class GenericDataModelComparer : IEqualityComparer<IDocument>, IEqualityC
             return -1;
         }
 
-        // Hashes Id and Iid together, so a pair equal by Id alone but with different Iids can hash
-        // apart.
-        return (obj.Id ?? string.Empty).GetHashCode() ^ obj.Iid.GetHashCode();
+        // Hashes the Id when there is one, else the Iid, so a pair equal by Id hashes alike
+        // whatever their Iids.
+        return !string.IsNullOrEmpty(obj.Id) ? obj.Id.GetHashCode() : obj.Iid.GetHashCode();
     }
 
     public int GetHashCode(DocumentRef obj)
@@ -252,6 +252,6 @@ public class GenericDataModelComparer : IEqualityComparer<IDocument>, IEqualityC
             return -1;
         }
 
-        return (obj.Id ?? string.Empty).GetHashCode() ^ obj.Iid.GetHashCode();
+        return !string.IsNullOrEmpty(obj.Id) ? obj.Id.GetHashCode() : obj.Iid.GetHashCode();
     }
 }
