@@ -103,4 +103,18 @@ public class HotKeyServiceTests
 
         Assert.Equal(hotKey, converter.ConvertBack(text, typeof(HotKey), null, System.Globalization.CultureInfo.InvariantCulture));
     }
+
+    // An older layout still gives the trim end point ] as its alternate key: the start's intervention
+    // takes it off.
+    [Fact]
+    public void The_start_intervention_takes_the_right_bracket_off_the_trim_end_point()
+    {
+        HotKey.Init(new Pelberia.Client.Skia.Services.AvaloniaHotKeyConfig());
+        var actions = new AppActionService();
+        actions.Actions.AddOrUpdate(new AppAction(ActionKeys.SetNewOutPoint, Key.O, Key.RightSquareBracket));
+
+        Assert.True(new RemoveRightBracketAlternateKeyFromSetTrimOutInternalIntervention(actions).Execute().Result);
+
+        Assert.Equal(HotKey.None, actions.Actions.Single(a => a.ActionKey == ActionKeys.SetNewOutPoint).AlternativeKey);
+    }
 }

@@ -30,7 +30,7 @@ public class RemoveRightBracketAlternateKeyFromSetTrimOutInternalIntervention(IA
 
         // Only clears the alternate key when it still has the expected value, leaving a
         // user-chosen key unchanged.
-        if (action.AlternativeKey != Key.Equals)
+        if (action.AlternativeKey != Key.RightSquareBracket)
         {
             Log.Logger.Information("Internal intervention {Kind}: SetNewOutPoint did not use ] as alternate key", Kind);
             return Task.FromResult(true);
