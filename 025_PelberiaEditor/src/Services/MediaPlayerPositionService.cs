@@ -56,17 +56,18 @@ namespace Pelberia.Editor.Services
 
         /// <summary>
         /// Theater modes require a docked player, so leaving dock first drops to the matching
-        /// non-theater mode: windowed theater to Default, full-screen theater to FullScreen.
+        /// non-theater mode, laid out for the undocked player: windowed theater to Default,
+        /// full-screen theater to FullScreen.
         /// </summary>
         public void Undock()
         {
+            Position.IsDocked = false;
             if (ViewMode == AppViewMode.TheaterWindowed || ViewMode == AppViewMode.TheaterFullScreen)
             {
                 var viewMode = ViewMode == AppViewMode.TheaterWindowed ? AppViewMode.Default : AppViewMode.FullScreen;
                 SetViewMode(viewMode);
             }
 
-            Position.IsDocked = false;
             PlacementChanged?.Invoke();
         }
 

@@ -220,4 +220,20 @@ public class MediaPlayerHostTests
         Assert.Equal("stop", hit?.Type);
         Assert.Equal((1000d, 1, MediaState.Paused), (player.Position, ended, player.CurrentState));
     }
+
+    // The player is undocked in the full screen theater: full screen goes on with the navigation and
+    // the status bar that an undocked player keeps.
+    [Fact]
+    public void Undocking_the_player_in_the_full_screen_theater_keeps_navigation_and_status_bar()
+    {
+        var events = new ReactiveEventManager();
+        bool? statusBar = null;
+        events.GetEvent<StatusBarVisibilityEvent>().Subscribe(args => statusBar = args.CanShow);
+        var placement = new MediaPlayerPositionService(events);
+        placement.SetViewMode(AppViewMode.TheaterFullScreen);
+
+        placement.Undock();
+
+        Assert.Equal((AppViewMode.FullScreen, true, true), (placement.ViewMode, placement.IsFullScreenNavigation, statusBar));
+    }
 }
