@@ -1,7 +1,11 @@
 using Newtonsoft.Json.Linq;
 using Pelberia.Client.Controls.TextOverlay.Serialization.Persistence;
 using Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers;
+using Pelberia.Client.Controls.TextOverlay.ViewModels;
+using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
+using Pelberia.Client.Skia.Shapes;
+using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.ViewModels;
 using SkiaSharp;
@@ -82,5 +86,31 @@ public class TextOverlayToolsTests
     public void EveryStickerTypeHasADrawing()
     {
         Assert.All(Enum.GetValues<StickerTypes>(), type => Assert.False(string.IsNullOrEmpty(StickersRepository.StickerPaths[type].SvgPath)));
+    }
+
+    private sealed class AutoSizedBox(EditableTextBoxShapeConfiguration configuration)
+        : ShapeBase<EditableTextBoxShapeConfiguration>(configuration, Guid.NewGuid()), IAutoSizingTextShape
+    {
+        // The text is 600 by 20 and wraps to the width it is given.
+        public SKSize MeasureText(string text, SKSize availableSize, bool canTruncate) => new(Math.Min(600, availableSize.Width), 20);
+        public void AutoSize(SKSize canvasMaxPoint) => TextBoxShapeAutoSizer.AutoSize<AutoSizedBox, EditableTextBoxShapeConfiguration>(this, canvasMaxPoint);
+        public override bool HitTest(SKPoint location, out ShapePartHit partHit) { partHit = default; return false; }
+        public override void Draw(SKCanvas canvas, SKImageInfo info, bool isEditing) { }
+        public override IEnumerable<SKPoint> GetSelectablePoints() => [];
+    }
+
+    // A centred text box grows both ways from its centre, so its text has twice the room to the nearer
+    // canvas edge before it wraps.
+    [Fact]
+    public void CentredTextBoxGrowsBothWaysToFitItsText()
+    {
+        var box = new AutoSizedBox(new EditableTextBoxShapeConfiguration { Text = "wide", HorizontalAlignment = SKTextAlign.Center, VerticalAlignment = VerticalAlignment.Center })
+        {
+            Bounds = new SKRect(350, 150, 450, 250),
+        };
+
+        box.AutoSize(new SKSize(1000, 400));
+
+        Assert.Equal(new SKRect(97.5f, 187.5f, 702.5f, 212.5f), box.Bounds);
     }
 }

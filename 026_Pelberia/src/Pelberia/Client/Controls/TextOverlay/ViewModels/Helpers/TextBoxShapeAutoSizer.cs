@@ -47,14 +47,14 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers
             {
                 SKTextAlign.Left   => new AnchorDetails(new SKPoint(rect.Left, 0), 0.0, 1.0, 0.0, 0.0, new SKSize(canvasSize.Width - rect.Left, 0)),
                 SKTextAlign.Right  => new AnchorDetails(new SKPoint(rect.Right, 0), 1.0, 0.0, 0.0, 0.0, new SKSize(rect.Right, 0)),
-                SKTextAlign.Center => new AnchorDetails(new SKPoint(rect.MidX, 0), 0.5, 0.5, 0.0, 0.0, new SKSize(Math.Min(rect.MidX, canvasSize.Width - rect.MidX), 0)),
+                SKTextAlign.Center => new AnchorDetails(new SKPoint(rect.MidX, 0), 0.5, 0.5, 0.0, 0.0, new SKSize(2 * Math.Min(rect.MidX, canvasSize.Width - rect.MidX), 0)),
                 _ => throw new ArgumentOutOfRangeException(nameof(horizontalAlignment), horizontalAlignment, null), };
 
             anchor = verticalAlignment switch
             {
                 VerticalAlignment.Top    => new AnchorDetails(new SKPoint(anchor.Position.X, rect.Top), anchor.GrowLeft, anchor.GrowRight, 1.0, 0.0, new SKSize(anchor.AvailableSize.Width, canvasSize.Height - rect.Top)),
                 VerticalAlignment.Bottom => new AnchorDetails(new SKPoint(anchor.Position.X, rect.Bottom), anchor.GrowLeft, anchor.GrowRight, 0.0, 1.0, new SKSize(anchor.AvailableSize.Width, rect.Bottom)),
-                VerticalAlignment.Center => new AnchorDetails(new SKPoint(anchor.Position.X, rect.MidY), anchor.GrowLeft, anchor.GrowRight, 0.5, 0.5, new SKSize(anchor.AvailableSize.Width, Math.Min(rect.MidY, canvasSize.Height - rect.MidY))),
+                VerticalAlignment.Center => new AnchorDetails(new SKPoint(anchor.Position.X, rect.MidY), anchor.GrowLeft, anchor.GrowRight, 0.5, 0.5, new SKSize(anchor.AvailableSize.Width, 2 * Math.Min(rect.MidY, canvasSize.Height - rect.MidY))),
                 _ => throw new ArgumentOutOfRangeException(nameof(verticalAlignment), verticalAlignment, null), };
 
             return anchor;
