@@ -4,6 +4,7 @@ using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Templates;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.Threading;
 using ReactiveUI;
 using Pelberia.Themes.Avalonia.Controls;
 
@@ -45,5 +46,24 @@ public class EditorControlsTests
 
         Assert.True(toolBar.ContainerFromIndex(1)!.Bounds.X >= toolBar.Bounds.Width);
         Assert.Equal(40, toolBar.ContainerFromIndex(2)!.Bounds.X);
+    }
+
+    // The accordion's tab is switched away and back: a change of its height afterwards still fits the
+    // opened section to it.
+    [AvaloniaFact]
+    public void An_accordion_attached_again_still_fits_its_opened_section_to_its_height()
+    {
+        var (opened, closed) = (new Expander { IsExpanded = true }, new Expander());
+        var accordion = new Accordion { Template = new FuncControlTemplate<Accordion>((_, _) => new StackPanel { Children = { opened, closed } }) };
+        var tab = new Border { Height = 400, Child = accordion };
+        var window = new Window { Content = tab };
+        window.Show();
+
+        tab.Child = null;
+        tab.Child = accordion;
+        tab.Height = 300;
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(300 - closed.Bounds.Height, opened.MaxHeight);
     }
 }
