@@ -4,8 +4,13 @@ using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Templates;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.ReactiveUI;
 using Avalonia.Threading;
+using Avalonia.Xaml.Interactivity;
 using ReactiveUI;
+using System.Collections.ObjectModel;
+using Pelberia.Client.Validation;
+using Pelberia.Themes.Avalonia.Behaviors.Validation;
 using Pelberia.Themes.Avalonia.Controls;
 
 namespace Pelberia.Tests.Editor;
@@ -65,5 +70,44 @@ public class EditorControlsTests
         Dispatcher.UIThread.RunJobs();
 
         Assert.Equal(300 - closed.Bounds.Height, opened.MaxHeight);
+    }
+
+    // Text that breaks a rule is typed over a box's first value and Escape is pressed: the box shows
+    // its first value again, with no errors.
+    [AvaloniaFact]
+    public void Escape_after_invalid_text_shows_the_first_value_again()
+    {
+        var scheduler = RxApp.MainThreadScheduler;
+        RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
+        try
+        {
+            var type = typeof(NotEmptyStringValidationRule).Assembly.GetType("Pelberia.Themes.Avalonia.Behaviors.Validation.SimpleBindingValidationRulesTextBoxBehavior")!;
+            var behavior = (Behavior)Activator.CreateInstance(type)!;
+            ((Collection<IValidationRule>)type.GetProperty("ValidationRules")!.GetValue(behavior)!).Add(new NotEmptyStringValidationRule());
+            type.GetProperty("Text")!.SetValue(behavior, "12");
+            var box = new TextBox();
+            Interaction.GetBehaviors(box).Add(behavior);
+            new Window { Content = box }.Show();
+            bool HasErrors() => (bool)type.GetProperty("HasErrors")!.GetValue(behavior)!;
+            void WaitFor(bool errors)
+            {
+                for (var i = 0; i < 100 && HasErrors() != errors; i++)
+                {
+                    Thread.Sleep(10);
+                    Dispatcher.UIThread.RunJobs();
+                }
+            }
+
+            box.Text = "";
+            WaitFor(true);
+            box.RaiseEvent(new KeyEventArgs { RoutedEvent = InputElement.KeyDownEvent, Key = Key.Escape });
+            WaitFor(false);
+
+            Assert.Equal(("12", false), (box.Text, HasErrors()));
+        }
+        finally
+        {
+            RxApp.MainThreadScheduler = scheduler;
+        }
     }
 }

@@ -126,9 +126,11 @@ internal class SimpleBindingValidationRulesTextBoxBehavior : Behavior<TextBox>
     {
         if (ResetOnEscPressed && e.Key == Key.Escape)
         {
-            // Setting Text flows back into the box through OnTextChanged, and the throttled
+            // Setting Text flows back into the box through OnTextChanged; a Text already equal to
+            // the initial value raises no change, so the box is set too. The throttled
             // subscription then validates the restored text.
             Text = _initialValue;
+            OnTextChanged(_initialValue);
         }
     }
 
