@@ -211,9 +211,9 @@ public static class OverlayConverter
 
 			case SCShapedObject shapedObject:
 
-				// A shape type of 0 is treated like a rectangle. Image fills are checked first so
-				// they become image shapes and never dashed rectangles.
-				if (shapedObject.ShapeType == 0 || shapedObject.ShapeType == TelteVel.SCShapedObjectType.RoundedRectangle)
+				// Rectangles and rounded rectangles share these branches. Image fills are checked
+				// first so they become image shapes and never dashed rectangles.
+				if (shapedObject.ShapeType == TelteVel.SCShapedObjectType.Rectangle || shapedObject.ShapeType == TelteVel.SCShapedObjectType.RoundedRectangle)
 				{
 					if (shapedObject.Fill.FillType == TelteVel.SCFillType.Image)
 					{
@@ -234,7 +234,7 @@ public static class OverlayConverter
 					}
 				}
 
-				if (shapedObject.ShapeType == 0 || shapedObject.ShapeType == TelteVel.SCShapedObjectType.RoundedRectangle)
+				if (shapedObject.ShapeType == TelteVel.SCShapedObjectType.Rectangle || shapedObject.ShapeType == TelteVel.SCShapedObjectType.RoundedRectangle)
 				{
 					if (shapedObject.Fill.FillType != TelteVel.SCFillType.Image)
 					{
@@ -249,8 +249,6 @@ public static class OverlayConverter
 					}
 				}
 
-				// Plain Rectangle (1) matches none of these branches and leaves ShapeConfiguration
-				// unset.
 				if (shapedObject.ShapeType == TelteVel.SCShapedObjectType.Ellipse)
 				{
 					data.Type = ShapeType.DashedCircle;
