@@ -144,6 +144,7 @@ public class DrawingImporter
                 return segment;
             }
             case FillImageSegment.TypeIdentifier:
+            case FillImageSegment.TypeIdentifier2:
             {
                 var segment = new FillImageSegment();
                 segment.Read(binReader);
