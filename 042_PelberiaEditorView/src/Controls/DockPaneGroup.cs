@@ -64,6 +64,10 @@ public class DockPaneGroup : TabControl
     }
     
     private readonly PaneFactory _paneFactory = new();
+
+    private PanelGroupViewModel? _panelGroup;
+
+    private IDisposable? _selectedPanelSubscription;
     
     public static readonly StyledProperty<DataTemplate> HeadersAdditionalTemplateProperty = 
         AvaloniaProperty.Register<DockPaneGroup, DataTemplate>(nameof(HeadersAdditionalTemplate), new DataTemplate());
@@ -94,6 +98,19 @@ public class DockPaneGroup : TabControl
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
+
+        // The previous group's panes and handlers go first, so the tabs show only the new group's
+        // panes.
+        if (_panelGroup is not null)
+        {
+            _panelGroup.Panels.CollectionChanged -= OnViewModelPanelsCollectionChanged;
+            _selectedPanelSubscription?.Dispose();
+            foreach (var pane in Panes)
+            {
+                RemovePane(pane);
+            }
+        }
+        _panelGroup = ViewModel;
         
         if (ViewModel is null)
         {
@@ -108,7 +125,7 @@ public class DockPaneGroup : TabControl
             
         // WhenAnyValue emits the current value at once, so the initial selection is applied as
         // soon as the context is set.
-        ViewModel.WhenAnyValue(x => x.SelectedPanel)
+        _selectedPanelSubscription = ViewModel.WhenAnyValue(x => x.SelectedPanel)
             .Subscribe(OnViewModelSelectedPanelChanged);
     }
     
