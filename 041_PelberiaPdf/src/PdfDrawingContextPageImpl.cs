@@ -73,10 +73,10 @@ internal sealed class PdfDrawingContextPageImpl : IPdfDrawingContextImpl
 
     public void Dispose()
     {
-        // The page has to end while the canvas is still valid. Dispose only once, because a second
-        // call would end another page.
-        _document.EndPage();
+        // The drawing context is disposed while the page's canvas is still valid, then the page
+        // ends. Dispose only once, because a second call would end another page.
         DrawingContext.Dispose();
+        _document.EndPage();
         Canvas.Dispose();
     }
 
