@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Avalonia.Data;
 using Avalonia.Data.Converters;
 
 namespace Pelberia.Themes.Avalonia.ValueConverters;
@@ -33,19 +34,19 @@ public class MatchingEnumToBoolConverter : IValueConverter
 
     public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
-        // Nullable enum targets use their underlying type to build the zero value.
+        // Nullable enum targets are treated like plain ones.
         var nullableType = Nullable.GetUnderlyingType(targetType);
         if (nullableType != null)
         {
-            // False maps to the enum member with value 0; true returns the parameter as is, which
-            // may be a string, not an enum.
+            // False leaves the source as it is (checking another option is what clears this one);
+            // true returns the parameter as is, which may be a string, not an enum.
             return !(bool)value!
-                ? Enum.ToObject(nullableType, 0)
+                ? BindingOperations.DoNothing
                 : parameter!;
         }
         
         return !(bool)value!
-            ? Enum.ToObject(targetType, 0)
+            ? BindingOperations.DoNothing
             : parameter!;
     }
 }
