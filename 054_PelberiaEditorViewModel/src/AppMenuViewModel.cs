@@ -288,6 +288,10 @@ namespace Pelberia.Editor.ViewModel
 
             SacsLoginViewModel = sacsLoginViewModel ?? throw new ArgumentNullException(nameof(sacsLoginViewModel));
             FileReconnectSacsCommand = SacsLoginViewModel.ReconnectToSacsCommand;
+            // Commands must exist before the subscriptions below, because those handlers call
+            // InvalidateCommands and read the command properties.
+            _commands = SetupCommands();
+
             // Mirrors the recently-open list as menu items on the UI thread. DisposeMany disposes
             // each MenuItemViewModel when its source item is removed or the list is torn down.
             _recentlyOpenItemsService.Connect()
@@ -302,9 +306,6 @@ namespace Pelberia.Editor.ViewModel
                 .Subscribe();
             RecentlyOpenItems = recentlyOpenItems;
 
-            // Commands must exist before the subscriptions below, because those handlers call
-            // InvalidateCommands and read the command properties.
-            _commands = SetupCommands();
             _appActionService.Register(this);
 
             // The menu stays disabled until user configuration has loaded. Options are applied

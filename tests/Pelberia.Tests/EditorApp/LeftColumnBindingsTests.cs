@@ -1,15 +1,24 @@
+using System.Reactive;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Avalonia.Xaml.Interactions.Core;
 using Avalonia.Xaml.Interactivity;
+using DynamicData;
 using Pelberia.Editor;
+using Pelberia.Editor.App.AppCode;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Themes.Avalonia.Controls;
 
 using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
 
 namespace Pelberia.Tests.EditorApp;
 
@@ -40,6 +49,34 @@ public class LeftColumnBindingsTests
         // The edit is open already: it comes to the front.
         Assert.Equal("edit1", RunUntil(() => focused));
         Assert.Empty(editor.Errors);
+    }
+
+    // Edits listed in Open Recents before the menu is made reopen as those listed after it.
+    [AvaloniaFact]
+    public void Open_recents_items_listed_before_the_menu_is_made_reopen_too()
+    {
+        var previous = DependencyResolver.Container;
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            var application = Fake<IApplication>(out _, (m, _) => m.Name == nameof(IApplication.GetExceptionHandler) ? Observer.Create<Exception>(_ => { }) : null);
+            AppBootstrapper.Initialize(application, Fake<IStorageLocator>(out _, (m, _) => m.ReturnType == typeof(string) ? folder : null));
+            var container = DependencyResolver.Container;
+            container.RegisterSingleton(() => Fake<IAppConfigurationService>(out _, (m, _) => m.ReturnType == typeof(string) ? "https://localhost/" : null));
+            var recents = new SourceList<RecentlyOpenItem>();
+            recents.Add(new RecentlyOpenItem("Practice reel", "edit1", RecentlyOpenItemType.CustomEdit, PanelPlacement.TopRight, null));
+            container.RegisterSingleton(() => Fake<IRecentlyOpenItemsService>(out _, (m, _) => m.Name == nameof(IRecentlyOpenItemsService.Connect) ? recents.Connect() : null));
+
+            var menu = container.GetService<AppMenuViewModel>();
+
+            var item = RunUntil(() => menu.RecentlyOpenItems.FirstOrDefault())!;
+            Assert.Same(menu.ReopenRecentlyOpenItemCommand, item.Command);
+        }
+        finally
+        {
+            DependencyResolver.Container = previous;
+            Directory.Delete(folder, true);
+        }
     }
 
     [AvaloniaFact]
