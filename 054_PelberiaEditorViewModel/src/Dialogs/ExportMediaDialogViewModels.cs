@@ -92,11 +92,12 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
     {
         using var telemActivity = OpenTelemetryClient.Instance.StartActivity(Keys.Activities.Edit.ExportToFolder);
 
-        // If a previous export still holds a token source, this reports a failure but then carries
-        // on.
+        // If a previous export still holds a token source, this reports a failure and starts
+        // nothing.
         if (_cancellation is not null)
         {
             CompleteExport("Failed! Unable to start the export.", ExportResult.Canceled);
+            return;
         }
 
         // Stays Failure if the service throws, so the final message and result reflect the error.
@@ -176,6 +177,7 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
         if (_cancellation is not null)
         {
             CompleteExport("Failed! Unable to start the export.", ExportResult.Canceled);
+            return;
         }
 
         try
