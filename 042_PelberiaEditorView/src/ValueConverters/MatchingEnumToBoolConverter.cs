@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
+using Avalonia.Data;
 
 namespace Pelberia.Editor.View.ValueConverters
 {
@@ -32,11 +33,11 @@ namespace Pelberia.Editor.View.ValueConverters
 
         public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Unchecking writes null; checking writes the raw parameter string, not a parsed enum
-            // value.
+            // Unchecking leaves the source as it is (checking another option is what clears this
+            // one); checking writes the raw parameter string, not a parsed enum value.
             if ((bool)value == false)
             {
-                return null;
+                return BindingOperations.DoNothing;
             }
 
             return parameter;
