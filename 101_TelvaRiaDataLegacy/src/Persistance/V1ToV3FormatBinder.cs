@@ -43,7 +43,7 @@ public class V1ToV3FormatBinder : ISerializationBinder
             return mapItem.type;
         }
 
-        return Type.GetType(typeName)!;
+        return null!;
     }
 
     public void BindToName(Type serializedType, out string assemblyName, out string typeName)

@@ -204,4 +204,22 @@ public class SavedStatesRestoreTests
         Assert.Equal(("Q2", 2, 8), (period.Label, period.SelectionStart, period.SelectionEnd));
         Assert.Empty(program.Errors);
     }
+
+    // A legacy state's type entries are read only as the earlier program's report types: its
+    // expressions load, and an entry naming any other class stops the state from loading (it was
+    // built as named).
+    [AvaloniaFact]
+    public void A_legacy_state_reads_only_the_report_types()
+    {
+        const string state = """
+            {"$type":"Reports.Persistance.SerializableReportFilter, Reports","Name":"Old sets",
+             "Expressions":[{"$type":"Reports.ExpressionPlaceholder, Reports","Name":"Late","Expression":{"$type":"TYPE"}}]}
+            """;
+        var serializer = new global::TelvaRia.Data.Legacy.Services.LegacyDataProviderSerializer();
+        var legacy = serializer.Deserialize<global::TelvaRia.Model.Legacy.DataFilters.Persistance.SerializableReportFilter>(state.Replace("TYPE", "Reports.Expressions.BinaryExpression, Reports"));
+
+        Assert.IsType<global::TelvaRia.Model.Legacy.DataFilters.Persistance.BinaryExpressionLegacy>(Assert.Single(legacy.Expressions).Expression);
+        Assert.Throws<Newtonsoft.Json.JsonSerializationException>(() => serializer.Deserialize<global::TelvaRia.Model.Legacy.DataFilters.Persistance.SerializableReportFilter>(
+            state.Replace("TYPE", "TelvaRia.Model.Legacy.DataFilters.Persistance.ConstantExpressionLegacy`1[[TelvaRia.Model.Legacy.DataFilters.Persistance.BaseEntity, Pelberia]], Pelberia")));
+    }
 }
