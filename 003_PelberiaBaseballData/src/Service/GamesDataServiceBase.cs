@@ -370,7 +370,7 @@ namespace Pelberia.Baseball.Data.Service
             // TrackMan fields are always included for these games.
             foreach (var dataSourceEventsPair in dbAdditionalEventsDictionary)
             {
-                var players = await GetPlayersFromDataSourceEvents(dataSourceEventsPair.Key, dbPlayers, dataSourceEventsPair.Value, game.SynergyPitchChartsMapperMode, cancellation);
+                var players = await GetPlayersFromDataSourceEvents(dataSourceEventsPair.Key, dbPlayers, dataSourceEventsPair.Value, gameUpdated?.SynergyPitchChartsMapperMode ?? false, cancellation);
                 additionalGames[dataSourceEventsPair.Key] = GameBuilder.LoadGameDetailsEx(null, dataSourceEventsPair.Key, dbGame, dbGameAnnotation,
                                                                                           cameraLocation, players, dbUmpires, dataSourceEventsPair.Value,
                                                                                           dbLoggingConfiguration,

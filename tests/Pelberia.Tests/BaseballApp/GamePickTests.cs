@@ -11,7 +11,7 @@ namespace Pelberia.Tests.BaseballApp;
 
 public class GamePickTests
 {
-    sealed class Games(IBaseballDataProvider provider) : GamesDataServiceBase(provider, null!, null!);
+    sealed class Games(IBaseballDataProvider provider) : GamesDataServiceBase(provider, Answers.Of<IAssetsDataServiceBase>(), null!);
 
     // A game picked in the game chooser (its Schedule source) loads the game with the events its
     // team logged.
@@ -26,6 +26,29 @@ public class GamePickTests
         await Record.ExceptionAsync(() => new Games(provider).LoadGameWithDetails(false, "g1", DataSourceType.Schedule));
 
         Assert.Equal(Datasource.Pelberia, asked);
+    }
+
+    // A game opened by its id with its MLB data as well (the stand-in servers' Jun 20 game) loads,
+    // and its MLB game is built from the events that source gave (the load failed on the game it
+    // had not been handed).
+    [Fact]
+    public async Task AGameLoadedByIdBuildsItsAdditionalSourcesGame()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "Servers", "Data", "baseball.json"))) dir = dir.Parent!;
+        var docs = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "Servers", "Data", "baseball.json")));
+        IEnumerable<T> Stored<T>(string kind) => new Pelberia.Client.Web.Transport.JsonSerializer().Deserialize<List<T>>(
+            new Newtonsoft.Json.Linq.JArray(docs[kind]!.Where(d => (string?)(d["Game"]?["Id"] ?? d["Id"]) == "g-bb-3")).ToString());
+        var events = Answers.Of<IGameEventDataProvider>(("GetByGame", _ => Task.FromResult(Stored<BaseballEventEntity>("baseballevents"))));
+        var players = Answers.Of<IGamePlayerDataProvider>(("GetByGame", _ => Task.FromResult(Stored<global::LanvaLix.Sport.BaseballGamePlayer>("baseballgameplayers"))));
+        var provider = Answers.Of<IBaseballDataProvider>(("get_GameEvents", _ => events), ("get_GamePlayers", _ => players),
+            ("get_Games", _ => Answers.Of<IGameDataProvider>(("GetByIds", _ => Task.FromResult<IEnumerable<global::LanvaLix.Sport.Game>>(Stored<global::LanvaLix.Sport.Baseball.BaseballGame>("games"))))),
+            ("get_GameUmpires", _ => Answers.Of<IGameUmpireDataProvider>(("GetByGame", _ => Task.FromResult<IEnumerable<global::LanvaLix.Sport.BaseballGameUmpire>>([])))),
+            ("get_GameAnnotations", _ => Answers.Of<IGameAnnotationDataProvider>(("GetByGame", _ => Task.FromResult<IEnumerable<global::LanvaLix.Annotation.BaseballTeamLoggerBaseballGameAnnotation>>([])))));
+
+        var game = await new Games(provider).LoadGameWithDetails(false, "g-bb-3", DataSourceType.Pelberia, [DataSourceType.Mlb], isLogger: false);
+
+        Assert.NotEmpty(game.AdditionalDataSourceGames[DataSourceType.Mlb].Events);
     }
 
     // The game list's date column reads the game's day of the week, month and day.
