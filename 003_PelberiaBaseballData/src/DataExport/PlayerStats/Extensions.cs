@@ -41,12 +41,12 @@ namespace Pelberia.Baseball.Data.DataExport.PlayerStats
         #endregion Column Extensions
 
         /// <summary>
-        /// Rounds to one decimal away from zero before formatting with no decimals, so 2.46 becomes
-        /// 2.5 before F0 applies. Output follows the current culture.
+        /// Rounds to a whole number away from zero, so 2.46 gives "2" and 2.5 gives "3". Output
+        /// follows the current culture.
         /// </summary>
         internal static string AsStringF0(this double value)
         {
-            return Math.Round(value, 1, MidpointRounding.AwayFromZero).ToString("F0");
+            return Math.Round(value, 0, MidpointRounding.AwayFromZero).ToString("F0");
         }
 
         /// <summary>
