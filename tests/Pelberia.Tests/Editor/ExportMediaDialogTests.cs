@@ -22,7 +22,7 @@ public class ExportMediaDialogTests
     {
         var container = new SplatDependencyInjectionContainer();
         container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
-        container.RegisterSingleton<IDispatcher>(() => new InlineDispatcher());
+        container.RegisterSingleton<IDispatcher>(() => new HotKeyServiceTests.InlineDispatcher());
         var running = new TaskCompletionSource<ExportResult>();
         var tokens = new List<CancellationToken>();
         var service = Fake<IContentExportService>(out _, (_, a) => { tokens.Add((CancellationToken)a[4]); return running.Task; });
@@ -39,14 +39,5 @@ public class ExportMediaDialogTests
         running.SetResult(ExportResult.Success);
         await Task.WhenAll(first, second);
         Assert.Equal(ExportResult.Success, dialog.Result);
-    }
-
-    private sealed class InlineDispatcher : IDispatcher
-    {
-        public bool CheckAccess() => true;
-        public void BeginInvoke(Action a) => a();
-        public void Invoke(Action a) => a();
-        public Task InvokeAsync(Action a) { a(); return Task.CompletedTask; }
-        public Task InvokeAsync(Func<Task> a) => a();
     }
 }

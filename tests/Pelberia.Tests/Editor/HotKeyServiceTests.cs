@@ -10,7 +10,7 @@ namespace Pelberia.Tests.Editor;
 
 public class HotKeyServiceTests
 {
-    private sealed class InlineDispatcher : IDispatcher
+    internal sealed class InlineDispatcher : IDispatcher
     {
         public bool CheckAccess() => true;
         public void BeginInvoke(Action a) => a();
