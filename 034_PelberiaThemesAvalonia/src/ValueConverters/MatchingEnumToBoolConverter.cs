@@ -34,17 +34,9 @@ public class MatchingEnumToBoolConverter : IValueConverter
 
     public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
-        // Nullable enum targets are treated like plain ones.
-        var nullableType = Nullable.GetUnderlyingType(targetType);
-        if (nullableType != null)
-        {
-            // False leaves the source as it is (checking another option is what clears this one);
-            // true returns the parameter as is, which may be a string, not an enum.
-            return !(bool)value!
-                ? BindingOperations.DoNothing
-                : parameter!;
-        }
-        
+        // For plain and nullable enum targets alike, false leaves the source as it is (checking
+        // another option is what clears this one); true returns the parameter as is, which may be a
+        // string, not an enum.
         return !(bool)value!
             ? BindingOperations.DoNothing
             : parameter!;
