@@ -119,10 +119,10 @@ namespace Pelberia.Baseball.Data.Provider.Local
             // given, only rosters starting on or before it are read.
             var rosters = await _store.QueryAsync(r => r.Player != null && playerIds.Contains(r.Player.Id) && (date == null || r.StartDate <= date), cancellation);
             // Returns at most one roster per player: the one whose date range holds the given
-            // date. Players with no such roster, or any query without a date, are left out because
-            // the fallback to the latest roster is turned off.
+            // date, or without a date the latest one. Players with no roster holding a given date
+            // are left out, as the fallback to the latest roster is then turned off.
             return rosters.GroupBy(r => r.Player.Id)
-                          .Select(g => FindRosterByDate(g, date, false))
+                          .Select(g => FindRosterByDate(g, date, date == null))
                           .Where(r => r != null)
                           .ToArray();
         }
