@@ -13,6 +13,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using Splat;
+using Pelberia.Common.Services;
 using Pelberia.Session.WebResult;
 using Pelberia.Video.Express.Client;
 using Pelberia.Video.Express.Models;
@@ -294,6 +295,15 @@ public class SignedInTests
         await first;
 
         Assert.Equal("New", Assert.Single(await data.GetTeams(3, 2026, false, useCache: true)).TeamName);
+    }
+
+    // Cancelling the file picker gives no files, so the upload pages stay where they are.
+    [Fact]
+    public async Task Cancelling_the_file_picker_gives_no_files()
+    {
+        var service = new FileSystemService(Fake<IFileDialogService>(out _), Fake<INotificationService>(out _), Fake<IUserPreferencesService>(out _));
+
+        Assert.Empty(await service.OpenFiles(true, null, null));
     }
 
     private static List<string> Shown(SignedIn program)

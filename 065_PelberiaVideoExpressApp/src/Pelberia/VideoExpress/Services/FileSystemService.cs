@@ -152,8 +152,8 @@ public sealed class FileSystemService : IFileSystemService
     public async Task<string[]> OpenFiles(bool verifyFilesCanBeOpenedForRead, 
         string filterName, List<string> filterExtensions)
     {
-        // Get the file names
-        string[] fileNames = await _fileDialogService.OpenFileDialog(true, filterName, filterExtensions);
+        // Get the file names (none when the dialog is cancelled)
+        string[] fileNames = await _fileDialogService.OpenFileDialog(true, filterName, filterExtensions) ?? Array.Empty<string>();
 
         // Check invalid chars on file name only if rip mode is off otherwise
         // the software checks file existance and the name for file in the base folder
