@@ -173,9 +173,15 @@ namespace Pelberia.Data.Local.LiteDb
             var all = dataCollection.Query().GetAwaiter().GetResult();
             foreach (var doc in all)
             {
+                var id = doc["_id"];
                 recordModification(doc);
-                // Each document is written back even when the callback changed nothing.
-                db.Update(collectionName, doc);
+                // Each document is written back even when the callback changed nothing; one whose
+                // id the callback changed is stored under the new id in place of the old one.
+                if (!db.Update(collectionName, doc))
+                {
+                    dataCollection.Insert(doc).GetAwaiter().GetResult();
+                    dataCollection.Delete(id).GetAwaiter().GetResult();
+                }
             }
         }
 

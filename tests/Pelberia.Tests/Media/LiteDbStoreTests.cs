@@ -1,3 +1,4 @@
+using LiteDB;
 using Pelberia.Data.Local.LiteDb;
 
 namespace Pelberia.Tests.Media;
@@ -35,6 +36,32 @@ public class LiteDbStoreTests
         finally
         {
             File.Delete(path);
+        }
+    }
+
+    // A version 6 file copied for the current version has its edits order renamed with its edit type.
+    [Fact]
+    public async Task A_version_6_edits_order_is_stored_under_its_new_name()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"store-{Guid.NewGuid():N}.db");
+        var (v6, v7) = (path.Replace(".db", ".v6.db"), path.Replace(".db", ".v7.db"));
+        try
+        {
+            using (var db = new LiteDbDatabaseProxy(v6))
+            {
+                await db.GetCollection<BsonDocument>("EditsOrder").Insert(new BsonDocument { ["_id"] = "ClipByClip", ["Order"] = new BsonDocument { ["e1"] = 1 } });
+            }
+
+            using (var db = (LiteDbDatabaseProxy)new LiteDbProxyFactory().Create(path, "v7", true, new[] { "v6" }))
+            {
+                var order = Assert.Single(await db.GetCollection<BsonDocument>("EditsOrder").Query());
+                Assert.Equal(("CustomEdit", 1), (order["_id"].AsString, order["Order"]["e1"].AsInt32));
+            }
+        }
+        finally
+        {
+            File.Delete(v6);
+            File.Delete(v7);
         }
     }
 }
