@@ -146,6 +146,34 @@ public class MultiGameModelTests
         Assert.Equal(HitTrajectory.LineDrive, pitch.AtBat.HitTrajectory);
     }
 
+    // The multi-practice load passes over a report result without an event or without its session,
+    // as it does when it builds the sessions, rather than failing on it.
+    [Fact]
+    public async Task MultiPracticeLoadPassesOverEventsWithoutASession()
+    {
+        var service = Activator.CreateInstance(Library.GetType("Pelberia.Baseball.Data.Service.PelberiaPracticeSessionsDataService")!,
+            FakeOf.Create<Pelberia.Baseball.Data.Provider.IBaseballDataProvider>(
+                ("PracticeSessions.GetByIds", Task.FromResult(Enumerable.Empty<global::LanvaLix.Baseball.Practice.PracticeSession>())),
+                ("TrainingWorkoutGroups.GetBySession", Task.FromResult(Enumerable.Empty<global::LanvaLix.Baseball.Practice.TrainingWorkoutGroup>()))),
+            FakeOf.Create<Pelberia.Baseball.Data.Service.IAssetsDataServiceBase>(), FakeOf.Create<Pelberia.Baseball.Core.Services.IConfigurationProvider>(),
+            FakeOf.Create<Pelberia.Baseball.App.IApplicationStateProvider>(("LoggedIn", System.Reactive.Linq.Observable.Never<User?>())), null)!;
+        var groupType = Library.GetType("Pelberia.Baseball.Data.Service.GroupedFilterInfo")!;
+        var reports = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(groupType,
+            typeof(Task<IEnumerable<global::LanvaLix.Baseball.Consolidated.Reports.PracticeEventReportResult>>)))!;
+        reports.Add(Activator.CreateInstance(groupType, BindingFlags.Instance | BindingFlags.NonPublic, null, [DataSourceType.Server, Array.Empty<Pelberia.Baseball.Model.DataFilters.DataFilter>(), false], null)!,
+            Task.FromResult<IEnumerable<global::LanvaLix.Baseball.Consolidated.Reports.PracticeEventReportResult>>(
+            [
+                new() { Item = null },
+                new() { Item = new global::LanvaLix.Baseball.Practice.PracticeEventEntity { Id = "e1" } },
+            ]));
+
+        var load = (Task)service.GetType().GetMethod("GetMultiSessionDataFromEventReport", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(service, [reports, CancellationToken.None])!;
+        await load;
+
+        Assert.Empty((System.Collections.ICollection)load.GetType().GetProperty("Result")!.GetValue(load)!);
+    }
+
     // The chart's stats (and their CSV export) count a home run as a hit once, not also as a double.
     [Fact]
     public void AHomeRunIsNoDoubleInThePlateAppearanceStats()

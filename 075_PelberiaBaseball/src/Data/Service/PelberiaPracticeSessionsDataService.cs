@@ -115,9 +115,11 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         var sessions = new Dictionary<string, MultiSessionEventsInfo>();
 
         // Reading Result here is safe only because every report task was awaited before this
-        // method is called. An event with a null Item or Session throws here, even though the loop
-        // below skips such events.
-        var sessionIds = eventsTasksByGroup.SelectMany(t => t.Value.Result).Select(e => e.Item.Session.Id).Distinct()
+        // method is called. Events without an Id or a session id are passed over, as in the loop
+        // below.
+        var sessionIds = eventsTasksByGroup.SelectMany(t => t.Value.Result)
+            .Where(e => !string.IsNullOrEmpty(e.Item?.Id) && !string.IsNullOrEmpty(e.Item?.Session?.Id))
+            .Select(e => e.Item!.Session!.Id).Distinct()
             .ToArray();
 
         var multiSessionGamesTask = GetMultiSessionGames(sessionIds, cancellationToken);
