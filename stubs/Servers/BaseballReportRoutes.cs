@@ -660,6 +660,7 @@ public static class BaseballReportRoutes
             ["Sac"] = Count("SacrificeBunt", "SacrificeFly"), ["ROE"] = Count("FieldError"), ["BIP"] = bip,
             ["BIPSafe"] = ends.Count(e => e["Contact"] is JObject && Hits.Contains((string)e["PlateAppearanceResult"])),
             ["BIPOut"] = ends.Count(e => e["Contact"] is JObject && !Hits.Contains((string)e["PlateAppearanceResult"])),
+            ["Out"] = Count("Flyout", "Groundout", "Lineout", "Popout", "Forceout"),
             ["NonBIP"] = pa - bip, ["NonBIPSafe"] = walks + hbp, ["NonBIPOut"] = Count("Strikeout"),
             ["Swing"] = swings, ["SwingAndMiss"] = misses, ["Miss"] = misses, ["Contact"] = swings - misses,
             ["Chase"] = pitches.Count(e => OutOfZone(e) && new[] { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" }.Contains(Result(e), StringComparer.OrdinalIgnoreCase)),

@@ -1,7 +1,9 @@
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Reports;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay;
+using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiHitting;
+using Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
@@ -50,5 +52,17 @@ public class DataPanelReportTests
 
         Assert.Equal(20, report.Results.Single(r => r.SelectedZone == ZoneAvg.InZone && r.SelectedAvgSlgBabip == ZoneAvg.Avg).AllPitches.Percentage);
         Assert.Equal(10, report.Results.Single(r => r.SelectedZone == ZoneAvg.OutOfZone && r.SelectedAvgSlgBabip == ZoneAvg.Avg).AllPitches.Percentage);
+    }
+
+    // The plate appearance table's outs on balls in play split into plain outs, fielder's choice
+    // outs and sacrifices under their total.
+    [Fact]
+    public void PlateAppearanceTableShowsPlainOutsApartFromTheOtherBallInPlayOuts()
+    {
+        var report = new PlateAppearanceReporting(new DataFilter(DataFilterTests.DbConstants()), null!, null!, null!, FakeOf.Create<IConfigurationProvider>())
+            .FillReportModel([new global::LanvaLix.Baseball.Consolidated.Reports.PlateAppearanceReportResult { Id = new PitchReportId { Idd = 0 }, TP = 20, BIPOut = 5, Out = 3, FCOut = 1, Sac = 1 }]);
+
+        var row = Assert.Single(report.Results);
+        Assert.Equal((5, 3, 1, 1), (row.BIPOutTotal.Count, row.BIPOutOut.Count, row.BIPOutFCout.Count, row.BIPOutSac.Count));
     }
 }

@@ -30,6 +30,7 @@ namespace LanvaLix.Baseball.Consolidated.Reports
         public int BIPSafe { get; set; }
         public int BIPSafeOther { get; set; }
         public int BIPOut { get; set; }
+        public int Out { get; set; }
         public int BIPOutOther { get; set; }
         public int FCSafe { get; set; }
         public int FCOut { get; set; }

@@ -102,7 +102,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
                 result.BIPSafeFCSafe.Count = r.FCSafe;
                 result.BIPSafeOther.Count = r.BIPSafeOther;
                 result.BIPOutTotal.Count = r.BIPOut;
-                result.BIPOutOut.Count = r.BIPOut;
+                result.BIPOutOut.Count = r.Out;
                 result.BIPOutFCout.Count = r.FCOut;
                 result.BIPOutSac.Count = r.Sac;
                 result.BIPOutSF.Count = r.SF;
