@@ -19,6 +19,9 @@ public class CameraAngleFilter : DataFilterValueFacetGroup<VideoCameraAngle>
 	internal CameraAngleFilter(DataFilter dataFilter)
 	{
 		_dataFilter = dataFilter;
+		// Unknown and All are never offered, and the rest follow the enum's numeric order through
+		// GetOrder.
+		_allowedAngles = Enum.GetValues(typeof(VideoCameraAngle)).Cast<VideoCameraAngle>().Except([VideoCameraAngle.Unknown, VideoCameraAngle.All]).OrderBy(GetOrder).ToArray();
 		// The predicate reads _updatingState at call time rather than capturing it, so a check
 		// made inside UpdateState always sees Or mode.
 		Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, VideoCameraAngle>((pitch, angle) => IsFiltered(pitch, angle, this, _updatingState)));
@@ -27,9 +30,6 @@ public class CameraAngleFilter : DataFilterValueFacetGroup<VideoCameraAngle>
 		// The short summary is built from Selected, so it is re-announced whenever the selection
 		// changes.
 		Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
-		// Unknown and All are never offered, and the rest follow the enum's numeric order through
-		// GetOrder.
-		_allowedAngles = Enum.GetValues(typeof(VideoCameraAngle)).Cast<VideoCameraAngle>().Except([VideoCameraAngle.Unknown, VideoCameraAngle.All]).OrderBy(GetOrder).ToArray();
 	}
 	private static int GetOrder(VideoCameraAngle angle)
 	{

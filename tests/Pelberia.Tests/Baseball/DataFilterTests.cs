@@ -85,6 +85,15 @@ public class DataFilterTests
         Assert.False(dataFilter.MainPlayerFilter.IsFiltered(Pitch()));
     }
 
+    // A new screen's camera angle menu offers every camera angle before any game is loaded.
+    [Fact]
+    public void NewFilterCameraAngleMenuOffersTheAnglesBeforeAnyGameLoads()
+    {
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+
+        Assert.Equal(Enum.GetValues<VideoCameraAngle>().Length - 2, dataFilter.CameraAngleFilter.AllFacets.Count);
+    }
+
     [Fact]
     public void MainPlayerFilterKeepsTheEventsOfThePlayerInTheChosenRoleAndSurvivesSaveAndLoad()
     {
