@@ -68,11 +68,6 @@ public abstract class VisualFilterViewModel : ViewModelBase<VisualFilter>
 
         DataFilterMode? chartFilterMode = MultiEntityTelemetryHelper.ResolveChartDataFilterMode(chart);
         string visualFilterType = MultiEntityTelemetryHelper.ResolveVisualFilterTelemetryId(Model, changedFacet);
-        // Telemetry needs both a chart filter mode and a filter type, so a change is neither
-        // applied nor sent to the chart when either cannot be resolved.
-        if (chartFilterMode is null || string.IsNullOrWhiteSpace(visualFilterType))
-            return;
-
         // The group is looked up only for telemetry counts; selection has already changed on the
         // facet itself.
         IFilterFacetGroup<IAtBatEventWrapper>? visualFilterGroup = GetVisualFilterGroup(changedFacet) as IFilterFacetGroup<IAtBatEventWrapper>;
@@ -85,6 +80,11 @@ public abstract class VisualFilterViewModel : ViewModelBase<VisualFilter>
         // see the updated result.
         Model.ApplyFilter();
         _chartState.VisualFilterChanged.Send(Model);
+
+        // Telemetry needs both a chart filter mode and a filter type, so the change is applied and
+        // sent to the chart but not tracked when either cannot be resolved.
+        if (chartFilterMode is null || string.IsNullOrWhiteSpace(visualFilterType))
+            return;
 
         string action = MultiEntityTelemetryHelper.ResolveVisualFilterAction(
             selectable.IsSelected,
