@@ -476,21 +476,21 @@ public static partial class Converters
     /// <summary>
     /// In SpeedViewplot mode this returns the average located-spot velocity, truncated toward zero,
     /// instead of a count; a pitch with no located spot counts as 0. For example, velocities of
-    /// 90.6 and 91.2 plus one missing spot average 60.6 and return 60. LINQ Average throws on an
-    /// empty sequence. Any object that is not one of the four view models returns 0.
+    /// 90.6 and 91.2 plus one missing spot average 60.6 and return 60. An empty pitch list
+    /// returns 0. Any object that is not one of the four view models returns 0.
     /// </summary>
     private static int GetNumberOfPitches(object x) =>
         (x is ZoneSprayChartIntendedInTheZonePitchViewModel vm) ?
             (
                 (vm.SelectedMode is ZoneSprayChartPitchViewType.SpeedViewplot) ?
-                    (int)vm.Instance.Pitches.Average(j => j.LocatedSpot?.VeloAvg ?? 0) :
+                    (int)vm.Instance.Pitches.Select(j => j.LocatedSpot?.VeloAvg ?? 0).DefaultIfEmpty().Average() :
                     vm.Instance.Pitches.Count()
             )
             :
             ((x is ZoneSprayChartActualInTheZonePitchViewModel vm1) ?
                 (
                     (vm1.SelectedMode is ZoneSprayChartPitchViewType.SpeedViewplot) ?
-                        (int)vm1.Instance.Pitches.Average(j => j.LocatedSpot?.VeloAvg ?? 0) :
+                        (int)vm1.Instance.Pitches.Select(j => j.LocatedSpot?.VeloAvg ?? 0).DefaultIfEmpty().Average() :
                         vm1.Instance.Pitches.Count()
                 )
                 :
@@ -498,7 +498,7 @@ public static partial class Converters
                     (x is ZoneSprayChartStrikeZonePitchViewModel vm2) ?
                         (
                             (vm2.SelectedMode is ZoneSprayChartPitchViewType.SpeedViewplot) ?
-                                (int)vm2.Instance.Pitches.Average(j => j.LocatedSpot?.VeloAvg ?? 0) :
+                                (int)vm2.Instance.Pitches.Select(j => j.LocatedSpot?.VeloAvg ?? 0).DefaultIfEmpty().Average() :
                                 vm2.Instance.Pitches.Count()
                         )
                         :
@@ -506,7 +506,7 @@ public static partial class Converters
                             (x is ZoneSprayChartBallZonePitchViewModel vm3) ?
                             (
                                 (vm3.SelectedMode is ZoneSprayChartPitchViewType.SpeedViewplot) ?
-                                    (int)vm3.Instance.Pitches.Average(j => j.LocatedSpot?.VeloAvg ?? 0) :
+                                    (int)vm3.Instance.Pitches.Select(j => j.LocatedSpot?.VeloAvg ?? 0).DefaultIfEmpty().Average() :
                                     vm3.Instance.Pitches.Count()
                             )
                             : 0
