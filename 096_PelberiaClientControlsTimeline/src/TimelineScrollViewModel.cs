@@ -285,7 +285,7 @@ namespace Pelberia.Client.Controls.Timeline {
 
 		public void ScrollTo(double? horizontalOffset = null, double? verticalOffset = null) {
 			// Wrong input validation
-			if (horizontalOffset != null && verticalOffset != null) {
+			if (horizontalOffset == null && verticalOffset == null) {
 				return;
 			}
 			

@@ -88,4 +88,16 @@ public class TimelineIncidentSelectionTests
 
         Assert.Equal(0, timeline.Scroll.HorizontalOffset);
     }
+
+    [Fact]
+    public void ScrollingBothWaysInOneCallReportsBothAmounts()
+    {
+        var timeline = new TimelineViewModel(new ImmediateSchedulers());
+        ScrollEventArgs? scrolled = null;
+        timeline.Scroll.Scrolled += a => scrolled = a;
+
+        timeline.Scroll.ScrollTo(-30, -20);
+
+        Assert.Equal((30d, 20d), (scrolled?.HorizontalOffset, scrolled?.VerticalOffset));
+    }
 }
