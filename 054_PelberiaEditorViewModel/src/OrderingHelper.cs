@@ -152,7 +152,7 @@ namespace Pelberia.Editor.ViewModel
 
 
         /// <summary>
-        /// With no item under the pointer, a drop on the bottom goes before index 0 and any other
+        /// With no item under the pointer, a drop on the top goes before index 0 and any other
         /// drop goes after itemsCount.
         /// </summary>
         public static InsertPosition GetDropIndex<T>(this IList<T> itemsProxy, DropData dropData, int itemsCount)
@@ -165,7 +165,7 @@ namespace Pelberia.Editor.ViewModel
 
             {
 
-                return dropData.DropPosition != DropPosition.After
+                return dropData.DropPosition != DropPosition.Before
 
                            ? InsertPosition.After(itemsCount)
 
