@@ -153,7 +153,7 @@ namespace Pelberia.Editor.ViewModel
 
         /// <summary>
         /// With no item under the pointer, a drop on the top goes before index 0 and any other
-        /// drop goes after itemsCount.
+        /// drop goes after the last of the itemsCount items.
         /// </summary>
         public static InsertPosition GetDropIndex<T>(this IList<T> itemsProxy, DropData dropData, int itemsCount)
 
@@ -167,7 +167,7 @@ namespace Pelberia.Editor.ViewModel
 
                 return dropData.DropPosition != DropPosition.Before
 
-                           ? InsertPosition.After(itemsCount)
+                           ? InsertPosition.After(itemsCount - 1)
 
                            : InsertPosition.Before(0);
 

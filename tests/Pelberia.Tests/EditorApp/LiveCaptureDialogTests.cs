@@ -5,6 +5,7 @@ using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 using Pelberia.Vid.Sdk.Model.Encode;
 using Pelberia.SourceManager.VMS.Services;
 
@@ -84,6 +85,24 @@ public class LiveCaptureDialogTests
         await dialog.RemoveSelectedFileViewItem(dialog.Files[0]);
 
         Assert.Equal("Scrimmage", dialog.EditName);
+    }
+
+    // A file row dragged over the column header (no row under the pointer) goes to the end of the list; one
+    // dropped after no row goes there too, not to the start.
+    [Theory]
+    [InlineData(Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition.Inside)]
+    [InlineData(Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition.After)]
+    public async Task An_import_file_dropped_on_no_row_moves_to_the_end(Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition position)
+    {
+        var dialog = ImportDialog();
+        var folder = Path.Combine(Path.GetTempPath(), "import-drops");
+        await dialog.InitializeAsync([Path.Combine(folder, "A.mp4"), Path.Combine(folder, "B.mp4"), Path.Combine(folder, "C.mp4")]);
+
+        await ((Pelberia.Client.Controls.Avalonia.DragDrop.IDragDropTarget<Pelberia.Editor.Model.Events.ItemsSelectionData<FileViewModel>>)dialog).AcceptDrop(
+            new Pelberia.Client.Controls.Avalonia.DragDrop.DropData(position, false),
+            new Pelberia.Editor.Model.Events.ItemsSelectionData<FileViewModel>([dialog.Files[0]], Pelberia.Editor.Model.PanelDescriptor.None));
+
+        Assert.Equal(["B", "C", "A"], dialog.Files.Select(f => f.NameWithoutExtension));
     }
 
     private static CreateImportEditDialogViewModel ImportDialog()
