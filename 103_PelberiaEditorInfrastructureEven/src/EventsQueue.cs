@@ -14,7 +14,7 @@ public class EventsQueue
     private readonly List<Action> _queue = new List<Action>();
     private readonly ManualResetEvent _loadedEvent = new ManualResetEvent(false);
     /// <summary>
-    /// Plain field read and written without synchronisation.
+    /// Plain field written without synchronisation; Queue reads it under the queue's lock.
     /// </summary>
     private bool _loaded;
 
@@ -25,14 +25,18 @@ public class EventsQueue
 
     public void Queue(Action handler)
     {
-        // Once loaded, handlers run at once on the calling thread instead of being queued.
-        if (Loaded)
+        // Checked and added under the lock the listener takes the queue with, so a handler is
+        // either taken by the listener or, once loaded, run at once on the calling thread.
+        lock (_queue)
         {
-            handler();
-            return;
+            if (!Loaded)
+            {
+                _queue.Add(handler);
+                return;
+            }
         }
 
-        _queue.Add(handler);
+        handler();
     }
 
     public bool Loaded
@@ -75,12 +79,20 @@ public class EventsQueue
         {
             _loadedEvent.WaitOne();
 
-            if (!_queue.Any())
+            // The held actions are taken out, so a later load runs only those queued after them.
+            List<Action> queued;
+            lock (_queue)
+            {
+                queued = _queue.ToList();
+                _queue.Clear();
+            }
+
+            if (!queued.Any())
             {
                 return;
             }
 
-            foreach (var action in _queue)
+            foreach (var action in queued)
             {
                 action();
             }

@@ -36,4 +36,22 @@ public class EventBusTests
 
         Assert.Equal(new[] { 1 }, received);
     }
+
+    // A raise held until the queue is loaded runs once: loaded again later (after a sign-out and sign-in) it does
+    // not run again.
+    [Fact]
+    public void A_held_raise_runs_once_when_the_queue_is_loaded_again()
+    {
+        var queue = new EventsQueue();
+        var ran = 0;
+        queue.Queue(() => Interlocked.Increment(ref ran));
+
+        queue.Loaded = true;
+        SpinWait.SpinUntil(() => Volatile.Read(ref ran) > 0, 5000);
+        queue.Loaded = false;
+        queue.Loaded = true;
+        SpinWait.SpinUntil(() => Volatile.Read(ref ran) > 1, 500);
+
+        Assert.Equal(1, Volatile.Read(ref ran));
+    }
 }
