@@ -310,6 +310,9 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
             {
                 return Task.CompletedTask;
             }
+
+            // A title entered in the dialog names the group slide; left unchanged, the default stays.
+            target = target with { NewGroupTitle = groupInfoOption.Value.ContentTitle.ValueOrDefault() ?? target.NewGroupTitle };
         }
 
         // This check runs again for duplicates too. When no dialog was shown, the target alone

@@ -1491,6 +1491,36 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A clip pasted with the Sequencer's Ungrouped row selected asks for a new group slide, which takes the title
+    // entered in that dialog.
+    [AvaloniaFact]
+    public void A_clip_pasted_on_a_selected_sequencer_row_makes_a_group_slide_with_the_title_entered()
+    {
+        using var editor = SignedIn();
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
+            Tags = []
+        }], 1) });
+        var edits = ((MainWindowViewModel)editor.Window.DataContext!).CustomEditsPanel;
+        edits.SelectedItem = edits.ItemsProxy.Single(r => r.Title == "Practice reel");
+        edits.EditRowDoubleClickCommand.Execute(null);
+        Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
+        var sequencer = RunUntil(() => editor.Window.GetVisualDescendants().Select(v => (v as StyledElement)?.DataContext)
+            .OfType<SequencerContentViewViewModel>().FirstOrDefault()?.TimelinePanel)!;
+        var clip = RunUntil(() => sequencer.ItemsProxy.FirstOrDefault())!;
+        DependencyResolver.Get<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard>().SetClips([clip.GetModel()]);
+        RunUntil(() => sequencer.Timeline.Rows.FirstOrDefault())!.IsSelected = true;
+
+        sequencer.PasteClipsCommand.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.ContentTitle = "Fast breaks";
+        dialog.AcceptCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => sequencer.ItemsProxy.FirstOrDefault(r => r.IsGroup && r.Title == "Fast breaks")));
+        Assert.Empty(editor.Errors);
+    }
+
     // The Sequencer view of an edit without group slides draws one Ungrouped row, however many loads queued their
     // rebuild while it opened (each load clears the rows and queues its rebuild behind the one before it).
     [AvaloniaFact]
