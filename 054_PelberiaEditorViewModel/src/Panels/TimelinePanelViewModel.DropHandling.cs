@@ -118,9 +118,10 @@ namespace Pelberia.Editor.ViewModel.Panels
                 }
 
                 var targetTimelineRow = dropData.DraggedOverItem as RowViewModel;
-                // Dropping onto one of the dragged rows is ignored, and so is a drop whose target
-                // is not a row.
-                if (targetTimelineRow == null || timelineData.TimelineRows.Contains(targetTimelineRow) || timelineData.TimelineRows.IsEmpty())
+                // Dropping onto one of the dragged rows or their child rows is ignored, and so is a
+                // drop whose target is not a row.
+                if (targetTimelineRow == null || timelineData.TimelineRows.Contains(targetTimelineRow) || timelineData.TimelineRows.IsEmpty()
+                    || timelineData.TimelineRows.Any(row => Timeline.GetAllHierarchyChildRows(row).Contains(targetTimelineRow)))
                 {
                     return;
                 }

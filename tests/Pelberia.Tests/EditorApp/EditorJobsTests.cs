@@ -678,6 +678,42 @@ public class EditorJobsTests
         Assert.Single(timeline.Timeline.Rows, r => r.Title == "Harbor City");
     }
 
+    // A row of an edit's Timeline view dropped onto one of its own child rows stays where it was, with its child rows
+    // under it.
+    [AvaloniaFact]
+    public async Task A_timeline_row_dropped_on_its_own_child_row_stays_with_its_children()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "Clip 1", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 10000, StartOut = 15000 } },
+            Tags = [new global::LanvaLix.Tagging.EventTag { Id = "team1", Text = "Harbor City", TagHierarchyId = "5e456a2b663c6b5fc446a625", NodeId = "5e456a24cdfb44a81c4b2c60" },
+                new global::LanvaLix.Tagging.EventTag { Id = "shot1", Text = "3 Pts Attempt", TagHierarchyId = "5e456a29663c6b5fc446a61f", NodeId = "5e456a24cdfb44a81c4b2c40" }]
+        }], 1) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var edits = RunUntil(() => viewModel.CustomEditsPanel.ItemsProxy.Any(r => r.Title == "Practice reel") ? viewModel.CustomEditsPanel : null)!;
+        edits.SelectedItem = edits.ItemsProxy.Single(r => r.Title == "Practice reel");
+        edits.EditRowDoubleClickCommand.Execute(null);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Timeline))!;
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel: { IsLoading: false } t } && t.Timeline.Rows.Any(r => r.Title == "3 Pts Attempt") ? t : null)!;
+        var team = timeline.Timeline.Rows.Single(r => r.Title == "Harbor City");
+        var rows = timeline.Timeline.Rows.ToArray();
+        Assert.True(timeline.CanEdit);
+        Assert.NotEmpty(timeline.Timeline.GetAllHierarchyChildRows(team));
+
+        await timeline.AcceptDrop(new Pelberia.Client.Controls.Avalonia.DragDrop.DropData(Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition.Before, true, timeline.Timeline.GetAllHierarchyChildRows(team).First()),
+            new TimelineSelectionData<CustomerClipRowBaseViewModel>(timeline.ItemsProxy.ToArray(), timeline.GetDescriptor(), true, [team]));
+
+        Assert.Equal(rows, timeline.Timeline.Rows);
+    }
+
     // A practice edit (the kind Team Site publishes) opens on its Timeline view, the team's timeline over its video.
     [AvaloniaFact]
     public void A_practice_edit_opens_on_its_timeline_view()
