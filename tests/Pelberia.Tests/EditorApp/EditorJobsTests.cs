@@ -1501,17 +1501,7 @@ public class EditorJobsTests
     public void A_clip_added_elsewhere_keeps_its_id_in_the_sequencer()
     {
         using var editor = SignedIn();
-        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
-        {
-            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
-            Tags = []
-        }], 1) });
-        var edits = ((MainWindowViewModel)editor.Window.DataContext!).CustomEditsPanel;
-        edits.SelectedItem = edits.ItemsProxy.Single(r => r.Title == "Practice reel");
-        edits.EditRowDoubleClickCommand.Execute(null);
-        Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
-        var sequencer = RunUntil(() => editor.Window.GetVisualDescendants().Select(v => (v as StyledElement)?.DataContext)
-            .OfType<SequencerContentViewViewModel>().FirstOrDefault()?.TimelinePanel)!;
+        var sequencer = OpenSequencerWithAClip(editor);
         const System.Reflection.BindingFlags inner = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
         IEnumerable<CustomerClipRowBaseViewModel> Rows() => (IEnumerable<CustomerClipRowBaseViewModel>)typeof(ContentPanelBaseViewModel).GetProperty("Items", inner)!.GetValue(sequencer)!;
         RunUntil(() => Rows().FirstOrDefault());
@@ -1533,17 +1523,7 @@ public class EditorJobsTests
     public void A_clip_pasted_on_a_selected_sequencer_row_makes_a_group_slide_with_the_title_entered()
     {
         using var editor = SignedIn();
-        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
-        {
-            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
-            Tags = []
-        }], 1) });
-        var edits = ((MainWindowViewModel)editor.Window.DataContext!).CustomEditsPanel;
-        edits.SelectedItem = edits.ItemsProxy.Single(r => r.Title == "Practice reel");
-        edits.EditRowDoubleClickCommand.Execute(null);
-        Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
-        var sequencer = RunUntil(() => editor.Window.GetVisualDescendants().Select(v => (v as StyledElement)?.DataContext)
-            .OfType<SequencerContentViewViewModel>().FirstOrDefault()?.TimelinePanel)!;
+        var sequencer = OpenSequencerWithAClip(editor);
         var clip = RunUntil(() => sequencer.ItemsProxy.FirstOrDefault())!;
         DependencyResolver.Get<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard>().SetClips([clip.GetModel()]);
         RunUntil(() => sequencer.Timeline.Rows.FirstOrDefault())!.IsSelected = true;
@@ -1592,6 +1572,22 @@ public class EditorJobsTests
         Assert.True(express.IsVisible);
         Assert.Same(infoDialogs.ShowInfoDialogCommand, express.Command);
         Assert.Empty(editor.Errors);
+    }
+
+    // Opens Practice reel, holding one clip, in its Sequencer view.
+    private static SequencerPanelViewModel OpenSequencerWithAClip(SignedInEditor editor)
+    {
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
+            Tags = []
+        }], 1) });
+        var edits = ((MainWindowViewModel)editor.Window.DataContext!).CustomEditsPanel;
+        edits.SelectedItem = edits.ItemsProxy.Single(r => r.Title == "Practice reel");
+        edits.EditRowDoubleClickCommand.Execute(null);
+        Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
+        return RunUntil(() => editor.Window.GetVisualDescendants().Select(v => (v as StyledElement)?.DataContext)
+            .OfType<SequencerContentViewViewModel>().FirstOrDefault()?.TimelinePanel)!;
     }
 
     private static SignedInEditor SignedIn()
