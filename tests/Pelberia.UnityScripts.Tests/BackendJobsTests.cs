@@ -45,6 +45,33 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void TheUserMenuOffersNoProcedureBuilderInAWorkspaceWhereTheUserDoesNotBuild()
+        {
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            Press("UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            Press("UI2D/LoginPanel/LogIn");
+            const string workspaces = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/";
+            Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
+                ScenePlayer.Find(workspaces + "Workspace(Clone)") != null, 10f));
+            if (UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation)
+            {
+                Press("UI2D/ControlExplanation/Continue");
+            }
+
+            // Maintenance, where the trainer is a member and no builder.
+            var builder = Object.FindObjectsOfType<Pelberia.Common.UserMenu.UserMenu>(true).Single().transform.Find("Root/ProcedureBuilder").gameObject;
+            Assert.True(builder.activeSelf);
+            Press(workspaces + "Workspace(Clone)[2]");
+            Assert.True(PlayerLoop.Run(() => UserState().SelectedWorkSpace.Value?.WorkspaceId == "ws-maintenance" && !builder.activeSelf, 10f));
+        }
+
+        [Fact]
         public void TheIntroEndsWithTheAvatarConfiguratorsSaveAndAUserWhoStaysLoggedInIsSignedInAtTheNextStart()
         {
             SignIn(stayLoggedIn: true);

@@ -148,9 +148,11 @@ namespace Pelberia.Common.UserMenu
 
         private void OnUserLoginStateChanged()
         {
-            // Only OfflineLoggedIn rebuilds the root menu and the builder and delete buttons.
-            // Other states leave them as they were, except LoggingOut and LoginError below.
-            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.OfflineLoggedIn)
+            // WorkspaceJoined (signed in online and in the workspace) and OfflineLoggedIn rebuild
+            // the root menu and the builder and delete buttons. Other states leave them as they
+            // were, except LoggingOut and LoginError below.
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.WorkspaceJoined ||
+                _userState.UserLoginState.Value == SynergyUserState.LoginState.OfflineLoggedIn)
             {
                 _rootMenu.SetActive(true);
                 if (_backendSettings != null)
