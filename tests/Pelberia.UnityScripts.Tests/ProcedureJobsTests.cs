@@ -200,6 +200,41 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void TheObjectListRebuiltUnderTheHoveredRowLeavesNoObjectHighlighted()
+        {
+            var (editor, _) = EditedProcedure();
+            // The edit highlights of the player, as the viewer prefab holds them.
+            var highlights = editor.CurrentLivePlayer.gameObject.AddComponent<EditHighlighting>();
+            highlights.ObjectFocus = new Pelberia.Common.Highlighting.HighlightSetting();
+            highlights.Init(editor.CurrentLivePlayer.gameObject.AddComponent<Pelberia.Common.Highlighting.HighlightSettings>());
+            Set(editor.CurrentLivePlayer, "_editHighlights", highlights);
+            RuntimeInfoBarContentEntry Row(GameObject tracked)
+            {
+                var go = new GameObject("ContentEntry");
+                go.SetActive(false);
+                var row = go.AddComponent<RuntimeInfoBarContentEntry>();
+                Set(row, "_foldoutToggle", new GameObject("Foldout").AddComponent<UnityEngine.UI.Toggle>());
+                Set(row, "_trackedObject", tracked);
+                Set(row, "_procedureEditor", editor);
+                go.SetActive(true);
+                return row;
+            }
+            var pump = new GameObject("Pump");
+            var valve = new GameObject("Valve");
+            var pumpRow = Row(pump);
+            var valveRow = Row(valve);
+            pumpRow.OnPointerEnter(null);
+            Assert.Contains(pump, editor.CurrentLivePlayer.EditHighlights.HighlightedObjects);
+
+            // The rebuild destroys the rows in list order, the valve's before the hovered pump's.
+            UnityEngine.Object.Destroy(valveRow.gameObject);
+            PlayerLoop.RunFrame();
+            UnityEngine.Object.Destroy(pumpRow.gameObject);
+            PlayerLoop.RunFrame();
+            Assert.Empty(editor.CurrentLivePlayer.EditHighlights.HighlightedObjects);
+        }
+
+        [Fact]
         public void JumpingToAStepIsRefusedWhileJumpModeIsOff()
         {
             var player = LoadedPlayer();

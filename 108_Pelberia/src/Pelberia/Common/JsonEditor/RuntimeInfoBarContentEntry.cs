@@ -134,15 +134,14 @@ namespace Pelberia.Common.JsonEditor
             if (_highlightedEntry == null)
                 return;
             
-            // The editor's highlights are only cleared when the caller is the current holder, but
-            // the static holder is reset either way.
+            // Only the current holder clears the editor's highlights and the static holder; any
+            // other row leaves both to the holder.
             if (_highlightedEntry == entry)
             {
                 procedureEditor.SetHighlightedColliders(null);
                 procedureEditor.CurrentLivePlayer.EditHighlights.ClearAllHighlights();
+                _highlightedEntry = null;
             }
-
-            _highlightedEntry = null;
         }
         
         public void SetHasFoldout(bool hasFoldout)
