@@ -47,8 +47,8 @@ public class OverlayMeshHighlighter : MonoBehaviour, IPointerEnterHandler, IPoin
             {
                 _highlightcolor = _highlightSettings.Outline.MainColor;
                 _secondaryhighlightcolor = _highlightSettings.Outline.SecondaryColor;
-                // The starting size factor is kept because the pulse writes to the shared settings
-                // asset and must be undone on unset.
+                // The starting size factor is kept because the pulse writes to the highlight's own
+                // copy of the outline settings and must be undone on unset.
                 _initialOutlineSizeFactor = _highlightSettings.Outline.SizeFactor;
             }
             if (_platformState.IsIOS)
@@ -90,9 +90,9 @@ public class OverlayMeshHighlighter : MonoBehaviour, IPointerEnterHandler, IPoin
                 return;
             }
             
-            // HighlightSetting refers to the shared outline settings, so the colours written below
-            // also change _highlightSettings.Outline.
-            _meshHighlightState.HighlightSetting = _highlightSettings.Outline;
+            // HighlightSetting is this highlight's own copy of the shared outline settings, so the
+            // colours written below leave _highlightSettings.Outline and other highlights as they are.
+            _meshHighlightState.HighlightSetting = _highlightSettings.Outline.Clone();
             _meshHighlightState.HighlightSetting.MainColor = on ? _highlightcolor : _toggleStateOffColor;
             _meshHighlightState.HighlightSetting.SecondaryColor = on ? _secondaryhighlightcolor : _toggleStateOffColor;
             _meshHighlightState.TargetLocation = _meshHolder.HighlightGameObject.transform;
@@ -128,7 +128,7 @@ public class OverlayMeshHighlighter : MonoBehaviour, IPointerEnterHandler, IPoin
 
         protected void ResetOutlineValues()
         {
-            _highlightSettings.Outline.SizeFactor = _initialOutlineSizeFactor;
+            _meshHighlightState.HighlightSetting.SizeFactor = _initialOutlineSizeFactor;
             _meshHighlightState.Time = 0.0f;
         }
         
@@ -144,7 +144,7 @@ public class OverlayMeshHighlighter : MonoBehaviour, IPointerEnterHandler, IPoin
         {
             yield return new WaitForSeconds(_meshHighlightState.HighlightSetting.AnimationDuration);
             // After one animation cycle the outline is fixed at unit size, ending the pulse.
-            _highlightSettings.Outline.SizeFactor = Vector3.one;
+            _meshHighlightState.HighlightSetting.SizeFactor = Vector3.one;
         }
 
         private void StopEndHighlightAnimationIosCoroutine()

@@ -191,6 +191,51 @@ namespace Pelberia.UnityScripts.Tests
             }
         }
 
+        [Fact]
+        public void AContentButtonHighlightedWithItsToggleOffLeavesTheOutlineColourOfTheOtherButtonsAsItWas()
+        {
+            var platform = new PlatformState(PlatformState.Type.Pc, PlatformState.SubState.Unity);
+            platform.Publish();
+            try
+            {
+                var settings = Root("HighlightSettings").AddComponent<Pelberia.Common.Highlighting.HighlightSettings>();
+                Color focus = settings.Outline.MainColor;
+                OverlayMeshHighlighter Button(string name, bool on)
+                {
+                    var go = Root(name);
+                    go.SetActive(false);
+                    var highlighter = go.AddComponent<OverlayMeshHighlighter>();
+                    var holder = go.AddComponent<OverlayButtonMeshHolder>();
+                    var mesh = Child(go, "Mesh");
+                    mesh.AddComponent<MeshFilter>();
+                    mesh.AddComponent<MeshRenderer>();
+                    holder.HighlightGameObject = mesh;
+                    var toggle = Child(go, "Highlight").AddComponent<Toggle>();
+                    toggle.isOn = on;
+                    Set(highlighter, "_meshHolder", holder);
+                    Set(highlighter, "_highlightSettings", settings);
+                    Set(highlighter, "_toggle", toggle);
+                    go.SetActive(true);
+                    return highlighter;
+                }
+
+                Button("Pump", false).OnPointerEnter(null);
+                Frames();
+                var valve = Button("Valve", true);
+                valve.OnPointerEnter(null);
+                Frames();
+
+                Assert.Equal(focus, settings.Outline.MainColor);
+                var drawn = (Pelberia.Common.Highlighting.HighlightState)typeof(OverlayMeshHighlighter)
+                    .GetField("_meshHighlightState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(valve);
+                Assert.Equal(focus, drawn.HighlightSetting.MainColor);
+            }
+            finally
+            {
+                platform.UnPublish();
+            }
+        }
+
         public void Dispose()
         {
             foreach (var root in _roots) UnityEngine.Object.Destroy(root);

@@ -52,6 +52,15 @@ namespace Pelberia.Common.Highlighting
 
             SecondaryColor = altColor;
         }
+
+        /// <summary>
+        /// A copy whose colours and size can change without changing this setting; curves and
+        /// materials stay shared.
+        /// </summary>
+        public HighlightSetting Clone()
+        {
+            return (HighlightSetting)MemberwiseClone();
+        }
     }
 
 
