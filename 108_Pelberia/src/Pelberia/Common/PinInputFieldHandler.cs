@@ -321,7 +321,8 @@ namespace Pelberia.Common
 
         public void CharInvoked(char character)
         {
-            string currentText = _vrKeyboardUserState.Behaviour.Value.InputField.text;
+            // The keyboard calls this on the handler of the user it types for, its current focus.
+            string currentText = _vrKeyboardState.CurrentFocus.Value.Behaviour.Value.InputField.text;
             string filteredText = GetFilteredInput(currentText);
             // Assigning .text (not the without-notify version) fires OnHiddenInputFieldChanged,
             // which redraws the slots and may submit.
