@@ -148,8 +148,8 @@ namespace Pelberia.Common.Collections
                 {
                     token?.Cancel();
                     _cancelLoadAction  = null;
-                    // Marks the current token tuple as cancelled. The cancelled load's finally
-                    // block then leaves IsLoading to the newer load.
+                    // Marks the current token tuple as cancelled, so it no longer matches the
+                    // cancelled load's own tuple.
                     _loadTokenTuple    = (DateTime.Now, GetCanceledLoadObject());
                 };
             }
@@ -231,16 +231,16 @@ namespace Pelberia.Common.Collections
             }
             finally
             {
-                // IsLoading is cleared if this is still the latest load, or if the latest load was
-                // not cancelled. It stays set only while a newer load replaced a cancelled one.
+                // IsLoading is cleared only by the latest load. It stays set while a newer load,
+                // started during this one, still runs; that load clears it when it ends.
                 // Tuple equality compares the time and the token with Equals.
                 if (_loadTokenTuple == loadTokenTuple
-                    // always to false if token not match
-                    || !IsCanceledLoadObject(_loadTokenTuple.Item2))
+                    // the latest load after CancelLoad marked its tuple
+                    || loadNumber == _loadCount)
                 {
                     IsLoading = false;
                 }
-                // else the token is of a canceled load, so the IsLoading status will be set in the CancelLoad() method
+                // else a newer load runs, and it or CancelLoad() sets the IsLoading status
 
                 _loadedSubject?.OnNext(new Unit());
             }
