@@ -288,6 +288,56 @@ namespace Pelberia.UnityScripts.Tests
             Assert.IsType<WaitOperation>(procedure.StepGroups[0].Steps[1].Operations[0]);
         }
 
+        [Fact]
+        public void AVideoStepBegunOnAnotherVideoOfTheScreenWhileTheLastStillPlaysStopsTheLastOneAtItsEnd()
+        {
+            PcPlatformSetup();
+            var player = LoadedPlayer();
+            var screen = new GameObject("Screen");
+            var earlier = Video("Earlier", 30);
+            var later = Video("Later", 20);
+            var completed = 0;
+            ProcedureVideoController.Setup(screen, earlier, new PlayVideoConfigurationAction(), player, CancellationToken.None, false, () => completed++);
+            Assert.True(PlayerLoop.Run(() => earlier.IsPlaying));
+
+            ProcedureVideoController.Setup(screen, later, new PlayVideoConfigurationAction(), player, CancellationToken.None, true, () => { });
+            Assert.Equal(1, completed);
+            Assert.False(earlier.IsPlaying);
+            Assert.Equal(30, earlier.CurrentTimeInSeconds);
+        }
+
+        /// <summary>The app's platform setup as the start scene holds it, on a PC in a space.</summary>
+        private void PcPlatformSetup()
+        {
+            var setup = new GameObject("PlatformSpecificSetup");
+            setup.SetActive(false);
+            var platform = setup.AddComponent<PlatformSpecificSetup>();
+            Set(platform, "_platform", PlatformState.Type.Pc);
+            Set(platform, "_initialPlatformSubState", PlatformState.SubState.Space);
+            setup.SetActive(true);
+            _states.Add(PlatformSpecificSetup.State);
+        }
+
+        /// <summary>A video of the given seconds in the procedure's folder, with the volume its platform gives it.</summary>
+        private FileVideoController Video(string name, byte seconds)
+        {
+            // An MP4 header whose movie header ("mvhd") has a time scale of 1 and the seconds as its duration.
+            var file = Path.Combine(_folder, name + ".mp4");
+            var header = new byte[40];
+            System.Text.Encoding.ASCII.GetBytes("mvhd").CopyTo(header, 4);
+            header[23] = 1;
+            header[27] = seconds;
+            File.WriteAllBytes(file, header);
+
+            var video = new GameObject(name);
+            video.SetActive(false);
+            var controller = video.AddComponent<FileVideoController>();
+            controller.URL = "file://" + file;
+            Set(video.AddComponent<PlatformVideoVolumeChanger>(), "_videoController", controller);
+            video.SetActive(true);
+            return controller;
+        }
+
         /// <summary>The procedure file read and set up in a player, as a space with the procedure leaves it.</summary>
         private ProcedurePlayer LoadedPlayer()
         {

@@ -47,10 +47,11 @@ namespace Pelberia.Common.Procedures
         {
             Debug.Log("Begin Video on " + configuration?.ToString() + " ID " + GetInstanceID());
             _videoController = this;
-            _abstractVideoController = abstractVideoController;
-            // Clears callbacks and fires any pending completion from an earlier run before the new
-            // configuration is stored.
+            _abstractVideoController ??= abstractVideoController;
+            // Clears callbacks and fires any pending completion from an earlier run, on that run's
+            // video controller, before the new configuration is stored.
             End(false);
+            _abstractVideoController = abstractVideoController;
 
             _configuration = configuration;
             _finishQuickly = finishQuickly;
