@@ -98,11 +98,11 @@ namespace TelvaRia.App.Behaviors {
             }
 
             // Reads one public property per segment, so "Model.Name" reads item.Model and then its
-            // Name.
+            // Name. A null on the way, or a segment naming no public property, gives null.
             foreach (string property in properties) {
-                target = target.GetType()
+                target = target?.GetType()
                     .GetProperty(property)
-                    .GetValue(target, new object[] { });
+                    ?.GetValue(target, new object[] { });
             }
 
             // The final value must be a string. Any other type fails the cast.

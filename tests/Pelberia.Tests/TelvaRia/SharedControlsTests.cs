@@ -260,4 +260,29 @@ public class SharedControlsTests
         Assert.IsAssignableFrom<Control>(new IconHolder { IconType = "ArrowRight" }.Content);
         Assert.Null(new IconHolder { IconType = "NoSuchIcon" }.Content);
     }
+
+    sealed record Club(string Name);
+    sealed record ClubRow(Club? Club);
+
+    // The search box filters its grid by the text at the field's path, and a row whose path holds
+    // a null is shown.
+    [AvaloniaFact]
+    public void Search_box_shows_the_rows_whose_path_holds_a_null()
+    {
+        var mainThread = RxApp.MainThreadScheduler;
+        RxApp.MainThreadScheduler = System.Reactive.Concurrency.ImmediateScheduler.Instance;
+        try
+        {
+            var rows = new Avalonia.Collections.DataGridCollectionView(new[] { new ClubRow(new Club("Hawks")), new ClubRow(new Club("Bulls")), new ClubRow(null) });
+            var box = new TextBox { Text = "haw" };
+            global::TelvaRia.App.Behaviors.SearchFilterHelper.SetFilteredField(box, "Club.Name");
+            global::TelvaRia.App.Behaviors.SearchFilterHelper.SetTargetDataGrid(box, new DataGrid { ItemsSource = rows });
+
+            Assert.Equal(new[] { "Hawks", null }, rows.Cast<ClubRow>().Select(r => r.Club?.Name));
+        }
+        finally
+        {
+            RxApp.MainThreadScheduler = mainThread;
+        }
+    }
 }
