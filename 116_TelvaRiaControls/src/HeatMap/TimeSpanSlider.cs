@@ -131,9 +131,9 @@ namespace TelvaRia.Controls.HeatMap
             set {
                 value = ValidateMinTimeWindowPercent(value);
                 SetAndRaise(MinTimeWindowPercentProperty, ref _minTimeWindowPercent, value);
-                // Raising the minimum also lifts Maximum so it never falls below the new minimum.
-                Maximum = ValidateMaxTimeWindowPercent(Maximum);
-                Value = ValidateTailWindowPercent(Value);
+                // Raising the minimum also lifts MaxTimeWindowPercent so it never falls below the new minimum.
+                MaxTimeWindowPercent = ValidateMaxTimeWindowPercent(MaxTimeWindowPercent);
+                TailWindowPercent = ValidateTailWindowPercent(TailWindowPercent);
             }
         }
 
@@ -160,7 +160,7 @@ namespace TelvaRia.Controls.HeatMap
             set {
                 value = ValidateMaxTimeWindowPercent(value);
                 SetAndRaise(MaxTimeWindowPercentProperty, ref _maxTimeWindowPercent, value);
-                Value = ValidateTailWindowPercent(Value);
+                TailWindowPercent = ValidateTailWindowPercent(TailWindowPercent);
             }
         }
         private void OnTailWindowPercentChanged()

@@ -285,4 +285,15 @@ public class SharedControlsTests
             RxApp.MainThreadScheduler = mainThread;
         }
     }
+
+    // Narrowing the heat map time slider's window keeps the time the slider is set to.
+    [AvaloniaFact]
+    public void Time_slider_keeps_its_time_when_the_window_bounds_change()
+    {
+        var slider = new global::TelvaRia.Controls.HeatMap.TimeSpanSlider { ValueTimeSpan = TimeSpan.FromMinutes(10) };
+
+        slider.MinTimeWindowPercent = 2;
+
+        Assert.Equal(TimeSpan.FromMinutes(10), slider.ValueTimeSpan);
+    }
 }
