@@ -52,10 +52,9 @@ namespace TelvaRia.App.Views.Main.Styles.Controls
         }
 
         /// <summary>
-        /// Order matters: Avalonia applies later styles over earlier ones when both match with
-        /// equal priority, so the plain TextBox style placed after "selectableTextBlock" and
-        /// "large" overrides their Padding and BorderThickness. A "large" box therefore ends with
-        /// Padding 8,6,8,6, not 16,4,16,4, and a selectable one keeps the 1,1,1,2 border.
+        /// A style with a class in its selector outranks the plain TextBox style whatever their
+        /// order, so "selectableTextBlock" and "large" keep their own Padding and BorderThickness:
+        /// a "large" box has Padding 16,4,16,4, and a selectable one no border or padding.
         /// </summary>
         public static AvaloniaStyles CreateTextBoxStyles()
         {
