@@ -6,11 +6,11 @@ namespace TelvaRia.App.Services.Printing;
 public interface IMultigameShotsPdfGridDataFactory : IPdfGridDataFactory<MGShotStatInfo>
 {
     /// <summary>
-    /// Shot tables are limited by a row count rather than by height.
+    /// Row space is given as a total height, as for the player tables.
     /// </summary>
     PagePrintPromise GetGridPagesPromise(
         IReadOnlyCollection<MGShotStatInfo> viewModels,
         IReadOnlyCollection<string> orderedColumnKeys,
-        int maxRows,
+        int maxRowsTotalHeight,
         int maxColumns);
 }
