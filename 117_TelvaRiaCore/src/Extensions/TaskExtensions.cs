@@ -23,10 +23,7 @@ public static class TaskExtensions
         cts.Cancel();
         try
         {
-            // A task that is not cancelled is never awaited here, so its faults are not observed
-            // by this call.
-            if (task.IsCanceled)
-                await task;
+            await task;
         }
         // cancellation source can reset after getting first cancellation. hence, we check if the token is already canceled
         // that is used to prevent a issue when program will keep waiting for a task unnecessarily

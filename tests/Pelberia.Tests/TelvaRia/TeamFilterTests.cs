@@ -63,4 +63,22 @@ public class TeamFilterTests
         Assert.Equal(bulls.Id, applied.ApplyTeamFilter.GetCurrentTeamFilter()!.TeamId);
         Assert.True(players.IsEnabled);
     }
+
+    // Cancelling a watcher silently waits for it to wind down: the caller goes on only once the
+    // cancelled work has finished.
+    [Fact]
+    public async Task A_silently_cancelled_task_has_finished_when_the_cancel_returns()
+    {
+        var cts = new CancellationTokenSource();
+        var finished = false;
+        var work = Task.Run(async () =>
+        {
+            try { await Task.Delay(Timeout.Infinite, cts.Token); }
+            finally { await Task.Delay(100); finished = true; }
+        });
+
+        await work.SilentCancel(cts);
+
+        Assert.True(finished);
+    }
 }

@@ -632,12 +632,12 @@ public class TeamFilterViewModel :
 		}
 		finally
 		{
-			// The error watcher is cancelled and awaited before the flag is cleared, so a
-			// collection error that arrives after the restore ends cannot throw from the
-			// continuation. RestoringFromModel is reset even when the restore fails, otherwise the
-			// model bindings would stay muted.
-			await (anyFilterUnableToLoadErrorTask?.SilentCancel(cts) ?? Task.CompletedTask);
+			// RestoringFromModel is reset even when the restore fails, before the awaited error
+			// watcher rethrows its error, otherwise the model bindings would stay muted. The watcher
+			// is cancelled, so a collection error that arrives after the restore ends cannot throw
+			// from the continuation.
 			RestoringFromModel = false;
+			await (anyFilterUnableToLoadErrorTask?.SilentCancel(cts) ?? Task.CompletedTask);
 		}
 	}
 
