@@ -362,4 +362,17 @@ public class MultigameHeatMapTests : IDisposable
 
         return printed!;
     }
+
+    // A preset for an unfiltered group gives its blocked-shot and assisted rates too, as it does
+    // the other figures.
+    [Fact]
+    public void A_preset_sets_the_blocked_and_assisted_rates()
+    {
+        var playType = new MGPlayTypeStatInfo("Spot Up") { DefaultValue = new MGFGPSStatData { ShotsCount = 1, FGA = 1, BLKP = 25, FASTP = 50 } };
+        playType.AllShots.Add(new HeatMapShot { iFGAttempt = 2, bShotMade = true, IsFromAssist = true });
+
+        playType.FilterShots(null);
+
+        Assert.Equal((25d, 50d), (playType.BLKP, playType.FASTP));
+    }
 }

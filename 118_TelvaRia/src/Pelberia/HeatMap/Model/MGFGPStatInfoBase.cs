@@ -150,6 +150,14 @@ namespace Pelberia.HeatMap.Model
                     {
                         AND1P = RoundPercent(defaultValue.AND1P);
                     }
+                    if (defaultValue.BLKP != double.MinValue)
+                    {
+                        BLKP = RoundPercent(defaultValue.BLKP);
+                    }
+                    if (defaultValue.FASTP != double.MinValue)
+                    {
+                        FASTP = RoundPercent(defaultValue.FASTP);
+                    }
                 }
             }
             else 
