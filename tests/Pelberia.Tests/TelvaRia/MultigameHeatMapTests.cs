@@ -7,6 +7,7 @@ using HeatMap.Model.Entities;
 using Pelberia.Controls.HeatMap.Contracts;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.HeatMap.Model;
+using Pelberia.HeatMap.PivotEx;
 using ReactiveUI;
 using Splat;
 using TelvaRia.App.Utilities;
@@ -374,5 +375,16 @@ public class MultigameHeatMapTests : IDisposable
         playType.FilterShots(null);
 
         Assert.Equal((25d, 50d), (playType.BLKP, playType.FASTP));
+    }
+
+    // The shot distance bands are bits of one index: clearing a band that is not set, or setting
+    // one twice, leaves the others as they were.
+    [Fact]
+    public void Distance_bands_are_set_and_cleared_on_their_own()
+    {
+        var distance = new HeatMapRangeFilterShotDistanceValue { IsShort = false, IsMedium = true };
+        distance.IsMedium = true;
+
+        Assert.Equal((false, true, false), (distance.IsShort, distance.IsMedium, distance.IsLong));
     }
 }

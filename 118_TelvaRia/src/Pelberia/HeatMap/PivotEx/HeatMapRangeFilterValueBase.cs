@@ -298,10 +298,7 @@ namespace Pelberia.HeatMap.PivotEx
                     CheckBoxIndex = 0;
                 }
 
-                // The setter adds or subtracts the bit value without checking its current state,
-                // so setting true twice adds 4 and corrupts the bits.
-                int temp = value == true ? 2 : -2;
-                this.CheckBoxIndex = CheckBoxIndex + temp  ;
+                this.CheckBoxIndex = value == true ? CheckBoxIndex | 2 : CheckBoxIndex & ~2;
                     
             }
         }
@@ -319,8 +316,7 @@ namespace Pelberia.HeatMap.PivotEx
                     CheckBoxIndex = 0;
                 }
 
-                int temp = value == true ? 4 : -4;
-                this.CheckBoxIndex = CheckBoxIndex + temp;
+                this.CheckBoxIndex = value == true ? CheckBoxIndex | 4 : CheckBoxIndex & ~4;
 
             }
         }
@@ -338,8 +334,7 @@ namespace Pelberia.HeatMap.PivotEx
                     CheckBoxIndex = 0;
                 }
 
-                int temp = value == true ? 8 : -8;
-                this.CheckBoxIndex = CheckBoxIndex + temp;
+                this.CheckBoxIndex = value == true ? CheckBoxIndex | 8 : CheckBoxIndex & ~8;
 
             }
         }
