@@ -33,9 +33,9 @@ namespace Pelberia.Baseball.Core.UIModel
         {
             Storage = new ZoneSprayChartDataStorage();
             ReloadDataMode = reloadDataMode;
+            IsBaseball = isBaseball;
             Stats = new ChartStats(this);
 
-            IsBaseball = isBaseball;
             CanExportDataFromMultiGame = canExportDataFromMultiGame;
 
             // Export availability depends on the plate appearance count, so the count's changes
