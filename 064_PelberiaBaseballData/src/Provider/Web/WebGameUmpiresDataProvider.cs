@@ -37,6 +37,7 @@ sealed internal class WebGameUmpiresDataProvider : WebDataProviderBase<BaseballG
     {
         if (ids.IsEmpty()) return [];
         var response = await _webClient.Baseball.GameUmpires.Get(ids, cancellationToken: cancellation);
+        response.ThrowIfFailed();
 
         return response.Result;
     }

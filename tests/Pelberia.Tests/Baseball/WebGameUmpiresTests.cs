@@ -1,0 +1,25 @@
+using System.Reflection;
+using Pelberia.Client;
+using Pelberia.Data.OfflineSupport;
+using LanvaLix;
+using LanvaLix.Sport;
+
+namespace Pelberia.Tests.Baseball;
+
+public class WebGameUmpiresTests
+{
+    // The service answers a lookup of umpires by id with an error: the lookup fails with that
+    // error instead of answering as if there were no such umpires.
+    [Fact]
+    public async Task ARefusedUmpireLookupFailsWithTheServiceError()
+    {
+        var refused = new PagedResponse<BaseballGameUmpire>(new List<BaseballGameUmpire>(), 0) { Failed = true }.WithErrors("Umpire lookup refused");
+        var client = FakeOf.Create<ISynergyClient>(("Baseball.GameUmpires.Get", Task.FromResult(refused)));
+        var type = typeof(IdFactory).Assembly.GetType("Pelberia.Baseball.Data.Provider.Web.WebGameUmpiresDataProvider")!;
+        var provider = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, [client, null], null)!;
+
+        var error = await Assert.ThrowsAnyAsync<Exception>(() => (Task<IEnumerable<BaseballGameUmpire>>)type.GetMethod("GetById")!.Invoke(provider, [new[] { "u1" }, CancellationToken.None])!);
+
+        Assert.Contains("Umpire lookup refused", error.Message);
+    }
+}
