@@ -496,29 +496,38 @@ namespace Pelberia.VideoExpress.Services
 
             Log.Debug("WebClient: OpenInput: ReadAsStream: {InputUrl}", request.RequestUri);
 
-            response.EnsureSuccessStatusCode();
+            try
+            {
+                response.EnsureSuccessStatusCode();
 
-            var contentLengthStr = response.Content.Headers.GetValues("Content-Length").FirstOrDefault();
-            var contentLength = contentLengthStr?.TryParseLong();
+                var contentLengthStr = response.Content.Headers.GetValues("Content-Length").FirstOrDefault();
+                var contentLength = contentLengthStr?.TryParseLong();
 
-            // The size check runs only when both the expected size and a parseable Content-Length
-            // exist. Lengths of 104857600 bytes (100 MiB) or more are never compared, so a large
-            // body of the wrong size still passes.
-            if (expectedSize != null && contentLength != null)
-                //Amazon now includes this header which breaks this exception
-                if (contentLength < 104857600 && contentLength != expectedSize)
-                    throw new Exception("Content-Length does not match")
-                    {
-                        Data =
+                // The size check runs only when both the expected size and a parseable Content-Length
+                // exist. Lengths of 104857600 bytes (100 MiB) or more are never compared, so a large
+                // body of the wrong size still passes.
+                if (expectedSize != null && contentLength != null)
+                    //Amazon now includes this header which breaks this exception
+                    if (contentLength < 104857600 && contentLength != expectedSize)
+                        throw new Exception("Content-Length does not match")
                         {
-                            ["Status"] = $"{response.StatusCode} ({(int)response.StatusCode})",
-                            ["Content-Type"] = response.Content.Headers.GetValues("Content-Type")?.JoinWith(","),
-                            ["Content-Length"] = contentLength,
-                            ["Expected-Length"] = expectedSize
-                        }
-                    };
+                            Data =
+                            {
+                                ["Status"] = $"{response.StatusCode} ({(int)response.StatusCode})",
+                                ["Content-Type"] = response.Content.Headers.GetValues("Content-Type")?.JoinWith(","),
+                                ["Content-Length"] = contentLength,
+                                ["Expected-Length"] = expectedSize
+                            }
+                        };
 
-            return (WebResponseStream)response;
+                return (WebResponseStream)response;
+            }
+            catch
+            {
+                // The caller never gets the response, so it is released here.
+                response.Dispose();
+                throw;
+            }
         }
 
         #endregion

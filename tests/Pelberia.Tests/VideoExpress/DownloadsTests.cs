@@ -1,3 +1,4 @@
+using System.Net;
 using Pelberia.Video.Express.Client;
 using Pelberia.Video.Express.Models;
 using Pelberia.VideoExpress.Model.Interfaces;
@@ -50,5 +51,26 @@ public class DownloadsTests
             Fake<IDownloadFileServiceRepository>(out _), Fake<IWebServiceClient>(out _), timeZone);
 
         Assert.Equal(new[] { 2 }, (await downloads.GetConfig(null)).Select(d => d.DownloadJobID));
+    }
+
+    // A range the file server refuses fails the download, and the refused reply is released
+    // instead of holding its connection.
+    [Fact]
+    public async Task A_refused_range_releases_the_reply()
+    {
+        var body = new MemoryStream(new byte[16]);
+        var server = new HttpClient(new Server(new HttpResponseMessage(HttpStatusCode.Forbidden) { Content = new StreamContent(body) }));
+        var configuration = Fake<IConfigurationService>(out _, (m, _) => m.Name is "get_UploadMaxThreads" or "get_UploadChunkTimeout" ? 1000 : null);
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => new BaseWebServiceClient(configuration)
+            .DoGetStream("https://files.example.com/game.mp4", 0, 15, null, server, CancellationToken.None));
+        Assert.False(body.CanRead);
+    }
+
+    // Stands for the file server: answers every request with the given reply.
+    private sealed class Server(HttpResponseMessage reply) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            => Task.FromResult(reply);
     }
 }
