@@ -49,14 +49,14 @@ public sealed class TeamScheduleCache : ITeamScheduleCache
         {
             schedule = await factory(cancellationToken).ConfigureAwait(false);
         }
-        catch
+        catch when (!cancellationToken.IsCancellationRequested)
         {
-            // Scouting must not break filter preparation.
-            schedule = Array.Empty<Game>();
+            // Scouting must not break filter preparation; the caller's own cancellation still
+            // reaches it. A failed load is not cached, so the next request for that key runs the
+            // factory again.
+            return Array.Empty<Game>();
         }
 
-        // A failed load is cached as an empty schedule, so the factory is not retried for that key
-        // until ClearUser removes it.
         _cache[cacheKey] = schedule;
         return schedule;
     }
