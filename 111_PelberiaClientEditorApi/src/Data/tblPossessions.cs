@@ -257,8 +257,7 @@ namespace Pelberia.Client.Editor.Api.Data
 		#region dtGameDate
 
 		/// <summary>
-		/// A new instance holds DateTime.MaxValue, and the getter then returns MaxValue minus five
-		/// hours.
+		/// A new instance holds DateTime.MaxValue.
 		/// </summary>
 		private DateTime _dtGameDate = DateTime.MaxValue;
 		[DataMember(Order = 11)]
@@ -267,14 +266,7 @@ namespace Pelberia.Client.Editor.Api.Data
 		{
 			get
 			{
-				// The getter returns the stored value minus five hours, while the setter stores
-				// its value as given. Reading and then assigning back therefore shifts the date.
-				// For example, a stored 20:00 reads as 15:00, and assigning that stores 15:00,
-				// which then reads as 10:00. A stored value within five hours of
-				// DateTime.MinValue, including default(DateTime), makes this subtraction throw
-				// ArgumentOutOfRangeException.
-				DateTime retVal = _dtGameDate - new TimeSpan(5, 0, 0);
-				return retVal;
+				return _dtGameDate;
 			}
 			set
 			{
@@ -1057,9 +1049,6 @@ namespace Pelberia.Client.Editor.Api.Data
             clone.strAwayAbbr = this.strAwayAbbr;
             clone.strPlayString = this.strPlayString;
             clone.arrPlayString = this.arrPlayString;
-            // This reads the field, not the property, because the getter subtracts five hours.
-            // Copying through the getter would make the clone's date read five hours earlier than
-            // the source.
             clone.dtGameDate = this._dtGameDate;
             clone.strGameName = this.strGameName;
             clone.strAbbrGameName = this.strAbbrGameName;
