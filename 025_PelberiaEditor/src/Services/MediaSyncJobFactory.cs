@@ -219,12 +219,12 @@ namespace Pelberia.Editor.Services
                 return "Missing asset media source";
             }
 
-            if (enumerable.All(ms => ms.Location == null))
+            if (enumerable.All(ms => ms?.Location == null))
             {
                 return "Missing resource online uri";
             }
 
-            if (enumerable.All(ms => ms.Location == null))
+            if (enumerable.All(ms => ms?.Location == null))
             {
                 return "Missing resource online uri";
             }
