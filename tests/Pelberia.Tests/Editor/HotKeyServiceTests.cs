@@ -90,6 +90,24 @@ public class HotKeyServiceTests
         Assert.Equal(new[] { (ActionKeys.FastForward2x, false), (ActionKeys.FastForward2x, true) }, received);
     }
 
+    // In the Teltevel layout Ctrl+M mutes, as in the default layout, and merging the selected clips
+    // has a key of its own.
+    [Fact]
+    public void The_teltevel_layout_reaches_both_mute_and_merge_clips_from_the_keyboard()
+    {
+        HotKey.Init(new Pelberia.Client.Skia.Services.AvaloniaHotKeyConfig());
+        var actions = new AppActionService();
+        actions.Reset(new TeltevelLayout());
+        var executor = new Pelberia.Editor.Infrastructure.HotKeyExecutor(actions);
+        var received = new List<ActionKeys>();
+        bool Handle(ActionKeys action, HotKey key) { received.Add(action); return true; }
+
+        executor.Execute(new HotKey(ModifierKeys.Ctrl, Key.M), Handle);
+        executor.Execute(new HotKey(ModifierKeys.Ctrl | ModifierKeys.Shift, Key.M), Handle);
+
+        Assert.Equal(new[] { ActionKeys.ToggleMute, ActionKeys.MergeSelectedClips }, received);
+    }
+
     // A tagging shape's key entry shows its hot key as text and reads the text back: Ctrl with
     // NumPad + stays that key, though the key's own name holds the separator.
     [Fact]

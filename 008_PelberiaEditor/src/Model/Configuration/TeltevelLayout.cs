@@ -47,7 +47,7 @@ public class TeltevelLayout : AppActionLayout
         new AppAction(ActionKeys.FindInTagLog,
             new HotKey(ModifierKeys.Ctrl | ModifierKeys.Shift, Key.F)),
         new AppAction(ActionKeys.MergeSelectedClips,
-            new HotKey(ModifierKeys.Ctrl, Key.M)),
+            new HotKey(ModifierKeys.Ctrl | ModifierKeys.Shift, Key.M)),
         new AppAction(ActionKeys.RequestVisibilityTaggingTemplatesPanel,
             new HotKey(ModifierKeys.Ctrl, Key.T)),
         new AppAction(ActionKeys.Undo,
