@@ -47,15 +47,7 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void TheUserMenuOffersNoProcedureBuilderInAWorkspaceWhereTheUserDoesNotBuild()
         {
-            StartTests.ClearLeftovers();
-            ScenePlayer.LoadStartScene();
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
-                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
-            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
-            Press("UI2D/LoginPanel/Fields/Continue");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
-            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
-            Press("UI2D/LoginPanel/LogIn");
+            LogIn();
             const string workspaces = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/";
             Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
                 ScenePlayer.Find(workspaces + "Workspace(Clone)") != null, 10f));
@@ -269,19 +261,7 @@ namespace Pelberia.UnityScripts.Tests
         /// <summary>The user signs in at the login panel and joins Assembly training (through the intro's steps while it runs).</summary>
         private static void SignIn(bool stayLoggedIn = false)
         {
-            StartTests.ClearLeftovers();
-            ScenePlayer.LoadStartScene();
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
-                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
-            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
-            Press("UI2D/LoginPanel/Fields/Continue");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
-            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
-            if (stayLoggedIn)
-            {
-                Press("UI2D/LoginPanel/StayLoggedIn");
-            }
-            Press("UI2D/LoginPanel/LogIn");
+            LogIn(stayLoggedIn);
 
             const string workspace = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)";
             Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
@@ -301,6 +281,24 @@ namespace Pelberia.UnityScripts.Tests
                 Press("UI2D/AvatarConfigurator/Background/Save");
             }
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
+        }
+
+        /// <summary>The trainer logs in from the start scene's login panel.</summary>
+        private static void LogIn(bool stayLoggedIn = false)
+        {
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            Press("UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            if (stayLoggedIn)
+            {
+                Press("UI2D/LoginPanel/StayLoggedIn");
+            }
+            Press("UI2D/LoginPanel/LogIn");
         }
 
         /// <summary>From the training page the browser goes back to its main menu; the planned-meeting popup may ask first.</summary>
