@@ -159,11 +159,12 @@ public static class OverlayConverter
 	};
 
 	/// <summary>
-	/// Converts an imported drawing to the overlay model; a null drawing gives a null model.
+	/// Converts an imported drawing to the overlay model; a null drawing, or one built from absent
+	/// data with no shape list, gives a null model.
 	/// </summary>
 	public static TextOverlayModelV2 TransformToTextOverlay(Drawing drawing)
 	{
-		if (drawing == null)
+		if (drawing?.Shapes == null)
 		{
 			return null;
 		}
@@ -171,7 +172,6 @@ public static class OverlayConverter
 
 		model.CanvasMaxPoint = (Size)drawing.Size;
 
-		// Shapes is null for a drawing built from absent data, so this Select would throw for it.
 		var transformedShapes = drawing.Shapes.Select(scShape => TransformShape(scShape));
 
 		model.TextOverlays = transformedShapes.ToList();

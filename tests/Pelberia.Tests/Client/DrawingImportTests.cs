@@ -34,4 +34,21 @@ public class DrawingImportTests
         Assert.Equal(TimeSpan.FromSeconds(3), configuration.InTime);
         Assert.Equal(TimeSpan.FromSeconds(4), configuration.DurationTime);
     }
+
+    // An event of a package import whose drawing carries no shapes (one read from absent drawing
+    // data) becomes a clip without an overlay, as a package-wide drawing without shapes adds none.
+    [Fact]
+    public void An_event_whose_drawing_has_no_shapes_is_imported_without_an_overlay()
+    {
+        var package = new Package { Title = "Practice" };
+        var set = new Set { Title = "Rebounds", Color = "#ff0000ff" };
+        set.Events.Add(new Event { StartTime = 1, EndTime = 2, Drawing = new Drawing() });
+        package.Sets.Add(set);
+
+        var (edit, clips) = Converter.TransformToEdit(package);
+
+        Assert.Equal(1, edit.ClipCount);
+        Assert.Equal("Rebounds", clips.Single().Clip.Title);
+        Assert.Null(clips.Single().Overlay);
+    }
 }
