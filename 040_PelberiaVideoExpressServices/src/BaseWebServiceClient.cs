@@ -500,7 +500,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 response.EnsureSuccessStatusCode();
 
-                var contentLengthStr = response.Content.Headers.GetValues("Content-Length").FirstOrDefault();
+                var contentLengthStr = response.Content.Headers.TryGetValues("Content-Length", out var contentLengths) ? contentLengths.FirstOrDefault() : null;
                 var contentLength = contentLengthStr?.TryParseLong();
 
                 // The size check runs only when both the expected size and a parseable Content-Length

@@ -67,6 +67,22 @@ public class DownloadsTests
         Assert.False(body.CanRead);
     }
 
+    // A file server that streams its reply in chunks sends no Content-Length; the stream still opens
+    // and gives the whole body.
+    [Fact]
+    public async Task A_chunked_reply_without_a_length_opens_its_stream()
+    {
+        var reply = new HttpResponseMessage(HttpStatusCode.OK) { Content = new StreamContent(new MemoryStream(new byte[] { 1, 2, 3, 4 })) };
+        reply.Headers.TransferEncodingChunked = true;
+        var configuration = Fake<IConfigurationService>(out _, (m, _) => m.Name is "get_UploadMaxThreads" or "get_UploadChunkTimeout" ? 1000 : null);
+
+        using var stream = await new BaseWebServiceClient(configuration)
+            .DoGetStream("https://files.example.com/game.mp4", null, null, null, new HttpClient(new Server(reply)), CancellationToken.None);
+        var body = new MemoryStream();
+        await (await stream.Open()).CopyToAsync(body);
+        Assert.Equal(new byte[] { 1, 2, 3, 4 }, body.ToArray());
+    }
+
     // Stands for the file server: answers every request with the given reply.
     private sealed class Server(HttpResponseMessage reply) : HttpMessageHandler
     {
