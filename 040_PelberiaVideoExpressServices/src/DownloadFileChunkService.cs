@@ -5,6 +5,7 @@ using Pelberia.VideoExpress.Model.Models;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace Pelberia.VideoExpress.Services
@@ -120,9 +121,9 @@ namespace Pelberia.VideoExpress.Services
 
         private void RemoveOldChunks(IDownloadRange file, string outputDir)
         {
-            // Any .tmp file whose name contains the local file name matches, so files with
-            // overlapping names can also be removed.
-            var existingChunks = _fileService.GetFiles(outputDir).Where(x => x.Contains(file.LocalName) && x.EndsWith(".tmp")).ToList();
+            // Only this file's own chunk names ("a.mp4.00003.tmp") match, so the chunks of another
+            // file whose name contains this one ("camera a.mp4") are left alone.
+            var existingChunks = _fileService.GetFiles(outputDir).Where(x => Regex.IsMatch(_fileService.GetFileName(x), "^" + Regex.Escape(file.LocalName) + @"\.\d{5,}\.tmp$")).ToList();
             if (existingChunks.Any())
             {
                 Log.Information($"DownloadFileChunkService: {file.JobID}/{file.LocalName}: Deleting {existingChunks.Count} existing chunks");

@@ -83,6 +83,59 @@ public class DownloadsTests
         Assert.Equal(new byte[] { 1, 2, 3, 4 }, body.ToArray());
     }
 
+    // Downloading a.mp4 in chunks clears only its own stale chunks: the chunk of camera a.mp4,
+    // downloading in the same job folder, stays.
+    [Fact]
+    public async Task A_chunked_download_keeps_the_chunks_of_a_file_whose_name_holds_its_own()
+    {
+        var downloads = Path.Combine(Path.GetTempPath(), $"downloads-{Guid.NewGuid():N}");
+        var configuration = Fake<IConfigurationService>(out _, (m, _) => m.Name switch
+        {
+            "get_VideoExpressDownloadDirectory" => downloads,
+            "get_DownloadChunkSize" or "get_DownloadWriteSize" => 4,
+            "get_DownloadMaxThreads" => 2,
+            "get_DownloadReadTimeout" => 60000,
+            "get_DownloadResumeChunks" => true,
+            _ => null,
+        });
+        var web = Fake<IWebServiceClient>(out _, (m, _) => m.Name == nameof(IWebServiceClient.DoGetStream)
+            ? Task.FromResult<IWebStream>(new Body(new byte[] { 1, 2, 3, 4 }))
+            : null);
+        var files = new DiskFileService();
+        var locations = new DownloadLocationService(configuration, files);
+        var user = Fake<IUserService>(out _);
+        var chunks = new DownloadFileChunkService(configuration, web, locations, files, user,
+            new DownloadFileService(configuration, web, locations, files, user));
+        var job = new Pelberia.VideoExpress.Model.Models.DownloadJob { Config = new Pelberia.VideoExpress.Model.Models.DownloadConfiguration { DownloadJobID = 5 } };
+        var file = job.AddFiles(new[] { new Pelberia.VideoExpress.Model.Models.DownloadFile { GetUrl = () => "https://files.example.com/a.mp4", LocalName = "a.mp4", FileSize = 4 } }).Single();
+        file.Paused = false;
+        try
+        {
+            locations.SetLocation(5, "Practice");
+            var otherChunk = Path.Combine(locations.GetLocation(5), "camera a.mp4.00000.tmp");
+            File.WriteAllBytes(otherChunk, new byte[] { 9 });
+
+            await chunks.Download(file).WaitAsync(TimeSpan.FromSeconds(30));
+
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(Path.Combine(locations.GetLocation(5), "a.mp4")));
+            Assert.True(File.Exists(otherChunk));
+        }
+        finally
+        {
+            job.Cancel();
+            Directory.Delete(downloads, true);
+        }
+    }
+
+    // Stands for a file server's reply body.
+    private sealed class Body(byte[] bytes) : IWebStream
+    {
+        public Task<Stream> Open() => Task.FromResult<Stream>(new MemoryStream(bytes));
+        public string Hash => "";
+        public Uri ResponseUri => null;
+        public void Dispose() { }
+    }
+
     // Stands for the file server: answers every request with the given reply.
     private sealed class Server(HttpResponseMessage reply) : HttpMessageHandler
     {
