@@ -47,6 +47,11 @@ public sealed class CustomEditTimelineBridge(
     /// the outermost call has finished.
     /// </summary>
     private int _suppressTimelineDurationUpdates;
+    /// <summary>
+    /// The clip subscriptions of the incidents made since the timeline was last populated. Each
+    /// populate follows clearing every row, so it releases them along with those incidents.
+    /// </summary>
+    private CompositeDisposable _incidentSubscriptions = [];
 
     public override bool CanAcceptDrop(ClipsSelectionData<CustomerClipRowBaseViewModel> draggedData, DropData dropOverData)
     {
@@ -169,6 +174,10 @@ public sealed class CustomEditTimelineBridge(
 
     protected override void PopulateTimeline(ImmutableHashSet<string> selectedIncidentIds)
     {
+        // Every row was cleared first, so the clip subscriptions of their incidents go with them.
+        Disposables.Remove(_incidentSubscriptions);
+        _incidentSubscriptions.Dispose();
+        _incidentSubscriptions = new CompositeDisposable().DisposeWith(Disposables);
         var clips = Clips.ToArray();
         // ToArray forces the lazy sequence to run, so the hierarchy rows exist before the clips
         // row reads them for filtering.
@@ -329,7 +338,7 @@ public sealed class CustomEditTimelineBridge(
                     UpdateIncidentDurationAndRearrange(clip);
                 }
             })
-            .DisposeWith(Disposables);
+            .DisposeWith(_incidentSubscriptions);
 
         // Any change to the start or trim points changes Duration, so every incident for the clip
         // is updated and all rows are re-aligned.
@@ -338,19 +347,19 @@ public sealed class CustomEditTimelineBridge(
             {
                 UpdateIncidentDurationAndRearrange(clip);
             })
-            .DisposeWith(Disposables);
+            .DisposeWith(_incidentSubscriptions);
 
         clip.WhenAnyValue(_ => _.IsFlagged)
             .Subscribe(_ => incident.IsFlagged = clip.IsFlagged)
-            .DisposeWith(Disposables);
+            .DisposeWith(_incidentSubscriptions);
 
         clip.WhenAnyValue(_ => _.HasUnreadMessages)
             .Subscribe(_ => incident.IsUnread = clip.HasUnreadMessages)
-            .DisposeWith(Disposables);
+            .DisposeWith(_incidentSubscriptions);
 
         clip.WhenAnyValue(_ => _.HasMessages)
             .Subscribe(_ => incident.HasMessages = clip.HasMessages)
-            .DisposeWith(Disposables);
+            .DisposeWith(_incidentSubscriptions);
 
         return incident;
     }

@@ -75,6 +75,37 @@ public class VideoEditTimelineTests
         Assert.Single(timeline.IntervalsLine.OfType<TeamSourceEditTimelineBridgeBase.StreamMediaIntervallineViewModel>());
     }
 
+    // A custom edit's timeline made again makes new incidents for its clips; the ones it dropped no longer
+    // follow their clip (a clip flagged afterwards flags its new incident alone).
+    [AvaloniaFact]
+    public async Task A_custom_edit_timeline_made_again_lets_go_of_its_dropped_incidents()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var edit = new CustomerEditState(new CustomerEdit { Id = "custom", EditType = EditType.Custom });
+        var clip = DependencyResolver.Container.GetService<IPlaylistRowFactory>().Create(new CustomerClipState(new EditorClip
+        {
+            CustomerClip = new CustomerClip
+            {
+                Id = "clip1", Title = "Drill", Timings = new ClipTimings { StartIn = 0, StartOut = 10000 },
+                MediaSources = [new MediaSource { MediaIdentifier = "http://localhost/delivery/a1/drill.mp4", SourceType = MediaSourceType.File }]
+            },
+            Tags = []
+        }), null);
+        var bridge = (CustomEditTimelineBridge)await DependencyResolver.Container.GetService<ITimelineContentBridgeFactory>().Create<CustomerClipRowBaseViewModel>(edit, PresentationViewType.Timeline);
+        var timeline = new Pelberia.Client.Controls.Timeline.TimelineViewModel(new Pelberia.Tests.ImmediateSchedulers());
+        await bridge.Init(new[] { clip }, timeline);
+        await bridge.Arrange();
+        var dropped = Assert.Single(timeline.Incidents.OfType<CustomerClipIncidentViewModel>());
+
+        await bridge.Arrange();
+        clip.IsFlagged = true;
+
+        Assert.True(Assert.Single(timeline.Incidents.OfType<CustomerClipIncidentViewModel>()).IsFlagged);
+        Assert.False(dropped.IsFlagged);
+    }
+
     [AvaloniaFact]
     public void File_new_live_capture_opens_the_capture_dialog_with_the_sdk_devices_and_refuses_an_empty_video_name()
     {
