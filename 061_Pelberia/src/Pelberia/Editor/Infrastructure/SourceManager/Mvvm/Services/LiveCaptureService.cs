@@ -110,6 +110,9 @@ public class LiveCaptureService : ILiveCaptureService
             await assetModel.Process(AssetProcessingState.LiveStream, async () =>
             {
                 var device = audioSource.DeviceOrNullIfNoneAudio();
+                // Releasing the previous cleanup first, while _ingestionJob still points at its job,
+                // keeps a leftover job from one earlier capture from staying subscribed to this service.
+                _ingestionJobCleanup?.Dispose();
                 _ingestionJob = GetIngestionJob(
                     source,
                     startCapturePerformanceMode,
@@ -118,9 +121,6 @@ public class LiveCaptureService : ILiveCaptureService
                     device
                 );
 
-                // Releasing the previous cleanup first keeps a leftover job from one earlier
-                // capture subscribed to this service.
-                _ingestionJobCleanup?.Dispose();
                 _ingestionJobCleanup = new CompositeDisposable();
                 // Registered before the job itself, so the disposable runs first and unhooks the
                 // events while _ingestionJob still points at the job.
