@@ -53,19 +53,19 @@ public partial class PitchPositionControl : UserControl
         // Changes raised before InitializeComponent assigns the named ellipse are ignored.
         if (pitch is null) return;
 
-        // Uses the declared Width and Height, not Bounds, so both must be set for the dot to land
-        // on the image.
-        var pos = PitchPosition.ToPixels(new Size(this.Width, this.Height));
+        // Uses the laid-out size, so the dot lands on the image whether or not Width and Height
+        // are set.
+        var pos = PitchPosition.ToPixels(Bounds.Size);
         
         if( MirrorPosition)
         {
             // Mirroring reflects through the centre on both axes: (30, 20) in a 200×100 control
             // becomes (170, 80).
-            pos = new Point(this.Width - pos.X, this.Height - pos.Y);
+            pos = new Point(Bounds.Width - pos.X, Bounds.Height - pos.Y);
         }
         
         // The dot's diameter is a tenth of the width, so a 200-wide control gets a 20-pixel dot.
-        pitch.Width = 10 * this.Width / 100;
+        pitch.Width = 10 * Bounds.Width / 100;
         pitch.Height = pitch.Width;
 
         // Offsetting by half the size centres the dot on the point.

@@ -167,6 +167,21 @@ public class AtBatPitchListTests
         window.Close();
     }
 
+    // A pitch square that its layout sizes (no Width or Height of its own) puts its dot where the
+    // pitch crossed the plate (it read its unset size and placed the dot at NaN).
+    [AvaloniaFact]
+    public void A_pitch_square_sized_by_its_layout_places_its_dot()
+    {
+        var square = new Pelberia.Baseball.Controls.PitchPositionControl { PitchPosition = new RelativePoint(0.15, 0.2, RelativeUnit.Relative) };
+        var window = new Window { Width = 200, Height = 100, Content = square };
+        window.Show();
+        window.UpdateLayout();
+
+        var dot = square.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Ellipse>().Single(e => e.Name == "pitch");
+        Assert.Equal((20d, 10d, 20d), (Canvas.GetLeft(dot), Canvas.GetTop(dot), dot.Width));
+        window.Close();
+    }
+
     // The bullpen's pitch chart draws the session's pitch where it was thrown.
     [AvaloniaFact]
     public void The_bullpen_pitch_chart_places_the_pitch_at_its_location()
