@@ -69,6 +69,7 @@ public partial class SideBySidePlayerControl : UserControl
 
     private PlayerEvents? _events;
     private CompositeDisposable? _subscriptions;
+    private IDisposable? _overlaySubscription;
     private PlayerContainer[]? _playerContainers;
     private Grid _overlayGrid = null!;
     private static readonly bool IsMac = RuntimeInformation.IsOSPlatform(OSPlatform.OSX);
@@ -111,6 +112,8 @@ public partial class SideBySidePlayerControl : UserControl
 
             _playerContainers = null;
         }
+
+        _overlaySubscription?.Dispose();
     }
 
     private void AddToGrid(int containerIndex, int row, int column, int rowSpan, int columnSpan)
@@ -225,7 +228,9 @@ public partial class SideBySidePlayerControl : UserControl
         Grid.SetRowSpan(_overlayGrid, 1);
         Grid.SetColumnSpan(_overlayGrid, 3);
 
-        state.ParentPlayer.WhenAnyValue(p => p.IsOverlay)
+        // Init again drops the earlier subscription, so an overlay toggle moves only this state's players.
+        _overlaySubscription?.Dispose();
+        _overlaySubscription = state.ParentPlayer.WhenAnyValue(p => p.IsOverlay)
             .Subscribe(isOverlay =>
             {
                 if (isOverlay)
