@@ -22,4 +22,19 @@ public class WebGameUmpiresTests
 
         Assert.Contains("Umpire lookup refused", error.Message);
     }
+
+    // The service answers one game's umpire request with an error: the lookup by game fails with
+    // that error instead of leaving that game's umpires out.
+    [Fact]
+    public async Task ARefusedGameUmpiresRequestFailsWithTheServiceError()
+    {
+        var refused = new PagedResponse<BaseballGameUmpire>(new List<BaseballGameUmpire>(), 0) { Failed = true }.WithErrors("Game umpires refused");
+        var client = FakeOf.Create<ISynergyClient>(("Baseball.GameUmpires.GetByGame", Task.FromResult(refused)));
+        var type = typeof(IdFactory).Assembly.GetType("Pelberia.Baseball.Data.Provider.Web.WebGameUmpiresDataProvider")!;
+        var provider = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, [client, null], null)!;
+
+        var error = await Assert.ThrowsAnyAsync<Exception>(async () => (await (Task<IEnumerable<BaseballGameUmpire>>)type.GetMethod("GetByGame")!.Invoke(provider, [new[] { "g1" }, CancellationToken.None])!).ToList());
+
+        Assert.Contains("Game umpires refused", error.Message);
+    }
 }

@@ -27,6 +27,7 @@ sealed internal class WebGameUmpiresDataProvider : WebDataProviderBase<BaseballG
         var tasks = gameIds.Select(gameId => _webClient.Baseball.GameUmpires.GetByGame(gameId, null, null, cancellation))
             .ToArray();
         await Task.WhenAll(tasks);
+        foreach (var task in tasks) task.Result.ThrowIfFailed();
 
         // Safe to read Result here because every task has completed; umpires from all games are
         // flattened into one list.
