@@ -1,5 +1,6 @@
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Reports;
+using Pelberia.Baseball.Core.Services.DataProvider.Reporting;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiHitting;
@@ -64,5 +65,16 @@ public class DataPanelReportTests
 
         var row = Assert.Single(report.Results);
         Assert.Equal((5, 3, 1, 1), (row.BIPOutTotal.Count, row.BIPOutOut.Count, row.BIPOutFCout.Count, row.BIPOutSac.Count));
+    }
+
+    // The bunt attempts table's 0-0 count row takes every first pitch, like each other count row.
+    [Fact]
+    public void BuntAttemptsZeroZeroCountRowTakesEveryFirstPitch()
+    {
+        var type = typeof(BallInPlayReporting).Assembly.GetType("Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts.BuntAttemptsReporting")!;
+        var expressions = ((IReportMultiExpressionBuilder)Activator.CreateInstance(type, new DataFilter(DataFilterTests.DbConstants()), null, null, null)!).BuildExpression()[0];
+
+        Assert.Equal([expressions[0] + " and strikes eq 0 and balls eq 0", expressions[0] + " and strikes eq 0 and balls eq 0 group outs"],
+            expressions.Where(e => e.Contains("strikes eq 0 and balls eq 0")));
     }
 }
