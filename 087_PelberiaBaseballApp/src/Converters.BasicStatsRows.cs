@@ -595,9 +595,9 @@ public static partial class Converters
     public static readonly FuncValueConverter<DataReportValue, IBrush> DataReportValueToRowTextColor = new(value =>
     {
         // Only non-zero count cells are drawn in the highlight blue; percentages and averages, and
-        // counts of zero, stay black, so a zero count reads the same as a plain value. The value
-        // must not be null here, because ReportCellType is read without a check.
-        if (value.ReportCellType != ReportCellType.Percentage && value.ReportCellType != ReportCellType.Fraction && value.Count != 0)
+        // counts of zero, stay black, so a zero count reads the same as a plain value. A missing
+        // cell stays black as well.
+        if (value != null && value.ReportCellType != ReportCellType.Percentage && value.ReportCellType != ReportCellType.Fraction && value.Count != 0)
         {
             // The colour is built from the RGB components 68, 114, 196; a new brush is created on
             // every conversion.

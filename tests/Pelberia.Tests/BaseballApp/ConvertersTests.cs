@@ -77,4 +77,14 @@ public class ConvertersTests
         Assert.Null(nonBip.Convert(new List<object?> { Avalonia.AvaloniaProperty.UnsetValue, null }, typeof(string), null, CultureInfo.InvariantCulture));
         Assert.Equal("Strikeout", nonBip.Convert(new List<object?> { Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Strikeout, null }, typeof(string), null, CultureInfo.InvariantCulture));
     }
+
+    // A report cell that is not there yet reads in the plain black text.
+    [Fact]
+    public void AMissingReportCellIsBlack()
+    {
+        var brush = global::Pelberia.Baseball.App.Converters.DataReportValueToRowTextColor.Convert(null, typeof(IBrush), null, CultureInfo.InvariantCulture);
+
+        Assert.Equal(Colors.Black, Assert.IsAssignableFrom<ISolidColorBrush>(brush).Color);
+    }
+
 }
