@@ -1442,9 +1442,8 @@ public static partial class Converters
 								continue;
 						}
 
-						// Each h is either not LHH or not RHH, so this condition is always true
-						// and the loop returns StatsAll after the first appended text.
-						if (list.OfType<OverallAndHand?>().OfType<OverallAndHand>().All(h => h != OverallAndHand.LHH || h != OverallAndHand.RHH || (h == ohan)))
+						// With both the left and the right hand chosen, the title is StatsAll.
+						if (values.Contains(OverallAndHand.LHH) && values.Contains(OverallAndHand.RHH))
 							return StatsAll;
 					}
 

@@ -87,4 +87,15 @@ public class ConvertersTests
         Assert.Equal(Colors.Black, Assert.IsAssignableFrom<ISolidColorBrush>(brush).Color);
     }
 
+    // A hitting or throwing hand filter's title names the one hand chosen, and both hands read as all.
+    [Fact]
+    public void AHandFilterTitleNamesTheChosenHand()
+    {
+        static object? Title(params object[] values) => global::Pelberia.Baseball.App.Converters.FilterTitleConverter.Convert(values, typeof(object), null, CultureInfo.InvariantCulture);
+        var hitting = new ResTypeFilterHome(ResTypeFilterHome.TypeValue.HittingHand);
+
+        Assert.Equal(Pelberia.Baseball.Resources.Core.DataPanel.FilterLHH, Title(hitting, PitchSummaryReportRow.OverallAndHand.LHH));
+        Assert.Equal(Pelberia.Baseball.Resources.Core.DataPanel.FilterRHH, Title(new ResTypeFilterHome(ResTypeFilterHome.TypeValue.ThrowingHand), PitchSummaryReportRow.OverallAndHand.RHH));
+        Assert.StartsWith(Pelberia.Baseball.Resources.Core.DataPanel.StatsAll, (string)Title(hitting, PitchSummaryReportRow.OverallAndHand.LHH, PitchSummaryReportRow.OverallAndHand.RHH)!);
+    }
 }
