@@ -235,6 +235,32 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void TheEditedViewerGoneWithItsPlayersModeChangeLeavesTheEditorWithoutALivePlayer()
+        {
+            var (editor, viewer) = EditedProcedure();
+            var player = editor.CurrentLivePlayer;
+            var exceptions = new List<string>();
+            Application.LogCallback keep = (message, _, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += keep;
+            try
+            {
+                // The player leaves its procedure and the viewer is unloaded in one change.
+                SynergyStateManager.CallbackAsOne(() =>
+                {
+                    player.State.Mode.Set(ProcedurePlayerMode.TransitioningOutgoing);
+                    editor.ManagerState.ProcedureManager.UnloadedProcedure(viewer);
+                });
+                PlayerLoop.RunFrame();
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
+            Assert.Empty(exceptions);
+            Assert.Null(editor.CurrentLivePlayer);
+        }
+
+        [Fact]
         public void JumpingToAStepIsRefusedWhileJumpModeIsOff()
         {
             var player = LoadedPlayer();

@@ -766,9 +766,12 @@ namespace Pelberia.Common.Procedures
                 _livePlayer = newLivePlayer;
 
                 // If the viewer is gone but the previous live procedure was not null,
-                // newLivePlayer is null at this point.
-                _livePlayer.OnElementsParentChanged += OnElementsParentChanged;
-                _livePlayer.OnTransformsChanged += OnTransformsChanged;
+                // newLivePlayer is null at this point and there is no player to subscribe to.
+                if (_livePlayer != null)
+                {
+                    _livePlayer.OnElementsParentChanged += OnElementsParentChanged;
+                    _livePlayer.OnTransformsChanged += OnTransformsChanged;
+                }
 
                 await RefreshAndShowHierarchy();
             }
@@ -1490,7 +1493,7 @@ namespace Pelberia.Common.Procedures
 
             if (elementsParentWindow != null)
             {
-                elementsParentWindow.UpdateData(_livePlayer.ElementsParent);
+                elementsParentWindow.UpdateData(_livePlayer?.ElementsParent);
             }
         }
 
