@@ -1,4 +1,5 @@
 using System.Linq;
+using BelvoTo.UnityUtil;
 using BelvoTo.Utilities;
 using Newtonsoft.Json.Linq;
 using Pelberia.UnityHost;
@@ -93,6 +94,41 @@ namespace Pelberia.UnityScripts.Tests
             ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
             Press("UI2D/LoginPanel/LogIn");
             Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value >= SynergyUserState.LoginState.LoggedIn, 10f));
+        }
+
+        [Fact]
+        public void ASingleSignOnResultAfterTheLoginPanelIsGoneIsNotTakenByIt()
+        {
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email inspector@xr.example");
+            Press("UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => SsoController.SafeInstance?.WebView?.Url != null, 10f));
+
+            // The panel goes (as on a scene change) while the sign-in page is open, and then the page gives its code.
+            Object.Destroy(ScenePlayer.Find("UI2D/LoginPanel"));
+            PlayerLoop.RunFrame();
+            var state = UserState().UserLoginState.Value;
+            var errors = new System.Collections.Generic.List<string>();
+            Application.LogCallback keep = (message, _, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+            Application.logMessageReceived += keep;
+            try
+            {
+                var webView = SsoController.SafeInstance.WebView;
+                using var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
+                webView.LoadUrl(http.GetAsync(webView.Url).GetAwaiter().GetResult().Headers.Location.ToString());
+                PlayerLoop.Run(null, 0.5f);
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
+            // The page gave its result (and closed); the gone panel took none of it.
+            Assert.Null(SsoController.SafeInstance.WebView);
+            Assert.Empty(errors);
+            Assert.Equal(state, UserState().UserLoginState.Value);
         }
 
         [Fact]

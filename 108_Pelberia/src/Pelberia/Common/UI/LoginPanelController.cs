@@ -839,11 +839,14 @@ namespace Pelberia.Common.UI
         }
 
         /// <summary>
-        /// Drops every state subscription made in Start for this instance.
+        /// Drops every state subscription made in Start for this instance, and its single sign-on
+        /// result handler.
         /// </summary>
         private void OnDestroy()
         {
             SynergyStateManager.ClearAllSubscriptions<LoginPanelController>(this);
+            if (SsoController.SafeInstance != null)
+                SsoController.SafeInstance.OnResult -= OnSsoResult;
         }
 
         private void OnInputUpdated(TMP_InputField inputField, string newInput)
