@@ -70,8 +70,8 @@ namespace TelvaRia.Controls.HeatMap.Metadata
             {
                 tr = new ScaleTransform
                 {
-                    ScaleX = Math.Round((layer.Host.Size.Width + layer.Margin.Left + layer.Margin.Right) / layer.Width, 2),
-                    ScaleY = Math.Round((layer.Host.Size.Height + layer.Margin.Top + layer.Margin.Bottom) / layer.Height, 2),
+                    ScaleX = Math.Round((layer.Host.Size.Width - (layer.Margin.Left + layer.Margin.Right)) / layer.Width, 2),
+                    ScaleY = Math.Round((layer.Host.Size.Height - (layer.Margin.Top + layer.Margin.Bottom)) / layer.Height, 2),
                 };
             }
 
