@@ -12,6 +12,7 @@ using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
 using Pelberia.Editor.Services;
 using Pelberia.SourceManager.VMS.Services;
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
 using Pelberia.Vid.Sdk.Model.Encode;
 
 namespace Pelberia.Tests.Editor;
@@ -64,44 +65,6 @@ public class LiveCaptureStateTests
         public Task Close() => Task.CompletedTask;
     }
 
-    private sealed class Assets : IAssetManager
-    {
-        public int AssetsCount => 0;
-        public IObservable<DynamicData.IChangeSet<AssetViewModel, string>> Connect() => throw new NotSupportedException();
-        public event Action? Reloading { add { } remove { } }
-        public event Action? Reloaded { add { } remove { } }
-        public Task<AssetViewModel?> LoadAsync(string assetId, CancellationToken token = default) => throw new NotSupportedException();
-        public Task<AssetViewModel> CreateAsync(Asset asset, Action<AssetViewModel>? postCreate = default, CancellationToken token = default)
-        {
-            var model = new AssetViewModel(asset, new AssetOperationsMonitor());
-            postCreate?.Invoke(model);
-            return Task.FromResult(model);
-        }
-        public Task DeleteRemoteAsync(AssetViewModel assetModel, CancellationToken token = default) => Task.CompletedTask;
-        public Task DeleteLocalAsync(AssetViewModel assetModel, CancellationToken token = default) => Task.CompletedTask;
-        public Task DeleteLocalAndRemoteAsync(AssetViewModel assetModel, CancellationToken token = default) => Task.CompletedTask;
-        public Task RefreshAsync(AssetViewModel assetModel, CancellationToken token = default) => Task.CompletedTask;
-        public Task RefreshAsync(IEnumerable<AssetViewModel> assetModels, CancellationToken token = default) => Task.CompletedTask;
-        public Task UpdateAsync(AssetViewModel assetModel, Action<Asset> update, CancellationToken token = default) => throw new NotSupportedException();
-        public Task ReloadAsync(bool availableOnly, CancellationToken token = default) => throw new NotSupportedException();
-        public AssetViewModel? GetAsset(string assetId) => null;
-        public Task FetchEventHistory(AssetViewModel assetViewModel) => Task.CompletedTask;
-        public Task CommitEventHistory(AssetViewModel assetModel, IEnumerable<string> events) => Task.CompletedTask;
-        public IObservable<AssetViewModel> AssetCreated => throw new NotSupportedException();
-    }
-
-    private sealed class Jobs : IMediaSyncService, IMediaFileAnalyzer
-    {
-        public int JobsCount => 0;
-        public bool RegisterJob(MediaSyncJob job, out MediaSyncJob alreadyExistingJob, string? groupId = null) { alreadyExistingJob = null!; return true; }
-        public Task Start() => Task.CompletedTask;
-        public Task Stop(TimeSpan timeout, CancellationToken token = default) => Task.CompletedTask;
-        public event Action<MediaSyncJob>? JobRegistered { add { } remove { } }
-        public event Action<MediaSyncJob>? JobCompleted { add { } remove { } }
-        public string FFToolPath { get; set; } = "";
-        public Task<IMediaInfo> GetMediaInfo(string filePath) => throw new NotSupportedException();
-    }
-
     private sealed class LocalRtmp : IngestionSource
     {
         public override Device Device { get; } = new Device { Name = DeviceNameConstants.LocalRtmpStream };
@@ -111,8 +74,15 @@ public class LiveCaptureStateTests
     [Fact]
     public async Task A_capture_started_while_an_earlier_one_is_still_held_becomes_the_running_capture()
     {
-        var jobs = new Jobs();
-        var service = new LiveCaptureService(jobs, new Assets(), new ConnectingDialogs(), null!, jobs);
+        var jobs = Fake<IMediaSyncService>(out _, (m, _) => m.Name == nameof(IMediaSyncService.RegisterJob) ? true : null);
+        var assets = Fake<IAssetManager>(out _, (m, a) =>
+        {
+            if (m.Name != nameof(IAssetManager.CreateAsync)) return null;
+            var model = new AssetViewModel((Asset)a[0], new AssetOperationsMonitor());
+            ((Action<AssetViewModel>?)a[1])?.Invoke(model);
+            return Task.FromResult(model);
+        });
+        var service = new LiveCaptureService(jobs, assets, new ConnectingDialogs(), null!, Fake<IMediaFileAnalyzer>(out _));
 
         Task<Asset> Start(string name) => service.StartLiveCapture(name, DateTime.Now, new LocalRtmp(), new NoneAudioIngestionSource(),
             GameType.Practice, null!, null!, false, false, null!);
