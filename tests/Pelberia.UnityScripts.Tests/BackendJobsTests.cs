@@ -111,20 +111,13 @@ namespace Pelberia.UnityScripts.Tests
             Object.Destroy(ScenePlayer.Find("UI2D/LoginPanel"));
             PlayerLoop.RunFrame();
             var state = UserState().UserLoginState.Value;
-            var errors = new System.Collections.Generic.List<string>();
-            Application.LogCallback keep = (message, _, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
-            Application.logMessageReceived += keep;
-            try
+            var errors = StartTests.LoggedWhile(() =>
             {
                 var webView = SsoController.SafeInstance.WebView;
                 using var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
                 webView.LoadUrl(http.GetAsync(webView.Url).GetAwaiter().GetResult().Headers.Location.ToString());
                 PlayerLoop.Run(null, 0.5f);
-            }
-            finally
-            {
-                Application.logMessageReceived -= keep;
-            }
+            }, LogType.Error, LogType.Exception);
             // The page gave its result (and closed); the gone panel took none of it.
             Assert.Null(SsoController.SafeInstance.WebView);
             Assert.Empty(errors);

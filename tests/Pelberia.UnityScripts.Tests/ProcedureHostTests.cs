@@ -142,10 +142,7 @@ namespace Pelberia.UnityScripts.Tests
         {
             OpenTrainingProcedureInTheEditor();
             var steps = Object.FindObjectsOfType<ProcedureViewer>().Single().GetProcedure().StepGroups[0].Steps;
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.LogCallback keep = (message, _, type) => { if (type == LogType.Exception) exceptions.Add(message); };
-            Application.logMessageReceived += keep;
-            try
+            var exceptions = StartTests.LoggedWhile(() =>
             {
                 // The step group, its step list and its first step unfold (each pressed while it shows folded).
                 var group = Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length);
@@ -167,12 +164,8 @@ namespace Pelberia.UnityScripts.Tests
                 Assert.True(Press(group + "Children/[Line]/Value"));
                 Assert.True(PlayerLoop.Run(() => steps[0].ID == "Valve opened", 20f));
                 Assert.True(PlayerLoop.Run(() => Press(Dock + "Undo") && steps[0].ID == "Valve question", 20f));
-                Assert.Empty(exceptions);
-            }
-            finally
-            {
-                Application.logMessageReceived -= keep;
-            }
+            }, LogType.Exception);
+            Assert.Empty(exceptions);
         }
 
         [Fact]

@@ -239,10 +239,7 @@ namespace Pelberia.UnityScripts.Tests
         {
             var (editor, viewer) = EditedProcedure();
             var player = editor.CurrentLivePlayer;
-            var exceptions = new List<string>();
-            Application.LogCallback keep = (message, _, type) => { if (type == LogType.Exception) exceptions.Add(message); };
-            Application.logMessageReceived += keep;
-            try
+            var exceptions = StartTests.LoggedWhile(() =>
             {
                 // The player leaves its procedure and the viewer is unloaded in one change.
                 SynergyStateManager.CallbackAsOne(() =>
@@ -251,11 +248,7 @@ namespace Pelberia.UnityScripts.Tests
                     editor.ManagerState.ProcedureManager.UnloadedProcedure(viewer);
                 });
                 PlayerLoop.RunFrame();
-            }
-            finally
-            {
-                Application.logMessageReceived -= keep;
-            }
+            }, LogType.Exception);
             Assert.Empty(exceptions);
             Assert.Null(editor.CurrentLivePlayer);
         }

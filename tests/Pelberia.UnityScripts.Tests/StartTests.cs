@@ -33,6 +33,23 @@ namespace Pelberia.UnityScripts.Tests
             UnPublishStates();
         }
 
+        /// <summary>The messages of the given types that the app logs while the action runs.</summary>
+        internal static System.Collections.Generic.List<string> LoggedWhile(System.Action action, params LogType[] types)
+        {
+            var logged = new System.Collections.Generic.List<string>();
+            Application.LogCallback keep = (message, _, type) => { if (types.Contains(type)) logged.Add(message); };
+            Application.logMessageReceived += keep;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
+            return logged;
+        }
+
         /// <summary>
         /// Every state the scripts published goes, as the app starts with none: a script of the next start scene that
         /// awaits a state in its Awake, before the scene's managers publish theirs, would get an earlier scene's (the
